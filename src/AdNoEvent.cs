@@ -1,0 +1,8 @@
+using Norbevex.Foundation.Base;
+
+public class AdNoEvent : AdAnalyticEvents
+{
+    public AdNoEvent(string networkName) : base(networkName)
+    {
+    }
+}

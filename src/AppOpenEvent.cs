@@ -1,0 +1,5 @@
+using Norbevex.Foundation.Base;
+
+public class AppOpenEvent : AppAnalyticEvents
+{
+}

@@ -1,0 +1,7 @@
+public class GameContexConditionMock : GameContexCondition
+{
+    public bool IsSatisfied()
+    {
+        return true;
+    }
+}

@@ -1,0 +1,39 @@
+using Norbevex.Foundation.Base;
+
+/// <summary>
+/// Initialize the game with necessary game info.
+/// </summary>
+public class InitializerLevel2TutorialPage : TutorialPage, EventListener
+{
+    public LevelConfig levelConfig;
+
+    public override void UpdateUI()
+    {
+    }
+
+    /// <summary>
+    /// Same as level 1 but with hints allowed; registration comes first so the load-finished event
+    /// is caught.
+    /// </summary>
+    protected override void InternalStartPage()
+    {
+        ServiceLocator.Find<EventManager>().Register(this);
+        ServiceLocator.Find<ChunkManager>().SetCurrentChunk(levelConfig.chunkId);
+        ServiceLocator.Find<LevelManager>().SetCurrentLevelByConfig(levelConfig);
+        ServiceLocator.Find<BlackboardManager>()
+            .Add(new GameSettings(isHintAllowed: true, isRetryAllowed: false, isEntryInLessThanThreeConsecutiveContinuesAllowed: true, isUndoAllowed: false, goToUndoModeByDefault: false,
+                isHintAllowedAlways: false, indexOfCardToShowSuggestably: 3));
+    }
+
+    /// <summary>
+    /// Advances once the level has loaded, unregistering first so it fires only once.
+    /// </summary>
+    public void OnEvent(GameEvent evt, object sender)
+    {
+        if (evt is LevelFinishedLoadingGameEvent)
+        {
+            ServiceLocator.Find<EventManager>().UnRegister(this);
+            suite.GoToNextPage();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using Norbevex.Foundation.Base;
+
+public class LevelInfoBoosterSelectLockEvent : LevelInfoAnalyticEvents
+{
+    public LevelInfoBoosterSelectLockEvent(int levelId) : base(levelId)
+    {
+    }
+}

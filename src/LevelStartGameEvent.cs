@@ -1,0 +1,8 @@
+using Norbevex.Foundation.Base;
+
+/// <summary>
+/// Marker event that carries no data.
+/// </summary>
+public class LevelStartGameEvent : GameEvent
+{
+}

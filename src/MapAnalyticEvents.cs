@@ -1,0 +1,3 @@
+using Norbevex.Foundation.Base;
+
+public class MapAnalyticEvents : AnalyticEvents { }

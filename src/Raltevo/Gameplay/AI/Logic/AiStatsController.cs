@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Raltevo.Gameplay.AI.Logic
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class AiStatsController
+    {
+    }
+}

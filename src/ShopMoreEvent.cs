@@ -1,0 +1,11 @@
+using Norbevex.Foundation.Base;
+
+public class ShopMoreEvent : AnalyticEvents
+{
+    public string pageSource;
+
+    public ShopMoreEvent(string pageSource)
+    {
+        this.pageSource = pageSource;
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class UDateTime : ISerializationCallbackReceiver
+{
+    public DateTime dateTime;
+    [SerializeField]
+    private string _dateTime;
+
+    public static implicit operator DateTime(UDateTime udt)
+    {
+        return udt.dateTime;
+    }
+
+    public static implicit operator UDateTime(DateTime dt)
+    {
+        return new UDateTime()
+        {
+            dateTime = dt
+        };
+    }
+
+    public void OnAfterDeserialize()
+    {
+        // On a parse failure TryParse sets dateTime to DateTime.MinValue.
+        DateTime.TryParse(_dateTime, out dateTime);
+    }
+    public void OnBeforeSerialize()
+    {
+        // Saved in the current culture's format, which OnAfterDeserialize parses back.
+        _dateTime = dateTime.ToString();
+    }
+}
