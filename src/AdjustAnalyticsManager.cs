@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using Norbevex.Foundation.Base;
 using Norbevex.Foundation.Base.Configuration;
 using Norbevex.Foundation.Base.SplitTesting;
-using Norbevex.Foundation.Economy;
 using Norbevex.Foundation.MarketManagement;
 using UnityEngine;
-using Analytics = Norbevex.Foundation.Economy.Analytics;
 using Object = UnityEngine.Object;
 
 /// <summary>
@@ -311,7 +309,7 @@ public class AdjustAnalyticsManager : AnalyticsManagerTemplate
                     case AdCompleteEvent evtAdComplete:
                         ProcessAdCompleteEvent(evtAdComplete);
                         break;
-                    case AdInCompleteEvent evtAdInComplete:
+                    case AdIncompleteEvent evtAdInComplete:
                         ProcessAdInCompleteEvent(evtAdInComplete);
                         break;
                 }
@@ -658,7 +656,7 @@ public class AdjustAnalyticsManager : AnalyticsManagerTemplate
             .SetParam(Analytics.Page.Type.NAME, "difficulty_config")
             .SetParam(Analytics.Page.Name.NAME, "match_seed_number")
             .SetParam(Analytics.Page.Source.NAME, evt.pageSource)
-            .SetParam(Analytics.Item.Type, "game_design_data")
+            .SetParam(Analytics.Item.Type.NAME, "game_design_data")
             .SetParam(Analytics.Item.Level, evt.itemLvl)
             .SetParam(Analytics.Item.Name.NAME, "match_pre_design")
             .SetParam(Analytics.Activity.Type.EndMatch)
@@ -747,7 +745,7 @@ public class AdjustAnalyticsManager : AnalyticsManagerTemplate
             .SetParam(Analytics.Page.Number.NAME, evt.pageNumber)
             .SetParam(Analytics.Page.Name.Match)
             .SetParam(Analytics.Page.Source.Button)
-            .SetParam(Analytics.Item.Type, evt.itemType)
+            .SetParam(Analytics.Item.Type.NAME, evt.itemType)
             .SetParam(Analytics.Item.Level, evt.itemLvl)
             .SetParam(Analytics.Item.Name.NAME, evt.itemName)
             .SetParam(Analytics.Activity.Type.InMatch)
@@ -837,7 +835,7 @@ public class AdjustAnalyticsManager : AnalyticsManagerTemplate
         string eventNameHash = "3111xt";
 
         param.SetParam(Analytics.FeatureName.Economy)
-            .SetParam(Analytics.Item.Type, evt.itemType)
+            .SetParam(Analytics.Item.Type.NAME, evt.itemType)
             .SetParam(Analytics.Item.Name.NAME, evt.itemName)
             .SetParam(Analytics.Item.Cost, evt.itemCost)
             .SetParam(Analytics.Activity.Type.MonetizationTrap)
@@ -1161,7 +1159,7 @@ public class AdjustAnalyticsManager : AnalyticsManagerTemplate
     {
         // This runs right after the win event is sent, so it reads the same CurrentLevel data the
         // win used.
-        ChunkManager.ChunkConfig chunkConfig = chunkManager.GetChunkDataById(levelData.ChunkId).config;
+        ChunkConfig chunkConfig = chunkManager.GetChunkDataById(levelData.ChunkId).config;
 
         // The level number is counted across chunks: the chunk's offset plus the level's index
         // inside that chunk. For example, an offset of 20 and an index of 3 give level 23.
@@ -1438,7 +1436,7 @@ public class AdjustAnalyticsManager : AnalyticsManagerTemplate
         TrackAdjustEvent(eventNameHash, param);
     }
 
-    private void ProcessAdInCompleteEvent(AdInCompleteEvent evt)
+    private void ProcessAdInCompleteEvent(AdIncompleteEvent evt)
     {
         Dictionary<string, object> param = EmptyParams();
         string eventNameHash = "l549fz";

@@ -1,4 +1,11 @@
 /// <summary>
+/// An undo record of the butterfly; ButterflyController tells them apart by type.
+/// </summary>
+public interface ButterflyAction
+{
+}
+
+/// <summary>
 /// Every undo record stores the counter value to restore.
 /// </summary>
 public class BasicButterflyAction : ButterflyAction

@@ -105,14 +105,14 @@ public class CardPresenter : MonoBehaviour, IPointerClickHandler {
 
     public void SetValueChangerCard() {
         valueChangerIcon.gameObject.SetActive(true);
-        if (card.color == Suit.Red)
+        if (card.color == CardConfig.Color.Red)
             valueChangerIcon.SetAnimationToRed();
         else
             valueChangerIcon.SetAnimationToBlack();
 
         // Only Down is set explicitly; other directions keep the icon's current direction.
         if (card.As<ValueChangerCard>().direction == ValueChangerCard.Direction.Down)
-            valueChangerIcon.SetDirection(isDown: true);
+            valueChangerIcon.SetDirection(isDownward: true);
     }
 
     void ChangeValueChangerCardActiveness(bool isActive) {

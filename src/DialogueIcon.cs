@@ -37,7 +37,7 @@ public class DialogueIcon : MonoBehaviour
             {
                 onSkip = () =>
                 {
-                    ServiceLocator.Find<ChunkManager>().FinishChunk(chunkId);
+                    ServiceLocator.Find<ChunkManager>().ChunkFinished(chunkId);
                 };
                 onSkip += () =>
                 {

@@ -119,12 +119,12 @@ public class GamePresenter : MonoBehaviour
 
     private GameSettings gameSettings = new GameSettings(
         isUndoAvailable: true,
-        isHintAvailable: true,
+        isWildCardAvailable: true,
         isStreakAvailable: true,
-        isLuckyWheelAvailbale: true,
+        isDeckAvailable: true,
         isHudStarAvailable: true,
         isEndGameAvailable: true,
-        -1
+        starNumber: -1
     );
 
     public UnityEvent onGameStart;
@@ -1602,7 +1602,7 @@ public class GamePresenter : MonoBehaviour
         CardPresenter presenter = cardPresenters[card];
         presenter.transform.SetParent(discardPile);
         // A wild card keeps the wild image set at creation instead of a suit and rank face.
-        if (card is not WildCard)
+        if (card is not global::WildCard)
             presenter.SetImage(card.image);
 
         presenter.animationPlayer.PlayClip(discardFromDeckClip, "1");
@@ -1889,14 +1889,14 @@ public class GamePresenter : MonoBehaviour
             return;
         }
 
-        presenter.UpdateBombCounter(shouldIncreaseNumber: false);
+        presenter.UpdateBombCounter(isUndo: false);
     }
 
     public void UndoDecreaseBombCard(BombCard bombCard)
     {
         var presenter = GetCardPresenterOf(bombCard);
 
-        presenter.UpdateBombCounter(shouldIncreaseNumber: true);
+        presenter.UpdateBombCounter(isUndo: true);
     }
 
     /// <summary>

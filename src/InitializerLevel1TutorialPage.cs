@@ -13,7 +13,7 @@ public class InitializerLevel1TutorialPage : TutorialPage, EventListener
 
     /// <summary>
     /// Registers before setting the level so that LevelFinishedLoadingGameEvent is not missed;
-    /// hint, retry and undo are all off for this first level.
+    /// wild card, end game and undo are all off for this first level.
     /// </summary>
     protected override void InternalStartPage()
     {
@@ -21,8 +21,8 @@ public class InitializerLevel1TutorialPage : TutorialPage, EventListener
         ServiceLocator.Find<ChunkManager>().SetCurrentChunk(levelConfig.chunkId);
         ServiceLocator.Find<LevelManager>().SetCurrentLevelByConfig(levelConfig);
         ServiceLocator.Find<BlackboardManager>()
-            .Add(new GameSettings(isHintAllowed: false, isRetryAllowed: false, isEntryInLessThanThreeConsecutiveContinuesAllowed: true, isUndoAllowed: false, goToUndoModeByDefault: false,
-                isHintAllowedAlways: false, indexOfCardToShowSuggestably: 3));
+            .Add(new GameSettings(isWildCardAvailable: false, isEndGameAvailable: false, isStreakAvailable: true, isUndoAvailable: false, isDeckAvailable: false,
+                isHudStarAvailable: false, starNumber: 3));
     }
 
     /// <summary>

@@ -12,7 +12,7 @@ public class InitializerLevel2TutorialPage : TutorialPage, EventListener
     }
 
     /// <summary>
-    /// Same as level 1 but with hints allowed; registration comes first so the load-finished event
+    /// Same as level 1 but with the wild card allowed; registration comes first so the load-finished event
     /// is caught.
     /// </summary>
     protected override void InternalStartPage()
@@ -21,8 +21,8 @@ public class InitializerLevel2TutorialPage : TutorialPage, EventListener
         ServiceLocator.Find<ChunkManager>().SetCurrentChunk(levelConfig.chunkId);
         ServiceLocator.Find<LevelManager>().SetCurrentLevelByConfig(levelConfig);
         ServiceLocator.Find<BlackboardManager>()
-            .Add(new GameSettings(isHintAllowed: true, isRetryAllowed: false, isEntryInLessThanThreeConsecutiveContinuesAllowed: true, isUndoAllowed: false, goToUndoModeByDefault: false,
-                isHintAllowedAlways: false, indexOfCardToShowSuggestably: 3));
+            .Add(new GameSettings(isWildCardAvailable: true, isEndGameAvailable: false, isStreakAvailable: true, isUndoAvailable: false, isDeckAvailable: false,
+                isHudStarAvailable: false, starNumber: 3));
     }
 
     /// <summary>

@@ -21,8 +21,8 @@ public class InitializerLevel3TutorialPage : TutorialPage, EventListener
         ServiceLocator.Find<ChunkManager>().SetCurrentChunk(levelConfig.chunkId);
         ServiceLocator.Find<LevelManager>().SetCurrentLevelByConfig(levelConfig);
         ServiceLocator.Find<BlackboardManager>()
-            .Add(new GameSettings(isHintAllowed: true, isRetryAllowed: false, isEntryInLessThanThreeConsecutiveContinuesAllowed: true, isUndoAllowed: true, goToUndoModeByDefault: false,
-                isHintAllowedAlways: false, indexOfCardToShowSuggestably: 3));
+            .Add(new GameSettings(isWildCardAvailable: true, isEndGameAvailable: false, isStreakAvailable: true, isUndoAvailable: true, isDeckAvailable: false,
+                isHudStarAvailable: false, starNumber: 3));
     }
 
     /// <summary>

@@ -480,10 +480,10 @@ public class InvitationEvent : SocialAnalyticEvents
     public string activityType;
     public int amount;
 
-    public InvitationEvent(string activityType, int amount)
+    public InvitationEvent(string eventName, int reward)
     {
-        this.activityType = activityType;
-        this.amount = amount;
+        this.activityType = eventName;
+        this.amount = reward;
     }
 }
 

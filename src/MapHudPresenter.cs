@@ -112,8 +112,7 @@ public class MapHudPresenter : MonoBehaviour
     }
 
     /// <summary>
-    /// Purchases and failures are both reported against the campaign surface with the gem path
-    /// Shop.
+    /// Purchases and failures are both reported against the campaign surface as page 1.
     /// </summary>
     public void OnClickPlusIcon()
     {
@@ -121,13 +120,13 @@ public class MapHudPresenter : MonoBehaviour
 
         ServiceLocator.Find<UIManager>().OpenPopup<Popup_Shop>().Setup(
             shopItems, (item, purchaseToken) => { 
-                item.Apply(AdjustAnalyticsManager.GemEarnPath.Shop,
+                item.Apply(1,
                     "campaign",
                     "button",
                     purchaseToken); 
             },
             (item, message) => {
-                item.Failed(AdjustAnalyticsManager.GemEarnPath.Shop,
+                item.Failed(1,
                     "campaign",
                     "button");
             },

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Analytics.Activity;
+using static Analytics.Activity;
 using DG.Tweening;
 using Norbevex.Foundation.Base;
 using Norbevex.Foundation.Base.Configuration;
@@ -187,7 +187,7 @@ public class MapSagaPresenter : MonoBehaviour
       }
       else unblockUiInput.Invoke();
       
-      ServiceLocator.Find<EventManager>().Propagate(new MapOpenEvent(MapOpenEvent.Type.campaign,1,MapOpenEvent.OpenedBy.ondemand), this);
+      ServiceLocator.Find<EventManager>().Propagate(new MapOpenEvent("campaign",1,"ondemand"), this);
    }
 
    private void ShowEpilogueDialogue(Action onFinish)
@@ -316,7 +316,7 @@ public class MapSagaPresenter : MonoBehaviour
          OnSelectLevel(nextLevelData);
       }, 0.1f);
       ServiceLocator.Find<EventManager>().Propagate(new MatchInfoOpenEvent(nextLevelData.config.id,
-         MatchInfoOpenEvent.Type.ondemand, MatchInfoOpenEvent.MatchType.core_campaign), this);
+         "ondemand", "core_campaign"), this);
    }
    
    private void ShowRetryLevel(Action onFinish)
@@ -325,7 +325,7 @@ public class MapSagaPresenter : MonoBehaviour
       onFinish();
       OnSelectLevel(retryLevelData);
       ServiceLocator.Find<EventManager>().Propagate(new MatchInfoOpenEvent(retryLevelData.config.id,
-         MatchInfoOpenEvent.Type.ondemand, MatchInfoOpenEvent.MatchType.core_campaign), this);
+         "ondemand", "core_campaign"), this);
       
    }
 

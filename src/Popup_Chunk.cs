@@ -222,13 +222,13 @@ public class Popup_Chunk : UIState
 
         ServiceLocator.Find<UIManager>().OpenPopup<Popup_Shop>().Setup(
             shopItems, (item, purchaseToken) => { 
-                item.Apply(AdjustAnalyticsManager.GemEarnPath.Shop, 
+                item.Apply(1, 
                     "house",
                     "button", 
                     purchaseToken); 
             },
             (item, message) => {
-                item.Failed(AdjustAnalyticsManager.GemEarnPath.Shop,
+                item.Failed(1,
                     "house",
                     "button");
             },

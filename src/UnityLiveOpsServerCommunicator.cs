@@ -2,7 +2,7 @@ using System;
 using Norbevex.Foundation.Base;
 using Norbevex.Foundation.Base.Server;
 using Norbevex.Foundation.Unity.Server;
-using NiceJson;
+using Norbevex.Bazaar.NiceJson;
 using UnityEngine;
 
 public class UnityLiveOpsServerCommunicator : LiveOpsServerCommunicator

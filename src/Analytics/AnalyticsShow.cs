@@ -16,6 +16,7 @@ namespace Analytics
         /// </summary>
         public static class Type
         {
+            public static string NAME => "activity_type";
             /// <summary>
             /// Every property builds a new pair on each read, so callers can add it straight to a
             /// parameter list.
@@ -38,6 +39,7 @@ namespace Analytics
         /// </summary>
         public static class Step
         {
+            public static string NAME => "activity_step";
             public static KeyValuePair<string,object> ReplayLevel => new KeyValuePair<string,object>("activity_step", 0);
             public static KeyValuePair<string,object> Close => new KeyValuePair<string,object>("activity_step", 1);
             public static KeyValuePair<string,object> NextLevel => new KeyValuePair<string,object>("activity_step", 2);
@@ -56,6 +58,7 @@ namespace Analytics
         /// </summary>
         public static class Name
         {
+            public static string NAME => "activity_name";
             public static KeyValuePair<string,object> ResultWin => new KeyValuePair<string,object>("activity_name", "result_win");
             public static KeyValuePair<string,object> ResultLose => new KeyValuePair<string,object>("activity_name", "result_lose");
             public static KeyValuePair<string,object> ResultChoices => new KeyValuePair<string,object>("activity_name", "result_choices");
@@ -102,6 +105,7 @@ namespace Analytics
         /// </summary>
         public static class Source
         {
+            public static string NAME => "activity_source";
             public static KeyValuePair<string, object> CoreCampaign => new KeyValuePair<string, object>("activity_source", "core_campaign");
             public static KeyValuePair<string, object> CoreChallenge => new KeyValuePair<string, object>("activity_source", "core_challenge");
             public static KeyValuePair<string, object> Social => new KeyValuePair<string, object>("activity_source", "social");
@@ -115,6 +119,7 @@ namespace Analytics
     /// </summary>
     public static class Transaction
     {
+        public static string Amount => "transaction_amount";
         public static KeyValuePair<string,object> Sink => new KeyValuePair<string,object>("transaction_id", 1);
         public static KeyValuePair<string,object> Source => new KeyValuePair<string,object>("transaction_id", 0);
     }
@@ -133,6 +138,10 @@ namespace Analytics
      /// </summary>
      public static class Flag
     {
+        public static string Amount => "flag_amount";
+        public static string First => "flag_first";
+        public static string Step => "flag_step";
+
         public static class Type
         {
             public static KeyValuePair<string,object> Onboarding => new KeyValuePair<string,object>("flag_type", "onboarding");
@@ -142,6 +151,7 @@ namespace Analytics
         
         public static class Name
         {
+            public static string NAME => "flag_name";
             public static KeyValuePair<string,object> FirstLoad => new KeyValuePair<string,object>("flag_name", "first_load");
             public static KeyValuePair<string,object> TutorialStart => new KeyValuePair<string,object>("flag_name", "tutorial_start");
             public static KeyValuePair<string,object> TutorialFinish => new KeyValuePair<string,object>("flag_name", "tutorial_finish");

@@ -10,7 +10,7 @@ namespace KitchenParadise.Utiltiy.Base
         /// Uses Unity's Random, where the int max is exclusive, so every index is valid. An empty
         /// list throws.
         /// </summary>
-        public static T RandomElement<T>(IList<T> list)
+        public static T RandomElement<T>(this IList<T> list)
         {
             var randomIndex = Random.Range(0, list.Count);
             return list[randomIndex];

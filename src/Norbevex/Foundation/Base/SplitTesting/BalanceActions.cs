@@ -1,4 +1,4 @@
-using NiceJson;
+using Norbevex.Bazaar.NiceJson;
 using System;
 using System.Collections.Generic;
 

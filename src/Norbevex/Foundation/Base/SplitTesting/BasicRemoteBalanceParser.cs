@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Norbevex.Foundation.Base.Configuration;
 using Norbevex.Foundation.Unity.Configuration;
-using NiceJson;
+using Norbevex.Bazaar.NiceJson;
 using UnityEngine;
 namespace Norbevex.Foundation.Base.SplitTesting
 {

@@ -2,6 +2,7 @@ using Norbevex.Foundation.Base.Configuration;
 using Norbevex.Foundation.Unity.Configuration;
 using System;
 using UnityEngine;
+using NiceJson = Norbevex.Bazaar.NiceJson;
 
 namespace Norbevex.Foundation.Base.SplitTesting
 {

@@ -1,6 +1,6 @@
 using Norbevex.Foundation.Base.Configuration;
 using Norbevex.Foundation.Unity.Configuration;
-using NiceJson;
+using Norbevex.Bazaar.NiceJson;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,0 +1,84 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+    /// <summary>
+    /// The game as a player or a test uses it: boot it on a data folder, let time pass, tap what
+    /// the screen shows, press back, quit.
+    /// </summary>
+    public class GameHost
+    {
+        /// <summary>
+        /// A null folder keeps the default persistent-data folder.
+        /// </summary>
+        public void Boot(string dataFolder)
+        {
+            if (dataFolder != null)
+                Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataFolder);
+            Headless.Reset();
+            Build.Reset();
+            Scenes.Register();
+            Popups.Register();
+            BazaarPurchasePlugin.Register();
+            PurchaseVerificationServer.Register();
+            SceneManager.LoadScene(0);
+            // The boot scene is built at the end of the first frame, the splash at the end of the
+            // second; the third starts it.
+            Headless.Run(3 * Headless.FrameTime);
+        }
+
+        public void Wait(float seconds)
+        {
+            Headless.Run(seconds);
+        }
+
+        public void Tap(string path)
+        {
+            var components = Tree.Find(path).GetComponents<Component>();
+            var pointer = new PointerEventData(EventSystem.current);
+            foreach (var handler in components.OfType<IPointerDownHandler>())
+                handler.OnPointerDown(pointer);
+            foreach (var handler in components.OfType<IPointerUpHandler>())
+                handler.OnPointerUp(pointer);
+            foreach (var handler in components.OfType<IPointerClickHandler>())
+                handler.OnPointerClick(pointer);
+            Headless.Step();
+        }
+
+        public void Back()
+        {
+            Headless.PressKey(KeyCode.Escape);
+            Headless.Step();
+        }
+
+        public void Quit()
+        {
+            var roots = Headless.RootObjects.ToList();
+            foreach (var root in roots)
+                root.BroadcastMessage("OnApplicationPause", true);
+            foreach (var root in roots)
+                root.BroadcastMessage("OnApplicationQuit", null);
+            PlayerPrefs.Save();
+        }
+
+        public string Screen()
+        {
+            return Tree.Print();
+        }
+
+        public GameObject Find(string path)
+        {
+            return Tree.Find(path);
+        }
+
+        public T Find<T>() where T : Object
+        {
+            return Object.FindObjectOfType<T>();
+        }
+    }
+}

@@ -1,0 +1,246 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using RTLTMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using static Host.Build;
+
+namespace Host
+{
+    /// <summary>
+    /// One prefab per popup at "Popups/TYPE", where UIManager loads it: the popup's objects, parts
+    /// that start hidden until the popup shows them, and a button per handler. "Back" buttons
+    /// close a popup the way the back key does.
+    /// </summary>
+    public static class Popups
+    {
+        public static void Register()
+        {
+            Popup<Popup_LevelStart>(popup =>
+            {
+                popup.starObjects = Hidden(popup.transform, "star", 3);
+                popup.noEntranceObject = Node(popup.transform, "noEntrance", false);
+                popup.noEntranceText = Add<RTLTextMeshPro>(popup.noEntranceObject.transform, "noEntranceText");
+                popup.startPlayButton = Button(popup.transform, popup, "OnClickPlay");
+            }, "OnClickClose");
+            Popup<Popup_ChallengeLevelStart>(popup =>
+            {
+                popup.hardnessImages = Hidden(popup.transform, "hardness", 3).ToList();
+                popup.starObjects = Hidden(popup.transform, "star", 3);
+                popup.noEntranceObject = Node(popup.transform, "noEntrance", false);
+                popup.noEntranceText = Add<RTLTextMeshPro>(popup.noEntranceObject.transform, "noEntranceText");
+            }, "OnClickPlay", "OnClickClose");
+            Popup<Popup_Shop>(popup =>
+            {
+                popup.bigItemPrefab = Prefab("ShopBigItem", () => ShopItem<ShopBigItem>(item => item.badgeObject = Badge(item, out item.badgeText)));
+                popup.smallItemPrefab = Prefab("ShopSmallItem", () => ShopItem<ShopSmallItem>(item => item.badgeObject = Badge(item, out item.badgeText)));
+                popup.smallBigItemsPanel = Node(popup.transform, "smallBigItemsPanel");
+                popup.smallBig_bigItemGridLayout = Node(popup.smallBigItemsPanel.transform, "bigItems").transform;
+                popup.smallBig_smallItemGridLayout = Node(popup.smallBigItemsPanel.transform, "smallItems").transform;
+                Button(popup.smallBigItemsPanel.transform, popup, "MoreButton");
+                popup.allItemsPanel = Node(popup.transform, "allItemsPanel", false);
+                popup.all_bigItemGridLayout = Node(popup.allItemsPanel.transform, "bigItems").transform;
+                popup.all_smallItemGridLayout = Node(popup.allItemsPanel.transform, "smallItems").transform;
+            }, "CloseButton");
+            Popup<Popup_PauseMenu>(popup =>
+            {
+                popup.BackToMap = Button(popup.transform, popup, "OnClickBackToMapButton").gameObject;
+                popup.ExitGame = Button(popup.transform, popup, "OnClickExitButton").gameObject;
+            }, "ShopButton", "SettingButton", "Back");
+            Popup<Popup_Setting>(popup =>
+            {
+                popup.musicSlider = Add<Slider>(popup.transform, "musicSlider");
+                popup.musicSlider.onValueChanged.AddPersistentListener(popup, "OnMusicSliderChange");
+                popup.musicOffLine = Node(popup.musicSlider.transform, "off", false);
+                popup.soundSlider = Add<Slider>(popup.transform, "soundSlider");
+                popup.soundSlider.onValueChanged.AddPersistentListener(popup, "OnSoundSliderChange");
+                popup.soundOffLine = Node(popup.soundSlider.transform, "off", false);
+            }, "HelpButton", "Credits", "SupportEmail", "MoreGames", "Back");
+            Popup<Popup_Help>(null, "Back");
+            Popup<Popup_Credits>(null, "Back");
+            Popup<Popup_Confirmation>(null, "OnClickYesButton", "OnClickNoButton");
+            Popup<Popup_Message>(null, "ClickOk");
+            Popup<Popup_RateUs>(popup =>
+            {
+                popup.starsObject = Hidden(popup.transform, "star", 5);
+                for (int i = 0; i < 5; i++)
+                    Button(popup.transform, popup, "StarButton", i);
+                popup.submitButton = Button(popup.transform, popup, "OnClickSubmit");
+                popup.submitButton.interactable = false;
+                popup.submitImage = popup.submitButton.gameObject.AddComponent<Image>();
+            }, "OnClickCancelButton");
+            Popup<Popup_DailyReward>(popup =>
+            {
+                Button(popup.transform, popup, "OnButton");
+                popup.claimButtonObject = Button(popup.transform, popup, "OnButton").gameObject;
+                popup.claimButtonObject.SetActive(false);
+                popup.rewardPanel = Node(popup.transform, "rewardPanel", false);
+                popup.coinText = Add<RTLTextMeshPro>(popup.rewardPanel.transform, "coinText");
+                popup.freeEntryText = Add<RTLTextMeshPro>(popup.rewardPanel.transform, "freeEntryText");
+                popup.coinRectTransform = popup.coinText.gameObject.AddComponent<RectTransform>();
+            });
+            Popup<Popup_CoinRewardFlow>(null);
+            Popup<Popup_FreeCoin>(popup =>
+            {
+                popup.telegramItem = CreditItem(popup, "telegram");
+                popup.instagramItem = CreditItem(popup, "instagram");
+                popup.inviteItem = CreditItem(popup, "invite");
+                popup.whatsappItem = CreditItem(popup, "whatsapp");
+                popup.rateItem = CreditItem(popup, "rate");
+                popup.videoItem = Add<CreditVideoItem>(popup.transform, "video");
+                Buttons(popup.videoItem, "OnButton");
+                popup.videoItem.timerPanel = Node(popup.videoItem.transform, "timerPanel", false);
+                popup.videoItem.timerText = Add<RTLTextMeshPro>(popup.videoItem.timerPanel.transform, "timerText");
+            }, "Back");
+            Popup<Popup_Harvest>(null, "CollectButton", "CloseButton", "LeftButton", "RightButton");
+            Popup<Popup_LuckyWheel>(LuckyWheel);
+            Popup<Popup_LuckyWheelShop>(popup =>
+            {
+                popup.message = "{0}";
+                popup.priceMessage = "{0}";
+            }, "OnClickSpinButton", "Back");
+            Popup<Popup_CustomOffer>(null, "OnTapBuyButton", "OnTapCloseButton");
+            Popup<Popup_SpecialOfferLiveOps>(null, "OnTapBuyButton", "OnTapCloseButton");
+            Popup<Popup_ChunkFinish>(popup => popup.labelText = "{0}", "OnClickOkButton");
+            Popup<Popup_Win>(popup =>
+            {
+                popup.starObjects = Hidden(popup.transform, "star", 3);
+                popup.nextLevelButton = Button(popup.transform, popup, "NextLevel").gameObject;
+                popup.luckyWheelButton = Button(popup.transform, popup, "LuckyWheel").gameObject;
+                popup.retryButton = Button(popup.transform, popup, "RetryGame");
+            }, "Back");
+            Popup<Popup_Lose>(null, "RetryGame", "Back");
+            Popup<Popup_ChallengeWin>(popup =>
+            {
+                popup.startContent = Node(popup.transform, "startContent");
+                popup.winContent = Node(popup.transform, "winContent", false);
+                popup.starObjects = Hidden(popup.winContent.transform, "star", 3).Select(star => star.AddComponent<RectTransform>()).ToArray();
+                foreach (var handler in new[] { "NextLevel", "RetryGame", "Back" })
+                    Button(popup.winContent.transform, popup, handler);
+                foreach (var label in new[] { "creditCollected", "levelClearanceReward", "endChallengeReward", "totalReward" })
+                    Set(popup, label, Add<RTLTextMeshPro>(popup.winContent.transform, label));
+            });
+            Popup<Popup_ChallengeLose>(popup =>
+            {
+                popup.startContent = Node(popup.transform, "startContent");
+                popup.missionStreakBar = MissionStreakBar(popup.startContent.transform);
+                popup.levelName = Add<RTLTextMeshPro>(popup.startContent.transform, "levelName");
+                foreach (var mark in new[] { "check1", "unCheck1", "redLine1", "check2", "unCheck2", "redLine2" })
+                    Set(popup, mark, Node(popup.startContent.transform, mark, false));
+                Button(popup.startContent.transform, popup, "OnClickOk");
+                popup.loseContent = Node(popup.transform, "loseContent", false);
+                foreach (var label in new[] { "creditConllected", "levelClearaneReward", "endChallengeReward", "totlaReward" })
+                    Set(popup, label, Add<RTLTextMeshPro>(popup.loseContent.transform, label));
+                Button(popup.loseContent.transform, popup, "RetryGame");
+                Button(popup.loseContent.transform, popup, "Back");
+            });
+            Popup<Popup_ShowMission>(popup =>
+            {
+                popup.content = Node(popup.transform, "content").transform;
+                popup.missionStreakBar = MissionStreakBar(popup.content);
+            }, "OnClose");
+            Popup<Popup_LoadingScene>(null);
+            Popup<Popup_Loading>(null);
+        }
+
+        private static void Popup<T>(Action<T> build, params string[] handlers) where T : SeganX.UIState
+        {
+            Headless.RegisterResource("Popups/" + typeof(T).Name, () =>
+            {
+                var popup = new GameObject(typeof(T).Name).AddComponent<T>();
+                build?.Invoke(popup);
+                Buttons(popup, handlers);
+                Fill(popup.gameObject);
+                return popup.gameObject;
+            });
+        }
+
+        private static GameObject[] Hidden(Transform parent, string name, int count)
+        {
+            var nodes = Nodes(parent, name, count);
+            foreach (var node in nodes)
+                node.SetActive(false);
+            return nodes;
+        }
+
+        private static T ShopItem<T>(Action<T> build) where T : ShopItem
+        {
+            var item = new GameObject(typeof(T).Name).AddComponent<T>();
+            build(item);
+            Buttons(item, "BuyButton");
+            return item;
+        }
+
+        private static GameObject Badge(Component item, out RTLTextMeshPro badgeText)
+        {
+            var badge = Node(item.transform, "badge");
+            badgeText = Add<RTLTextMeshPro>(badge.transform, "badgeText");
+            return badge;
+        }
+
+        private static CreditItem CreditItem(Popup_FreeCoin popup, string name)
+        {
+            var item = Add<CreditItem>(popup.transform, name);
+            Buttons(item, "OnButton");
+            item.doItAgainPanel = Node(item.transform, "doItAgainPanel", false);
+            return item;
+        }
+
+        /// <summary>
+        /// The mission's step cards, with the sprite sets the bar picks from: suits in the order
+        /// Clubs, Diamonds, Hearts, Spades, colours Black then Red, ranks 1 to 13.
+        /// </summary>
+        internal static MissionStreakBar MissionStreakBar(Transform parent)
+        {
+            var bar = Add<MissionStreakBar>(parent, "missionStreakBar");
+            bar.missionStepPrefab = Prefab("missionStep", () => new GameObject("missionStep").AddComponent<Image>()).gameObject;
+            var suits = new[] { "Clubs", "Diamonds", "Hearts", "Spades" };
+            var colors = new[] { "Black", "Red" };
+            var ranks = Enumerable.Range(1, 13).ToList();
+            bar.suiteCards = suits.Select(Blank<Sprite>).ToList();
+            bar.colorCards = colors.Select(Blank<Sprite>).ToList();
+            bar.rankAndEmpty = ranks.Select(rank => Blank<Sprite>(rank.ToString())).ToList();
+            bar.rankAndColor = colors.SelectMany(color => ranks.Select(rank => Blank<Sprite>(color + " " + rank))).ToList();
+            bar.rankAndSuit = suits.SelectMany(suit => ranks.Select(rank => Blank<Sprite>(suit + " " + rank))).ToList();
+            return bar;
+        }
+
+        /// <summary>
+        /// The free spin's OK appears when the spin ends and turns the wheel premium; the premium
+        /// side offers the paid spin and the close, and its OK appears when that spin ends.
+        /// </summary>
+        private static void LuckyWheel(Popup_LuckyWheel popup)
+        {
+            popup.arrow = Add<RectTransform>(Node(popup.transform, "arrowPivot").transform, "arrow");
+            popup.arrowImage = popup.arrow.gameObject.AddComponent<Image>();
+            popup.normalItemsIcon = WheelItems(popup, "normalItems");
+            popup.premiumItemsIcon = WheelItems(popup, "premiumItems");
+            popup.normalRightSide = Add<CanvasGroup>(popup.transform, "normalSide");
+            popup.normalSpinButton = Button(popup.normalRightSide.transform, popup, "SpinNormalWheel", 0);
+            popup.okNormalButton = Button(popup.normalRightSide.transform, popup, "GetNormalWheelReward");
+            popup.premiumRightSide = Add<CanvasGroup>(popup.transform, "premiumSide");
+            popup.premiumPriceLabel = Add<RTLTextMeshPro>(popup.premiumRightSide.transform, "premiumPriceLabel");
+            popup.premiumSpinButton = Button(popup.premiumRightSide.transform, popup, "OnClickSpinPremiumButton");
+            Button(popup.premiumRightSide.transform, popup, "TryToClosePremiumWheel");
+            popup.okPremiumButton = Button(popup.premiumRightSide.transform, popup, "GetPremiumWheelReward");
+            foreach (var hidden in new Component[] { popup.normalItemsIcon, popup.premiumItemsIcon, popup.okNormalButton, popup.premiumRightSide, popup.okPremiumButton })
+                hidden.gameObject.SetActive(false);
+            foreach (var names in new[] { "normalRotationItems", "premiumRotationItems", "normalItemsSelection", "premiumItemsSelection" })
+                Set(popup, names, Enumerable.Range(1, 8).Select(item => names + item).ToArray());
+            Fill(popup.gameObject);
+            popup.onNormalSpinFinish.AddPersistentListener(popup.okNormalButton.gameObject, "SetActive", true);
+            popup.onPremiumSpinFinish.AddPersistentListener(popup.okPremiumButton.gameObject, "SetActive", true);
+        }
+
+        private static LuckyWheelItemsIcon WheelItems(Popup_LuckyWheel popup, string name)
+        {
+            var items = Add<LuckyWheelItemsIcon>(popup.transform, name);
+            items.gameObject.AddComponent<CanvasGroup>();
+            items.itemIcons = Children<LuckyWheelItemIcon>(items.transform, "item", 8);
+            foreach (var item in items.itemIcons)
+                item.rewardAmountLabel = Children<RTLTextMeshPro>(item.transform, "rewardAmount", 2);
+            return items;
+        }
+    }
+}

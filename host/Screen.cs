@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// What a player sees: the active scene, the open popups and every active object, one a line,
+    /// indented under its parent. A line starts with the object's path segment: its name, with
+    /// "#N" when active siblings share the name. A path is the segments joined by "/", from a
+    /// root or any unique tail of it.
+    /// </summary>
+    public static class Tree
+    {
+        public static string Print()
+        {
+            var screen = new StringBuilder();
+            screen.AppendLine("scene: " + SceneManager.GetActiveScene().name);
+            var popups = Objects().Select(entry => entry.gameObject.GetComponent<SeganX.UIState>()).Where(popup => popup != null);
+            screen.AppendLine("popups: " + string.Join(", ", popups.Select(popup => popup.GetType().Name)));
+            foreach (var entry in Objects())
+                screen.AppendLine(new string(' ', 2 * entry.path.Count(c => c == '/')) + entry.path.Substring(entry.path.LastIndexOf('/') + 1) + Describe(entry.gameObject));
+            return screen.ToString();
+        }
+
+        public static GameObject Find(string path)
+        {
+            var found = Objects().Where(entry => entry.path == path || entry.path.EndsWith("/" + path)).ToList();
+            if (found.Count == 1)
+                return found[0].gameObject;
+            if (found.Count == 0)
+                throw new ArgumentException("nothing on screen at " + path);
+            throw new ArgumentException(path + " is ambiguous: " + string.Join(", ", found.Select(entry => entry.path)));
+        }
+
+        private static string Describe(GameObject gameObject)
+        {
+            string description = "";
+            string text = gameObject.GetComponent<TMP_Text>()?.text ?? gameObject.GetComponent<Text>()?.text;
+            if (!string.IsNullOrEmpty(text))
+                description += " \"" + text + "\"";
+            var image = gameObject.GetComponent<Image>();
+            if (image != null && image.sprite != null)
+                description += " (" + image.sprite.name + ")";
+            var card = gameObject.GetComponent<CardPresenter>();
+            if (card != null && card.card != null && card.card.IsFacedUp && card.front.sprite != null)
+                description += " card " + card.front.sprite.name;
+            if (gameObject.GetComponent<Selectable>() != null || gameObject.GetComponent<IPointerClickHandler>() != null)
+                description += " [button]";
+            return description;
+        }
+
+        private static IEnumerable<(string path, GameObject gameObject)> Objects()
+        {
+            return Walk("", Headless.RootObjects.ToList());
+        }
+
+        /// <summary>
+        /// Namesakes are counted among all siblings, shown or not, so a path stays the same while
+        /// its siblings come and go.
+        /// </summary>
+        private static IEnumerable<(string path, GameObject gameObject)> Walk(string parentPath, List<GameObject> siblings)
+        {
+            foreach (var gameObject in siblings.Where(sibling => sibling.activeSelf))
+            {
+                var namesakes = siblings.FindAll(sibling => sibling.name == gameObject.name);
+                string path = parentPath + gameObject.name + (namesakes.Count > 1 ? "#" + (namesakes.IndexOf(gameObject) + 1) : "");
+                yield return (path, gameObject);
+                var children = new List<GameObject>();
+                for (int i = 0; i < gameObject.transform.childCount; i++)
+                    children.Add(gameObject.transform.GetChild(i).gameObject);
+                foreach (var entry in Walk(path + "/", children))
+                    yield return entry;
+            }
+        }
+    }
+}

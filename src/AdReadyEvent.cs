@@ -1,0 +1,8 @@
+using Norbevex.Foundation.Base;
+
+public class AdReadyEvent : AdAnalyticEvents
+{
+    public AdReadyEvent(string networkName) : base(networkName)
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Norbevex.Foundation.Base;
+
+public class AdRequestEvent : AdAnalyticEvents
+{
+    public AdRequestEvent(string networkName) : base(networkName)
+    {
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// One queued piece of work; UiActionQueueManager runs them in turn.
+/// </summary>
+public interface Command
+{
+    void Execute();
+}

@@ -1,0 +1,11 @@
+using Norbevex.Foundation.Base;
+
+public class EndMatchActivatedEvent : DifficultyCoreAnalyticEvents
+{
+    public int remainedTableauCards;
+
+    public EndMatchActivatedEvent(int remainedTableauCards)
+    {
+        this.remainedTableauCards = remainedTableauCards;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Norbevex.Foundation.Base
+{
+    public interface Destroyable
+    {
+        void Destroy();
+    }
+}

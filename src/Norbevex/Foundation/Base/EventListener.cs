@@ -1,0 +1,7 @@
+namespace Norbevex.Foundation.Base
+{
+    public interface EventListener
+    {
+        void OnEvent(GameEvent evt, object sender);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Norbevex.Foundation.Base.PlatformFunctionality
+{
+    public interface PlatformFunctionalityManager : Service
+    {
+        int VersionCode();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Norbevex.Foundation.Base.Server
+{
+    public enum HTTPRequestType
+    {
+        GET,
+        POST
+    }
+}

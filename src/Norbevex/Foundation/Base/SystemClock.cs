@@ -1,0 +1,9 @@
+using System;
+
+namespace Norbevex.Foundation.Base
+{
+    public interface SystemClock
+    {
+        DateTime CurrentDate();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Norbevex.MarketManagement
+{
+    public enum ProductType
+    {
+        Consumable,
+        Subscription
+    }
+}

@@ -1,0 +1,8 @@
+using Norbevex.Foundation.Base;
+
+/// <summary>
+/// The player's profile service. It keeps no state of its own yet.
+/// </summary>
+public class ProfileManager : Service
+{
+}

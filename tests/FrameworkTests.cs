@@ -1,0 +1,235 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Host;
+using Norbevex.Bazaar;
+using Norbevex.Bazaar.NiceJson;
+using Norbevex.Foundation.Base;
+using Norbevex.Foundation.Base.PersistentData;
+using Norbevex.Foundation.Base.PlatformFunctionality;
+using Norbevex.Foundation.Base.SplitTesting;
+using Norbevex.Foundation.Unity;
+using Norbevex.Foundation.Unity.Configuration;
+using Norbevex.Foundation.Unity.PlatformFunctionality;
+using Norbevex.Foundation.Unity.Server;
+using Norbevex.Foundation.Unity.SplitTesting;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The framework's rules, through the game's own classes with the services they look up.
+/// </summary>
+public class FrameworkTests
+{
+    private static void NewDataFolder()
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+        Headless.Reset();
+    }
+
+    private static UnityConfigurationManager StartServices(params ScriptableConfiguration[] configurers)
+    {
+        var master = new UnityConfigurationMaster();
+        master.scriptableConfigurers = configurers;
+        var configurationManager = new GameObject("Services").AddComponent<UnityConfigurationManager>();
+        configurationManager.configurationMasters = new[] { master };
+        configurationManager.Init();
+        ServiceLocator.Clear();
+        ServiceLocator.Init();
+        ServiceLocator.Register(configurationManager);
+        ServiceLocator.Register(new GameEventManager());
+        return configurationManager;
+    }
+
+    private static T Configurer<T>(Action<T> setup) where T : ScriptableObject, new()
+    {
+        var configurer = new T();
+        setup(configurer);
+        return configurer;
+    }
+
+    [Fact]
+    public void AConfigurerServesTheClassItIsRegisteredForAndItsSubclasses()
+    {
+        NewDataFolder();
+        StartServices(
+            Configurer<FakeServerCommunicationManagerConfigurer>(x => x.cohortId = 4),
+            Configurer<RewardControllerConfigurer>(x => x.rewardModifier = 1.5f));
+
+        Assert.Equal(4, new FakeSplitTestServerCommunicator().cohortId);
+        Assert.Equal(1.5f, new ChallengeLevelRewardController(null, null, null, null).rewardModifier);
+    }
+
+    [Fact]
+    public void AClassWithNoConfigurerKeepsItsOwnValues()
+    {
+        NewDataFolder();
+        var configurationManager = StartServices();
+
+        Assert.Null(configurationManager.FindConfigurer<FakeLiveOpsServerCommunicator>());
+        Assert.Equal(FakeLiveOpsServerCommunicator.RequestResult.Fail, new FakeLiveOpsServerCommunicator().availabilityRequestResult);
+    }
+
+    [Fact]
+    public void SavedDataIsReadBackOnceByANewManager()
+    {
+        NewDataFolder();
+        StartServices();
+        var inventory = new ConsumableInventory();
+        inventory.Add(new ConsumableCoin(), 250);
+        var persistentData = new BasicPersistentDataManager();
+        persistentData.Register(new ConsumableInventoryPersistentLoader(inventory));
+        persistentData.Save();
+
+        Headless.Reset();
+        StartServices();
+        var restored = new ConsumableInventory();
+        var restarted = new BasicPersistentDataManager();
+        restarted.Register(new ConsumableInventoryPersistentLoader(restored));
+        restarted.Load();
+        restarted.Load();
+
+        Assert.Equal(250, restored.GetStockNumber(new ConsumableCoin()));
+    }
+
+    [Fact]
+    public void AScheduledActionRunsAfterItsDelayOfGameTime()
+    {
+        NewDataFolder();
+        var clock = new GameObject("Clock").AddComponent<UnityClock>();
+        bool ran = false;
+        clock.Schedule(0.5f, () => ran = true);
+
+        Headless.Run(0.45f);
+        Assert.False(ran);
+        Headless.Run(0.1f);
+        Assert.True(ran);
+    }
+
+    [Fact]
+    public void AnUnScheduledActionDoesNotRun()
+    {
+        NewDataFolder();
+        var clock = new GameObject("Clock").AddComponent<UnityClock>();
+        bool ran = false;
+        clock.Schedule(0.5f, () => ran = true, this);
+        clock.UnSchedule(this);
+
+        Headless.Run(1f);
+        Assert.False(ran);
+    }
+
+    /// <summary>
+    /// Boots the cohort part with a fake server that answers serverCohortId and a cohort 2 that
+    /// sets the reward modifier to 2.
+    /// </summary>
+    private static UserCohortAssignmentManager BootCohort(int serverCohortId, BasicPersistentDataManager persistentData)
+    {
+        var cohort = Configurer<CohortConfigurationMaster>(x =>
+        {
+            x.id = 2;
+            x.scriptableConfigurers = new ScriptableConfiguration[] { Configurer<RewardControllerConfigurer>(y => y.rewardModifier = 2) };
+        });
+        StartServices(
+            Configurer<FakeServerCommunicationManagerConfigurer>(x => { x.isServerAvailable = true; x.cohortId = serverCohortId; }),
+            Configurer<UserCohortAssignmentManagerConfigurer>(x => x.cohortConfigurations = new[] { cohort }));
+        var cohortManager = new UserCohortAssignmentManager(new FakeSplitTestServerCommunicator());
+        persistentData.Register(new CohortAssignmentManagerPersistentLoader(cohortManager));
+        persistentData.Load();
+        cohortManager.ManageUserCohort(() => { });
+        persistentData.Save();
+        return cohortManager;
+    }
+
+    [Fact]
+    public void TheCohortIsAssignedOnceAndKeptAcrossARestart()
+    {
+        NewDataFolder();
+        BootCohort(2, new BasicPersistentDataManager());
+        Assert.Equal(2f, new ChallengeLevelRewardController(null, null, null, null).rewardModifier);
+
+        Headless.Reset();
+        var restarted = BootCohort(3, new BasicPersistentDataManager());
+
+        Assert.Equal(2, restarted.AssignedCohortId());
+        Assert.Equal(2f, new ChallengeLevelRewardController(null, null, null, null).rewardModifier);
+    }
+
+    [Fact]
+    public void TheBootGoesOnWhenTheSplitTestServerCannotBeReached()
+    {
+        NewDataFolder();
+        StartServices();
+        ServiceLocator.Register(new GameObject("Clock").AddComponent<UnityClock>());
+        ServiceLocator.Register(new UnityServerConnection());
+        ServiceLocator.Register(new AndroidPlatformFunctionalityManager());
+        ServiceLocator.Register(new AndroidDeviceInformation());
+        var communicator = new UnitySplitTestServerCommunicator();
+        communicator.SetServerURL("https://split-test.example/");
+        var cohortManager = new UserCohortAssignmentManager(communicator);
+        bool wentOn = false;
+
+        cohortManager.ManageUserCohort(() => wentOn = true);
+        Headless.Run(1f);
+
+        Assert.True(wentOn);
+        Assert.Equal(-1, cohortManager.AssignedCohortId());
+    }
+
+    [Fact]
+    public void AStoreReplyRoundTripsThroughNiceJsonAndIsReadByTheGame()
+    {
+        string reply = "{\"orderId\":\"order-1\",\"purchaseToken\":\"token-9\",\"purchaseState\":0,\"purchaseTime\":1700000000123,\"productId\":\"coins_1\",\"developerPayload\":\"My \\\"Payload\\\"\"}";
+
+        var receipt = new BazaarPurchaseReceipt(JsonNode.ParseJsonString(reply).ToJsonString());
+
+        Assert.Equal(reply, JsonNode.ParseJsonString(reply).ToJsonString());
+        Assert.Equal("token-9", receipt.purchaseToken);
+        Assert.Equal(1700000000123, receipt.purchaseTime);
+        Assert.Equal("My \"Payload\"", receipt.developerPayload);
+    }
+
+    [Fact]
+    public void AnUnpaidPurchaseReportsFailureToTheCaller()
+    {
+        NewDataFolder();
+        BazaarPurchasePlugin.Register();
+        StartServices();
+        var market = new BazaarMarket();
+        market.SetSkuList(new List<string> { "coins_1" });
+        market.Init();
+        string failedSku = null;
+        bool succeeded = false;
+
+        market.Purchase("coins_1", (sku, token) => succeeded = true, (sku, error) => failedSku = sku);
+        Headless.Run(1f);
+
+        Assert.False(succeeded);
+        Assert.Equal("coins_1", failedSku);
+    }
+
+    [Fact]
+    public void ProgressSurvivesARestartAndAFirstRunOpensOnlyTheFirstLevel()
+    {
+        string dataFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        new GameHost().Boot(dataFolder);
+        Headless.Run(5f);
+        var levelManager = ServiceLocator.Find<LevelManager>();
+        Assert.True(levelManager.GetLevelDataById(1).isUnlocked);
+        Assert.False(levelManager.GetLevelDataById(2).isUnlocked);
+        levelManager.SetCurrentLevel(1);
+        levelManager.SetLevelStar(1, 3);
+        levelManager.CurrentLevelWon();
+        ServiceLocator.Find<ConsumableInventory>().Add(new ConsumableCoin(), 120);
+        int coins = ServiceLocator.Find<ConsumableInventory>().GetStockNumber(new ConsumableCoin());
+        ServiceLocator.Find<PersistentDataManager>().Save();
+
+        new GameHost().Boot(dataFolder);
+        Headless.Run(5f);
+
+        levelManager = ServiceLocator.Find<LevelManager>();
+        Assert.Equal(3, levelManager.GetLevelDataById(1).maxStar);
+        Assert.True(levelManager.GetLevelDataById(2).isUnlocked);
+        Assert.Equal(coins, ServiceLocator.Find<ConsumableInventory>().GetStockNumber(new ConsumableCoin()));
+    }
+}
