@@ -10,18 +10,12 @@ namespace Host
     /// <summary>
     /// What the editor gives a scene or a prefab: objects with their components, buttons wired to
     /// their handlers, and, for every serialized field the author left unset, what a saved scene
-    /// holds: an object named after the field for a scene reference, a prefab asset for a field
-    /// named "...prefab...", a blank asset for art and clips, empty events, lists and strings.
+    /// holds: an object named after the field for a scene reference (buttons come only with their
+    /// handlers), a prefab asset for a field named "...prefab...", a blank asset for art and
+    /// clips, empty events, lists and strings.
     /// </summary>
     public static class Build
     {
-        private static readonly HashSet<string> registeredPrefabs = new HashSet<string>();
-
-        public static void Reset()
-        {
-            registeredPrefabs.Clear();
-        }
-
         public static GameObject Node(Transform parent, string name, bool active = true)
         {
             var node = new GameObject(name);
@@ -91,18 +85,18 @@ namespace Host
         }
 
         /// <summary>
-        /// A prefab asset at "Prefabs/NAME", built once per run; scene fields point at it.
+        /// The prefab asset at "Prefabs/NAME"; it is built on its first load and kept, as Resources
+        /// keeps what it loaded.
         /// </summary>
         public static T Prefab<T>(string name, Func<T> build) where T : Component
         {
-            if (registeredPrefabs.Add(name))
-                Headless.RegisterResource("Prefabs/" + name, () =>
-                {
-                    var root = build().gameObject;
-                    Fill(root);
-                    return root;
-                });
-            return Resources.Load<GameObject>("Prefabs/" + name).GetComponent<T>();
+            Headless.RegisterResource("Prefabs/" + name, () =>
+            {
+                var root = build().gameObject;
+                Fill(root);
+                return root;
+            });
+            return Resources.Load<T>("Prefabs/" + name);
         }
 
         public static void Fill(GameObject root)

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -21,7 +22,7 @@ namespace Host
             if (dataFolder != null)
                 Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataFolder);
             Headless.Reset();
-            Build.Reset();
+            ResetStatics();
             Scenes.Register();
             Popups.Register();
             BazaarPurchasePlugin.Register();
@@ -32,6 +33,21 @@ namespace Host
             Headless.Run(3 * Headless.FrameTime);
         }
 
+        /// <summary>
+        /// A boot is a fresh start of the program: the game's static fields begin again from their
+        /// initial values, as in a new process.
+        /// </summary>
+        private static void ResetStatics()
+        {
+            foreach (var type in typeof(Main).Assembly.GetTypes().Where(type => !type.ContainsGenericParameters))
+            {
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (!field.IsLiteral && !field.IsInitOnly)
+                        field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                type.TypeInitializer?.Invoke(null, null);
+            }
+        }
+
         public void Wait(float seconds)
         {
             Headless.Run(seconds);
@@ -40,6 +56,8 @@ namespace Host
         public void Tap(string path)
         {
             var components = Tree.Find(path).GetComponents<Component>();
+            if (!components.OfType<IPointerClickHandler>().Any())
+                throw new ArgumentException(path + " takes no tap");
             var pointer = new PointerEventData(EventSystem.current);
             foreach (var handler in components.OfType<IPointerDownHandler>())
                 handler.OnPointerDown(pointer);

@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DalreTor.HexaWord.Presentation.UserIntruction;
+using Raltevo.Presentation.Tutorial;
 using RTLTMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using static Host.Build;
 
@@ -33,8 +36,8 @@ namespace Host
             }, "OnClickPlay", "OnClickClose");
             Popup<Popup_Shop>(popup =>
             {
-                popup.bigItemPrefab = Prefab("ShopBigItem", () => ShopItem<ShopBigItem>(item => item.badgeObject = Badge(item, out item.badgeText)));
-                popup.smallItemPrefab = Prefab("ShopSmallItem", () => ShopItem<ShopSmallItem>(item => item.badgeObject = Badge(item, out item.badgeText)));
+                popup.bigItemPrefab = Prefab("ShopBigItem", ShopItem<ShopBigItem>);
+                popup.smallItemPrefab = Prefab("ShopSmallItem", ShopItem<ShopSmallItem>);
                 popup.smallBigItemsPanel = Node(popup.transform, "smallBigItemsPanel");
                 popup.smallBig_bigItemGridLayout = Node(popup.smallBigItemsPanel.transform, "bigItems").transform;
                 popup.smallBig_smallItemGridLayout = Node(popup.smallBigItemsPanel.transform, "smallItems").transform;
@@ -83,17 +86,19 @@ namespace Host
             Popup<Popup_CoinRewardFlow>(null);
             Popup<Popup_FreeCoin>(popup =>
             {
-                popup.telegramItem = CreditItem(popup, "telegram");
-                popup.instagramItem = CreditItem(popup, "instagram");
-                popup.inviteItem = CreditItem(popup, "invite");
-                popup.whatsappItem = CreditItem(popup, "whatsapp");
-                popup.rateItem = CreditItem(popup, "rate");
-                popup.videoItem = Add<CreditVideoItem>(popup.transform, "video");
-                Buttons(popup.videoItem, "OnButton");
-                popup.videoItem.timerPanel = Node(popup.videoItem.transform, "timerPanel", false);
+                popup.telegramItem = CreditItem<CreditItem>(popup, "telegram", "doItAgainPanel");
+                popup.instagramItem = CreditItem<CreditItem>(popup, "instagram", "doItAgainPanel");
+                popup.inviteItem = CreditItem<CreditItem>(popup, "invite", "doItAgainPanel");
+                popup.whatsappItem = CreditItem<CreditItem>(popup, "whatsapp", "doItAgainPanel");
+                popup.rateItem = CreditItem<CreditItem>(popup, "rate", "doItAgainPanel");
+                popup.videoItem = CreditItem<CreditVideoItem>(popup, "video", "timerPanel");
                 popup.videoItem.timerText = Add<RTLTextMeshPro>(popup.videoItem.timerPanel.transform, "timerText");
             }, "Back");
-            Popup<Popup_Harvest>(null, "CollectButton", "CloseButton", "LeftButton", "RightButton");
+            Popup<Popup_Harvest>(popup =>
+            {
+                popup.scrollContent = Node(popup.transform, "scrollContent").transform;
+                popup.gridLayoutParent = Node(popup.scrollContent, "grid").transform;
+            }, "CollectButton", "CloseButton", "LeftButton", "RightButton");
             Popup<Popup_LuckyWheel>(LuckyWheel);
             Popup<Popup_LuckyWheelShop>(popup =>
             {
@@ -119,7 +124,7 @@ namespace Host
                 foreach (var handler in new[] { "NextLevel", "RetryGame", "Back" })
                     Button(popup.winContent.transform, popup, handler);
                 foreach (var label in new[] { "creditCollected", "levelClearanceReward", "endChallengeReward", "totalReward" })
-                    Set(popup, label, Add<RTLTextMeshPro>(popup.winContent.transform, label));
+                    Set(popup, label, Counter(popup.winContent.transform, label));
             });
             Popup<Popup_ChallengeLose>(popup =>
             {
@@ -131,7 +136,7 @@ namespace Host
                 Button(popup.startContent.transform, popup, "OnClickOk");
                 popup.loseContent = Node(popup.transform, "loseContent", false);
                 foreach (var label in new[] { "creditConllected", "levelClearaneReward", "endChallengeReward", "totlaReward" })
-                    Set(popup, label, Add<RTLTextMeshPro>(popup.loseContent.transform, label));
+                    Set(popup, label, Counter(popup.loseContent.transform, label));
                 Button(popup.loseContent.transform, popup, "RetryGame");
                 Button(popup.loseContent.transform, popup, "Back");
             });
@@ -142,6 +147,49 @@ namespace Host
             }, "OnClose");
             Popup<Popup_LoadingScene>(null);
             Popup<Popup_Loading>(null);
+            Tutorial("Level1", suite =>
+            {
+                Page<InitializerLevel1TutorialPage>(suite).levelConfig = Resources.Load<LevelConfig>("Levels/1");
+                var tapCard = Page<InteractiveTutorialPage>(suite);
+                var finder = tapCard.gameObject.AddComponent<ElementFinderByCardRank>();
+                finder.cardRank = 10;
+                tapCard.elementFinder = finder;
+                tapCard.elementHighlighter = tapCard.gameObject.AddComponent<CardElementHighlighter>();
+                tapCard.elementHighlighter.elementFinder = finder;
+                tapCard.elementHighlighter.clickable = true;
+                Page<MatchHintTutorialPage>(suite);
+            });
+            Tutorial("Level2", suite =>
+            {
+                Page<InitializerLevel2TutorialPage>(suite).levelConfig = Resources.Load<LevelConfig>("Levels/2");
+                Page<MatchHintTutorialPage>(suite).isSpecialTextAvailable = false;
+            });
+            Tutorial("Level3", suite =>
+            {
+                Page<InitializerLevel3TutorialPage>(suite).levelConfig = Resources.Load<LevelConfig>("Levels/3");
+                Page<MatchHintTutorialPage>(suite).isSpecialTextAvailable = false;
+                Page<ShowUndoTutorialPage>(suite).isHintType = true;
+            });
+        }
+
+        /// <summary>
+        /// The suite a tutorial of the data opens ("Tutorials/NAME"): its pages in the order they
+        /// show.
+        /// </summary>
+        private static void Tutorial(string name, Action<TutorialSuite> build)
+        {
+            Headless.RegisterResource("Tutorials/" + name, () =>
+            {
+                var suite = new GameObject("Tutorial" + name).AddComponent<TutorialSuite>();
+                build(suite);
+                Fill(suite.gameObject);
+                return suite.gameObject;
+            });
+        }
+
+        private static T Page<T>(TutorialSuite suite) where T : TutorialPage
+        {
+            return Add<T>(suite.transform, typeof(T).Name);
         }
 
         private static void Popup<T>(Action<T> build, params string[] handlers) where T : SeganX.UIState
@@ -156,6 +204,16 @@ namespace Host
             });
         }
 
+        /// <summary>
+        /// A label an IntCounter counts up from the number it shows.
+        /// </summary>
+        private static RTLTextMeshPro Counter(Transform parent, string name)
+        {
+            var label = Add<RTLTextMeshPro>(parent, name);
+            label.text = "0";
+            return label;
+        }
+
         private static GameObject[] Hidden(Transform parent, string name, int count)
         {
             var nodes = Nodes(parent, name, count);
@@ -164,26 +222,46 @@ namespace Host
             return nodes;
         }
 
-        private static T ShopItem<T>(Action<T> build) where T : ShopItem
+        /// <summary>
+        /// A shop tile: its events show the discounted prices or the plain price.
+        /// </summary>
+        private static T ShopItem<T>() where T : ShopItem
         {
             var item = new GameObject(typeof(T).Name).AddComponent<T>();
-            build(item);
+            var badge = Node(item.transform, "badge");
+            Set(item, "badgeObject", badge);
+            Set(item, "badgeText", Add<RTLTextMeshPro>(badge.transform, "badgeText"));
+            var price = Node(item.transform, "price");
+            Set(item, "priceText", Add<RTLTextMeshPro>(price.transform, "priceText"));
+            var discount = Node(item.transform, "discount");
+            foreach (var label in new[] { "mainPrice", "currentPrice", "discountAmountLabel" })
+                Set(item, label, Add<RTLTextMeshPro>(discount.transform, label));
+            Set(item, "OnDiscountAvailable", Shows(discount, price));
+            Set(item, "OnNoDiscountAvailable", Shows(price, discount));
             Buttons(item, "BuyButton");
             return item;
         }
 
-        private static GameObject Badge(Component item, out RTLTextMeshPro badgeText)
+        private static UnityEvent Shows(GameObject shown, GameObject hidden)
         {
-            var badge = Node(item.transform, "badge");
-            badgeText = Add<RTLTextMeshPro>(badge.transform, "badgeText");
-            return badge;
+            var shows = new UnityEvent();
+            shows.AddPersistentListener(shown, "SetActive", true);
+            shows.AddPersistentListener(hidden, "SetActive", false);
+            return shows;
         }
 
-        private static CreditItem CreditItem(Popup_FreeCoin popup, string name)
+        /// <summary>
+        /// A free-coin task: its reward shows in the coin panel, or the other panel (done, or the
+        /// time left) takes its place.
+        /// </summary>
+        private static T CreditItem<T>(Popup_FreeCoin popup, string name, string otherPanel) where T : MonoBehaviour
         {
-            var item = Add<CreditItem>(popup.transform, name);
+            var item = Add<T>(popup.transform, name);
             Buttons(item, "OnButton");
-            item.doItAgainPanel = Node(item.transform, "doItAgainPanel", false);
+            var coinPanel = Node(item.transform, "coinPanel");
+            Set(item, "coinPanel", coinPanel);
+            Set(item, "coinText", Add<RTLTextMeshPro>(coinPanel.transform, "coinText"));
+            Set(item, otherPanel, Node(item.transform, otherPanel, false));
             return item;
         }
 

@@ -4,9 +4,11 @@ using Norbevex.Foundation.Unity;
 using Norbevex.Foundation.Unity.Configuration;
 using Norbevex.Foundation.Unity.Logging;
 using Norbevex.Foundation.Unity.TimeManagement;
+using Obi;
 using Raltevo.Presentation.Tutorial;
 using RTLTMPro;
 using UnityEngine;
+using UnityEngine.Rendering;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using static Host.Build;
@@ -81,7 +83,7 @@ namespace Host
             var chunkManager = ServiceLocator.Find<ChunkManager>();
             var levelManager = ServiceLocator.Find<LevelManager>();
             var chunks = chunkManager.GetAllConfigs().OrderBy(chunk => chunk.chunkIndex).ToList();
-            map.mapPortionPrefabs = chunks.Select(chunk => MapPortion(chunks.IndexOf(chunk) + 1, chunk.id, levelManager.GetChunkLevelsSortedByIndex(chunk.id).Count, chunk == chunks.Last())).ToList();
+            map.mapPortionPrefabs = chunks.Select((chunk, i) => MapPortion(i + 1, chunk.id, levelManager.GetChunkLevelsSortedByIndex(chunk.id).Count, chunk == chunks.Last())).ToList();
             map.numberOfPortions = chunks.Count;
             map.scrollRectPotionSizeInPixels = 1080;
             map.mapPortionSizeInPixels = 1080;
@@ -96,6 +98,7 @@ namespace Host
             map.harvestPresenter = Add<HarvestIcon>(hud.harvestButtonObject.transform, "harvestIcon");
             var harvestButton = Add<HarvestButton>(map.harvestPresenter.transform, "OnClickHarvestButton");
             harvestButton.onClick.AddPersistentListener(map.harvestPresenter, "OnClickHarvestButton");
+            var harvestTimer = map.harvestPresenter.harvestTimer = Add<RTLTextMeshPro>(map.harvestPresenter.transform, "harvestTimer");
             hud.challengeButtonObject = Button(hud.transform, hud, "GoToChallenges").gameObject;
             hud.passedChallengeLabel = Add<RTLTextMeshPro>(hud.challengeButtonObject.transform, "passedChallengeLabel");
             hud.totalChallengeLabel = Add<RTLTextMeshPro>(hud.challengeButtonObject.transform, "totalChallengeLabel");
@@ -115,6 +118,11 @@ namespace Host
             Fill(map.gameObject);
             dialogue.onEnableDialogue.AddPersistentListener(panel, "SetActive", true);
             dialogue.onDisableDialogue.AddPersistentListener(panel, "SetActive", false);
+            // The harvest button shows once the harvest is ready; until then the time left does.
+            map.harvestPresenter.onHarvestReady.AddPersistentListener(harvestButton.gameObject, "SetActive", true);
+            map.harvestPresenter.onHarvestReady.AddPersistentListener(harvestTimer.gameObject, "SetActive", false);
+            map.harvestPresenter.onTimeRemaining.AddPersistentListener(harvestButton.gameObject, "SetActive", false);
+            map.harvestPresenter.onTimeRemaining.AddPersistentListener(harvestTimer.gameObject, "SetActive", true);
         }
 
         private static MapPortionPresenter MapPortion(int index, int chunkId, int levelCount, bool isLast)
@@ -168,9 +176,21 @@ namespace Host
             game.cardPrefabBomb = CardPrefab("BombCard");
             game.cardPrefabLadder = CardPrefab("LadderCard");
             game.cardPrefabBird = CardPrefab("BirdCard");
+            game.ropePrefab = Prefab("Rope", () =>
+            {
+                var rope = new GameObject("Rope").AddComponent<RopePresenter>();
+                rope.obiCurve = rope.gameObject.AddComponent<ObiCurve>();
+                rope.obiRope = rope.gameObject.AddComponent<ObiRope>();
+                rope.obiRopeCursor = rope.gameObject.AddComponent<ObiRopeCursor>();
+                rope.obiSolver = rope.gameObject.AddComponent<ObiSolver>();
+                rope.meshRenderer = rope.gameObject.AddComponent<MeshRenderer>();
+                rope.sortingGroup = rope.gameObject.AddComponent<SortingGroup>();
+                return rope;
+            });
             game.showDiscardedCards = Button(game.transform, game, "ShowDiscardedCards").gameObject;
             game.hideDiscardedCards = Button(game.transform, game, "HideDiscardedCards").gameObject;
             game.hideDiscardedCards.SetActive(false);
+            game.rightCurtainOpened = Node(game.transform, "rightCurtainOpened", false);
 
             var hud = game.hudPresenter = Add<GameHudPresenter>(game.transform, "hud");
             hud.coinHudObject = Node(hud.transform, "coins");
@@ -232,10 +252,15 @@ namespace Host
             {
                 var card = new GameObject(name).AddComponent<CardPresenter>();
                 card.gameObject.AddComponent<CardTutorialInteractable>();
+                card.sortingGroup = card.gameObject.AddComponent<SortingGroup>();
+                card.animationPlayer = card.gameObject.AddComponent<AnimationPlayer>();
+                card.tweenAnimationController = card.gameObject.AddComponent<CardAnimationController>();
                 card.rootAnimationTransform = Node(card.transform, "root").transform;
                 card.front = Add<SpriteRenderer>(card.rootAnimationTransform, "front");
                 card.back = Add<SpriteRenderer>(card.rootAnimationTransform, "back");
-                var bomb = Node(card.rootAnimationTransform, "bomb", false);
+                card.birdCardIcon = Add<BirdIcon>(card.rootAnimationTransform, "bird");
+                card.birdCardIcon.gameObject.SetActive(name == "BirdCard");
+                var bomb = Node(card.rootAnimationTransform, "bomb", name == "BombCard");
                 var bombIcon = Add<BombCardIcon>(bomb.transform, "bombCardIcon");
                 Add<AnimationPlayer>(bombIcon.transform, "animationPlayer");
                 card.bombCounter = bombIcon.bombCounter = Add<RTLTextMeshPro3D>(bombIcon.transform, "bombCounter");

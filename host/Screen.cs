@@ -12,9 +12,10 @@ namespace Host
 {
     /// <summary>
     /// What a player sees: the active scene, the open popups and every active object, one a line,
-    /// indented under its parent. A line starts with the object's path segment: its name, with
-    /// "#N" when active siblings share the name. A path is the segments joined by "/", from a
-    /// root or any unique tail of it.
+    /// indented under its parent, with its text, its picture, the face of a face-up card and
+    /// [button] where it takes a tap. A line starts with the object's path segment: its name, with
+    /// "#N" when siblings share the name. A path is the segments joined by "/", from a root or any
+    /// unique tail of it.
     /// </summary>
     public static class Tree
     {
@@ -44,14 +45,15 @@ namespace Host
             string description = "";
             string text = gameObject.GetComponent<TMP_Text>()?.text ?? gameObject.GetComponent<Text>()?.text;
             if (!string.IsNullOrEmpty(text))
-                description += " \"" + text + "\"";
+                description += " \"" + text.Replace("\n", "\\n") + "\"";
             var image = gameObject.GetComponent<Image>();
             if (image != null && image.sprite != null)
                 description += " (" + image.sprite.name + ")";
             var card = gameObject.GetComponent<CardPresenter>();
             if (card != null && card.card != null && card.card.IsFacedUp && card.front.sprite != null)
                 description += " card " + card.front.sprite.name;
-            if (gameObject.GetComponent<Selectable>() != null || gameObject.GetComponent<IPointerClickHandler>() != null)
+            var selectable = gameObject.GetComponent<Selectable>();
+            if (selectable != null ? selectable.IsInteractable() : gameObject.GetComponent<IPointerClickHandler>() != null)
                 description += " [button]";
             return description;
         }

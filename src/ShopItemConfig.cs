@@ -26,9 +26,9 @@ public class ShopItemConfig : ScriptableObject
     public int CurrentPrice => HasDiscount ? discountedPrice : mainPrice;
 
     /// <summary>
-    /// Whole percent off the main price, e.g. 100000 discounted to 80000 gives 20.
+    /// Whole percent off the main price, rounded down: 99900 discounted to 79900 gives 20.
     /// </summary>
-    public int DiscountInPercent => 100 - CurrentPrice * 100 / mainPrice;
+    public int DiscountInPercent => (mainPrice - CurrentPrice) * 100 / mainPrice;
 
     /// <summary>
     /// Grants the coins, then reports the purchase with the same 10000-unit price scale as the

@@ -8,7 +8,7 @@ namespace UnityEngine
         private const float ScreenWidth = 1920;
         private const float ScreenHeight = 1080;
 
-        public float orthographicSize = 5;
+        private const float OrthographicSize = 5;
 
         // The enabled camera of an active object tagged "MainCamera".
         public static Camera main
@@ -26,7 +26,7 @@ namespace UnityEngine
             }
         }
 
-        private float UnitsPerPixel { get { return 2 * orthographicSize / ScreenHeight; } }
+        private float UnitsPerPixel { get { return 2 * OrthographicSize / ScreenHeight; } }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {

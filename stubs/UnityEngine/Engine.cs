@@ -61,14 +61,7 @@ namespace UnityEngine
             {
                 if (invocation.at <= Clock && invocations.Contains(invocation))
                 {
-                    if (invocation.repeatRate > 0)
-                    {
-                        invocation.at += invocation.repeatRate;
-                    }
-                    else
-                    {
-                        invocations.Remove(invocation);
-                    }
+                    invocation.at += invocation.repeatRate;
                     Send(invocation.owner, invocation.methodName);
                 }
             }

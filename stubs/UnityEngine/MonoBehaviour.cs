@@ -25,22 +25,11 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            routine.done = true;
-        }
-
         public void StopAllCoroutines()
         {
             Engine.StopCoroutines(this);
         }
 
-        public void Invoke(string methodName, float time)
-        {
-            InvokeRepeating(methodName, time, 0);
-        }
-
-        // A repeat rate of zero calls once.
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Engine.invocations.Add(new Invocation { owner = this, methodName = methodName, at = Engine.Clock + time, repeatRate = repeatRate });

@@ -109,12 +109,6 @@ namespace UnityEngine
             return children[index];
         }
 
-        // A direct child by name.
-        public Transform Find(string n)
-        {
-            return children.Find(child => child.name == n);
-        }
-
         public void SetParent(Transform p)
         {
             SetParent(p, true);

@@ -8,15 +8,12 @@ namespace UnityEngine.SceneManagement
 {
     public struct Scene
     {
-        internal Scene(string name, int buildIndex)
+        internal Scene(string name)
         {
             this.name = name;
-            this.buildIndex = buildIndex;
         }
 
         public string name { get; }
-
-        public int buildIndex { get; }
     }
 
     public enum LoadSceneMode
@@ -28,7 +25,7 @@ namespace UnityEngine.SceneManagement
     {
         internal static readonly Dictionary<int, KeyValuePair<string, Action>> buildList = new Dictionary<int, KeyValuePair<string, Action>>();
         private static int pending = -1;
-        private static Scene active = new Scene("", -1);
+        private static Scene active = new Scene("");
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
@@ -117,7 +114,7 @@ namespace UnityEngine.SceneManagement
         private static void Activate(int sceneBuildIndex)
         {
             KeyValuePair<string, Action> scene = buildList[sceneBuildIndex];
-            active = new Scene(scene.Key, sceneBuildIndex);
+            active = new Scene(scene.Key);
             Engine.LoadScene(scene.Value);
             try
             {
@@ -136,7 +133,7 @@ namespace UnityEngine.SceneManagement
         {
             buildList.Clear();
             pending = -1;
-            active = new Scene("", -1);
+            active = new Scene("");
             sceneLoaded = null;
         }
     }

@@ -59,10 +59,9 @@ namespace UnityEngine.UI
         }
     }
 
+    // The value runs from 0 to 1.
     public class Slider : Selectable
     {
-        public float minValue;
-        public float maxValue = 1;
         public SliderEvent onValueChanged = new SliderEvent();
         [SerializeField]
         private float m_Value;
@@ -72,7 +71,7 @@ namespace UnityEngine.UI
             get { return m_Value; }
             set
             {
-                float clamped = Mathf.Clamp(value, minValue, maxValue);
+                float clamped = Mathf.Clamp(value, 0, 1);
                 if (clamped != m_Value)
                 {
                     m_Value = clamped;
