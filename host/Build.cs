@@ -153,6 +153,9 @@ namespace Host
                 return owner.GetComponentInParent(type);
             var node = Node(owner.transform, name);
             var part = node.Part(type);
+            // A skeleton comes with its data asset, art like a sprite.
+            if (part is Spine.Unity.SkeletonRenderer skeleton)
+                skeleton.skeletonDataAsset = Blank<Spine.Unity.SkeletonDataAsset>(name);
             Fill(node);
             return part;
         }

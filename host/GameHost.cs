@@ -1,9 +1,12 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
+using Norbevex.Foundation.Base;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 namespace Host
@@ -31,6 +34,10 @@ namespace Host
             // The boot scene is built at the end of the first frame, the splash at the end of the
             // second; the third starts it.
             Headless.Run(3 * Headless.FrameTime);
+            // Its services live as long as the program, whose end runs no finalizers: a later
+            // boot, or a test, drops them without running theirs.
+            if (ServiceLocator.Has<RateUsManager>())
+                GC.SuppressFinalize(ServiceLocator.Find<RateUsManager>());
         }
 
         /// <summary>
@@ -44,8 +51,21 @@ namespace Host
                 foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                     if (!field.IsLiteral && !field.IsInitOnly)
                         field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
-                type.TypeInitializer?.Invoke(null, null);
+                if (type.TypeInitializer != null)
+                    RunAgain(type.TypeInitializer);
             }
+        }
+
+        /// <summary>
+        /// Reflection runs a type initializer only once per process; a call of its own runs it again.
+        /// </summary>
+        private static void RunAgain(ConstructorInfo typeInitializer)
+        {
+            var method = new DynamicMethod(typeInitializer.DeclaringType.Name, null, Type.EmptyTypes, typeInitializer.Module, true);
+            var code = method.GetILGenerator();
+            code.Emit(OpCodes.Call, typeInitializer);
+            code.Emit(OpCodes.Ret);
+            method.Invoke(null, null);
         }
 
         public void Wait(float seconds)
@@ -65,6 +85,15 @@ namespace Host
                 handler.OnPointerUp(pointer);
             foreach (var handler in components.OfType<IPointerClickHandler>())
                 handler.OnPointerClick(pointer);
+            Headless.Step();
+        }
+
+        /// <summary>
+        /// Drags the slider at the path to a value from 0 to 1.
+        /// </summary>
+        public void Slide(string path, float value)
+        {
+            Tree.Find(path).GetComponent<Slider>().value = value;
             Headless.Step();
         }
 

@@ -115,7 +115,7 @@ namespace Host
                 popup.luckyWheelButton = Button(popup.transform, popup, "LuckyWheel").gameObject;
                 popup.retryButton = Button(popup.transform, popup, "RetryGame");
             }, "Back");
-            Popup<Popup_Lose>(null, "RetryGame", "Back");
+            Popup<Popup_Lose>(popup => popup.nextLevelButton = Button(popup.transform, popup, "NextLevel").gameObject, "RetryGame", "Back");
             Popup<Popup_ChallengeWin>(popup =>
             {
                 popup.startContent = Node(popup.transform, "startContent");
@@ -150,14 +150,17 @@ namespace Host
             Tutorial("Level1", suite =>
             {
                 Page<InitializerLevel1TutorialPage>(suite).levelConfig = Resources.Load<LevelConfig>("Levels/1");
+                // Once a match leaves the jack to play, the jack is lifted above the others and
+                // waited for.
+                Page<MatchHintTutorialPage>(suite);
                 var tapCard = Page<InteractiveTutorialPage>(suite);
                 var finder = tapCard.gameObject.AddComponent<ElementFinderByCardRank>();
-                finder.cardRank = 10;
+                finder.cardRank = 11;
                 tapCard.elementFinder = finder;
                 tapCard.elementHighlighter = tapCard.gameObject.AddComponent<CardElementHighlighter>();
                 tapCard.elementHighlighter.elementFinder = finder;
                 tapCard.elementHighlighter.clickable = true;
-                Page<MatchHintTutorialPage>(suite);
+                tapCard.elementHighlighter.sortingLayerName = "UI";
             });
             Tutorial("Level2", suite =>
             {

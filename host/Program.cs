@@ -28,6 +28,10 @@ namespace Host
                         case "tap":
                             host.Tap(words[1]);
                             break;
+                        case "slide":
+                            int space = words[1].LastIndexOf(' ');
+                            host.Slide(words[1].Substring(0, space), float.Parse(words[1].Substring(space + 1), CultureInfo.InvariantCulture));
+                            break;
                         case "wait":
                             host.Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
                             break;
@@ -35,7 +39,7 @@ namespace Host
                             host.Back();
                             break;
                         default:
-                            Console.WriteLine("commands: screen, tap PATH, wait SECONDS, back, quit");
+                            Console.WriteLine("commands: screen, tap PATH, slide PATH VALUE, wait SECONDS, back, quit");
                             break;
                     }
                 }

@@ -131,20 +131,23 @@ namespace Host
             {
                 var portion = new GameObject("MapPortion" + index).AddComponent<MapPortionPresenter>();
                 portion.index = index;
+                // Portions lie side by side, each as wide as the view, their nodes left to right.
+                portion.transform.localPosition = new Vector3((index - 1) * 1080, 0, 0);
                 portion.chunks = Add<RectTransform>(portion.transform, "chunks");
                 Add<ChunkIcon>(portion.chunks, "house").chunkId = chunkId;
                 portion.nodes = Add<RectTransform>(portion.transform, "nodes");
                 for (int i = 0; i < levelCount; i++)
-                    LevelNode(portion.nodes);
+                    LevelNode(portion.nodes, 120 * i);
                 if (isLast)
                     Buttons(Add<AnqaribIcon>(portion.transform, "sign"), "OnClick");
                 return portion;
             });
         }
 
-        private static void LevelNode(Transform parent)
+        private static void LevelNode(Transform parent, float x)
         {
             var node = Add<LevelNodeIcon>(parent, "LevelNodeIcon");
+            node.transform.localPosition = new Vector3(x, 0, 0);
             var button = node.gameObject.AddComponent<Button>();
             button.onClick.AddPersistentListener(node, "OnClick");
             node.gameObject.AddComponent<UiButtonTutorialInteractable>().targetButton = button;
@@ -313,7 +316,7 @@ namespace Host
                 pyramid.pyramidOneArrowObject = Node(pyramid.transform, "pyramidOneArrow", false);
                 pyramid.rowPrefab = Prefab("Row", () =>
                 {
-                    var row = new GameObject("Row").AddComponent<RowPresenter>();
+                    var row = new GameObject("Row", typeof(RectTransform)).AddComponent<RowPresenter>();
                     row.levelNodeIconPrefab = Prefab("ChallengeLevelNode", ChallengeLevelNode);
                     return row;
                 });

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using TMPro;
@@ -12,10 +13,11 @@ namespace Host
 {
     /// <summary>
     /// What a player sees: the active scene, the open popups and every active object, one a line,
-    /// indented under its parent, with its text, its picture, the face of a face-up card and
-    /// [button] where it takes a tap. A line starts with the object's path segment: its name, with
-    /// "#N" when siblings share the name. A path is the segments joined by "/", from a root or any
-    /// unique tail of it.
+    /// indented under its parent, with its text, its picture, the face of a face-up or discarded
+    /// card, the back of another card when it has a picture, a slider's value, and [button] where
+    /// it takes a tap.
+    /// A line starts with the object's path segment: its name, with "#N" when siblings share the
+    /// name. A path is the segments joined by "/", from a root or any unique tail of it.
     /// </summary>
     public static class Tree
     {
@@ -50,8 +52,17 @@ namespace Host
             if (image != null && image.sprite != null)
                 description += " (" + image.sprite.name + ")";
             var card = gameObject.GetComponent<CardPresenter>();
-            if (card != null && card.card != null && card.card.IsFacedUp && card.front.sprite != null)
-                description += " card " + card.front.sprite.name;
+            if (card != null && card.card != null)
+            {
+                // A drawn card turns its face up as it lands on the discard pile.
+                bool faceUp = card.card.IsFacedUp || card.transform.parent == card.GetComponentInParent<GamePresenter>()?.discardPile;
+                var side = faceUp ? card.front : card.back;
+                if (side.sprite != null)
+                    description += (faceUp ? " card " : " back ") + side.sprite.name;
+            }
+            var slider = gameObject.GetComponent<Slider>();
+            if (slider != null)
+                description += " value " + slider.value.ToString(CultureInfo.InvariantCulture);
             var selectable = gameObject.GetComponent<Selectable>();
             if (selectable != null ? selectable.IsInteractable() : gameObject.GetComponent<IPointerClickHandler>() != null)
                 description += " [button]";

@@ -39,6 +39,7 @@ public class LiveOpsSpecialOfferIcon : MonoBehaviour
         // The remaining time drops one second per real second; it ignores pauses and clock drift.
         while (remainedTime > TimeSpan.Zero)
         {
+            timer.text = GetTimeInStringFormat(remainedTime);
             yield return new WaitForSeconds(1f);
             remainedTime -= OneSecond;
         }

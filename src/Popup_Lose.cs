@@ -5,11 +5,12 @@ using UnityEngine;
 
 /// <summary>
 /// Lose result of a normal level: shows the coins that GamePresenter.EndGame paid and offers a
-/// retry or the map.
+/// retry, the map, or the next level when that one is already open.
 /// </summary>
 public class Popup_Lose : UIState
 {
     public RTLTextMeshPro coinsWon;
+    public GameObject nextLevelButton;
 
     GamePresenter gamePresenter;
 
@@ -25,6 +26,15 @@ public class Popup_Lose : UIState
     public void Setup()
     {
         coinsWon.text = Mathf.CeilToInt(rewardController.ActualRewardAmount()).ToString();
+        var nextLevel = ServiceLocator.Find<LevelManager>().TryGetNextNormalLevel();
+        nextLevelButton.SetActive(nextLevel != null && nextLevel.isUnlocked);
+    }
+
+    public void NextLevel()
+    {
+        base.Back();
+        gamePresenter.NextLevel(false);
+        ServiceLocator.Find<SoundManager>().PlayGeneralClick();
     }
 
     public void RetryGame()

@@ -21,11 +21,11 @@ public class Popup_RateUs : UIState
 
     /// <summary>
     /// Stars with an index up to and including the chosen one are lit, so index 2 lights three
-    /// stars.
+    /// stars and scores 3.
     /// </summary>
     public void StarButton(int index)
     {
-        score = index;
+        score = index + 1;
         for (int a = 0; a < starsObject.Length; a++)
         {
             if (a <= index)

@@ -27,7 +27,7 @@ public class FrameworkTests
         Headless.Reset();
     }
 
-    private static UnityConfigurationManager StartServices(params ScriptableConfiguration[] configurers)
+    internal static UnityConfigurationManager StartServices(params ScriptableConfiguration[] configurers)
     {
         var master = new UnityConfigurationMaster();
         master.scriptableConfigurers = configurers;

@@ -1,7 +1,8 @@
 // Stands in for Unity's Android bridge: AndroidJavaObject, AndroidJavaClass and AndroidJNI. A class the
 // host registered (Headless.RegisterJavaClass) answers through its JavaClassStandIn; any other class
 // answers defaults (0, false, "", a dummy object for object results) and logs the call as
-// "[android] <class>.<method>(<args>)".
+// "[android] <class>.<method>(<args>)". The device has no other app installed: getLaunchIntentForPackage
+// answers null (no such app).
 using System;
 using System.Collections.Generic;
 
@@ -74,7 +75,7 @@ namespace UnityEngine
             }
             if (typeof(AndroidJavaObject).IsAssignableFrom(type))
             {
-                return new AndroidJavaObject(className + "." + member);
+                return member == "getLaunchIntentForPackage" ? null : new AndroidJavaObject(className + "." + member);
             }
             return type.IsValueType ? Activator.CreateInstance(type) : null;
         }
