@@ -111,7 +111,7 @@ namespace Host
             for (var type = target.GetType(); type != typeof(MonoBehaviour) && type != typeof(object); type = type.BaseType)
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialized = (field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsNotSerialized && !field.IsInitOnly;
+                    bool serialized = (field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsDefined(typeof(NonSerializedAttribute)) && !field.IsInitOnly;
                     object value = field.GetValue(target);
                     if (serialized && (value == null || value is Object asset && asset == null) && field.FieldType != type)
                         field.SetValue(target, Value(field.FieldType, field.Name, owner));
@@ -126,7 +126,7 @@ namespace Host
                 return Array.CreateInstance(type.GetElementType(), 0);
             if (!typeof(Object).IsAssignableFrom(type))
             {
-                if (!type.IsSerializable || type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null)
+                if (!type.IsDefined(typeof(SerializableAttribute)) || type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null)
                     return null;
                 var value = Activator.CreateInstance(type);
                 FillFields(value, null);

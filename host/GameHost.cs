@@ -79,8 +79,6 @@ namespace Host
             if (!components.OfType<IPointerClickHandler>().Any())
                 throw new ArgumentException(path + " takes no tap");
             var pointer = new PointerEventData(EventSystem.current);
-            foreach (var handler in components.OfType<IPointerDownHandler>())
-                handler.OnPointerDown(pointer);
             foreach (var handler in components.OfType<IPointerUpHandler>())
                 handler.OnPointerUp(pointer);
             foreach (var handler in components.OfType<IPointerClickHandler>())

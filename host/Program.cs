@@ -48,7 +48,8 @@ namespace Host
                     Console.WriteLine(exception);
                 }
             }
-            host.Quit();
+            if (!Headless.QuitRequested)
+                host.Quit();
         }
     }
 }

@@ -1,5 +1,3 @@
-using Norbevex.Foundation.Base;
-
 /// <summary>
 /// Category base for rewarded-ad events; the network name is reported as the activity source.
 /// </summary>

@@ -1,5 +1,3 @@
-using Norbevex.Foundation.Base;
-
 /// <summary>
 /// A rewarded ad was watched to the end; amount is the coins granted for it, 0 when not given.
 /// </summary>

@@ -1,5 +1,3 @@
-using Norbevex.Foundation.Base;
-
 public class AdReadyEvent : AdAnalyticEvents
 {
     public AdReadyEvent(string networkName) : base(networkName)

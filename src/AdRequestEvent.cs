@@ -1,5 +1,3 @@
-using Norbevex.Foundation.Base;
-
 public class AdRequestEvent : AdAnalyticEvents
 {
     public AdRequestEvent(string networkName) : base(networkName)

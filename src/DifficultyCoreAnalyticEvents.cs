@@ -1,5 +1,3 @@
-using Norbevex.Foundation.Base;
-
 /// <summary>
 /// Category base for match results, match loads and in-match events of the core game.
 /// </summary>

@@ -1,5 +1,3 @@
-using Norbevex.Foundation.Base;
-
 public class EndMatchActivatedEvent : DifficultyCoreAnalyticEvents
 {
     public int remainedTableauCards;

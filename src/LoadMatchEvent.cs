@@ -1,5 +1,3 @@
-using Norbevex.Foundation.Base;
-
 /// <summary>
 /// A match is loaded; amount is the entry price paid, 0 for a free entry.
 /// </summary>

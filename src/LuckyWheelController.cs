@@ -5,8 +5,7 @@ using Solitaire.Utiltiy.Base;
 
 /// <summary>
 /// The prizes of the lucky wheel, eight on the free normal wheel and eight on the paid premium
-/// one, and the prize a spin stops on, drawn by the prizes' chances. The premium wheel's first
-/// prize is the coins its shop offer names.
+/// one, and the prize a spin stops on, drawn by the prizes' chances.
 /// </summary>
 public class LuckyWheelController : Service
 {

@@ -60,8 +60,8 @@ public class Popup_LevelStart : SeganX.UIState
 		if (stockNumber > 0)
 		{
 			ServiceLocator.Find<ConsumableInventory>().Consume(new ConsumableLevelEntry(), 1);
-			// base.Back() closes the popup even while a TutorialSuite popup is open; only the
-			// override below, the system back, waits for the tutorial.
+			// Back() does nothing while a TutorialSuite popup is open, yet the callback still
+			// runs.
 			base.Back();
 			callback(levelData, arg2: true);
 		}

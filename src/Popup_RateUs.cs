@@ -21,7 +21,7 @@ public class Popup_RateUs : UIState
 
     /// <summary>
     /// Stars with an index up to and including the chosen one are lit, so index 2 lights three
-    /// stars and scores 3.
+    /// stars.
     /// </summary>
     public void StarButton(int index)
     {

@@ -70,7 +70,6 @@ public class Popup_Win : UIState
         inventory.Add(new ConsumableCoin(), totalWonCoins);
         coinsWon.text = totalWonCoins.ToString();
         ServiceLocator.Find<PersistentDataManager>().Save();
-        PlayerPrefs.Save();
 
         var eventManager = ServiceLocator.Find<EventManager>();
         eventManager.Propagate(new LevelFinishGameEvent(true), this);

@@ -1,7 +1,7 @@
 using Norbevex.Foundation.Base;
 
 /// <summary>
-/// The player's profile service. It keeps no state of its own yet.
+/// The player's profile service. It keeps no state of its own.
 /// </summary>
 public class ProfileManager : Service
 {

@@ -1,5 +1,3 @@
-using Norbevex.Foundation.Base;
-
 /// <summary>
 /// The choice made on a result popup: replay, close or next level, as the activity step.
 /// </summary>

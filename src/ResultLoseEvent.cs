@@ -1,5 +1,3 @@
-using Norbevex.Foundation.Base;
-
 /// <summary>
 /// A match was lost; pageNumber is the kind of loss and amount the coins granted anyway.
 /// </summary>

@@ -1,5 +1,3 @@
-using Norbevex.Foundation.Base;
-
 /// <summary>
 /// A match was won; amount is the coins granted for the win.
 /// </summary>

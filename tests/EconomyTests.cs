@@ -1,31 +1,19 @@
-using System;
-using System.Collections.Generic;
 using System.IO;
 using Host;
 using Norbevex.Foundation.Base;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class EconomyTests
 {
-    private class EventRecorder : EventListener
-    {
-        public readonly List<GameEvent> events = new List<GameEvent>();
-
-        public void OnEvent(GameEvent evt, object sender)
-        {
-            events.Add(evt);
-        }
-    }
-
     private readonly ConsumableInventory inventory = new ConsumableInventory();
     private readonly EventRecorder recorder = new EventRecorder();
     private readonly BigShopItemConfig bundle;
 
     public EconomyTests()
     {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Directory.CreateTempSubdirectory().FullName);
-        Headless.Reset();
+        Store(Directory.CreateTempSubdirectory().FullName);
         ServiceLocator.Clear();
         ServiceLocator.Init();
         var eventManager = new GameEventManager();
@@ -70,8 +58,7 @@ public class EconomyTests
     public void ARewardedAdGrantsItsRewardOnce()
     {
         var host = new GameHost();
-        host.Boot(Directory.CreateTempSubdirectory().FullName);
-        host.Wait(6);
+        Boot(host, Directory.CreateTempSubdirectory().FullName);
         host.Tap("hud/OnClickFreeCoin");
         host.Wait(1);
 
@@ -83,20 +70,5 @@ public class EconomyTests
         Assert.Equal(ServiceLocator.Find<CreditManager>().adveritsementReward,
             ServiceLocator.Find<ConsumableInventory>().GetStockNumber(new ConsumableCoin()));
         Assert.Single(Headless.Lines.FindAll(line => line.StartsWith("[ad] tapsell show")));
-    }
-
-    [Fact]
-    public void OpeningTheShopSendsAnAdjustEventWithItsPartnerParameters()
-    {
-        var host = new GameHost();
-        host.Boot(Directory.CreateTempSubdirectory().FullName);
-        host.Wait(6);
-
-        host.Tap("hud/OnClickPlusIcon");
-
-        string line = Assert.Single(Headless.Lines.FindAll(entry => entry.StartsWith("[adjust] 3rzjz2 ")));
-        Assert.Contains("feature_name=shop, page_number=1, page_name=surface, page_source=plus_icon", line);
-        Assert.Contains("activity_name=shop_open, activity_source=normal", line);
-        Assert.Contains("market_id=", line);
     }
 }

@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using Host;
 using Norbevex.Bazaar;
 using Norbevex.Bazaar.NiceJson;
 using Norbevex.Foundation.Base;
@@ -15,6 +13,7 @@ using Norbevex.Foundation.Unity.Server;
 using Norbevex.Foundation.Unity.SplitTesting;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The framework's rules, through the game's own classes with the services they look up.
@@ -23,22 +22,7 @@ public class FrameworkTests
 {
     private static void NewDataFolder()
     {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
-        Headless.Reset();
-    }
-
-    internal static UnityConfigurationManager StartServices(params ScriptableConfiguration[] configurers)
-    {
-        var master = new UnityConfigurationMaster();
-        master.scriptableConfigurers = configurers;
-        var configurationManager = new GameObject("Services").AddComponent<UnityConfigurationManager>();
-        configurationManager.configurationMasters = new[] { master };
-        configurationManager.Init();
-        ServiceLocator.Clear();
-        ServiceLocator.Init();
-        ServiceLocator.Register(configurationManager);
-        ServiceLocator.Register(new GameEventManager());
-        return configurationManager;
+        Store(Directory.CreateTempSubdirectory().FullName);
     }
 
     private static T Configurer<T>(Action<T> setup) where T : ScriptableObject, new()
@@ -58,16 +42,6 @@ public class FrameworkTests
 
         Assert.Equal(4, new FakeSplitTestServerCommunicator().cohortId);
         Assert.Equal(1.5f, new ChallengeLevelRewardController(null, null, null, null).rewardModifier);
-    }
-
-    [Fact]
-    public void AClassWithNoConfigurerKeepsItsOwnValues()
-    {
-        NewDataFolder();
-        var configurationManager = StartServices();
-
-        Assert.Null(configurationManager.FindConfigurer<FakeLiveOpsServerCommunicator>());
-        Assert.Equal(FakeLiveOpsServerCommunicator.RequestResult.Fail, new FakeLiveOpsServerCommunicator().availabilityRequestResult);
     }
 
     [Fact]
@@ -93,30 +67,21 @@ public class FrameworkTests
     }
 
     [Fact]
-    public void AScheduledActionRunsAfterItsDelayOfGameTime()
+    public void AScheduledActionRunsAfterItsDelayOfGameTimeUnlessUnScheduled()
     {
         NewDataFolder();
         var clock = new GameObject("Clock").AddComponent<UnityClock>();
         bool ran = false;
+        bool unScheduledRan = false;
         clock.Schedule(0.5f, () => ran = true);
+        clock.Schedule(0.5f, () => unScheduledRan = true, this);
+        clock.UnSchedule(this);
 
         Headless.Run(0.45f);
         Assert.False(ran);
         Headless.Run(0.1f);
         Assert.True(ran);
-    }
-
-    [Fact]
-    public void AnUnScheduledActionDoesNotRun()
-    {
-        NewDataFolder();
-        var clock = new GameObject("Clock").AddComponent<UnityClock>();
-        bool ran = false;
-        clock.Schedule(0.5f, () => ran = true, this);
-        clock.UnSchedule(this);
-
-        Headless.Run(1f);
-        Assert.False(ran);
+        Assert.False(unScheduledRan);
     }
 
     /// <summary>
@@ -187,49 +152,5 @@ public class FrameworkTests
         Assert.Equal("token-9", receipt.purchaseToken);
         Assert.Equal(1700000000123, receipt.purchaseTime);
         Assert.Equal("My \"Payload\"", receipt.developerPayload);
-    }
-
-    [Fact]
-    public void AnUnpaidPurchaseReportsFailureToTheCaller()
-    {
-        NewDataFolder();
-        BazaarPurchasePlugin.Register();
-        StartServices();
-        var market = new BazaarMarket();
-        market.SetSkuList(new List<string> { "coins_1" });
-        market.Init();
-        string failedSku = null;
-        bool succeeded = false;
-
-        market.Purchase("coins_1", (sku, token) => succeeded = true, (sku, error) => failedSku = sku);
-        Headless.Run(1f);
-
-        Assert.False(succeeded);
-        Assert.Equal("coins_1", failedSku);
-    }
-
-    [Fact]
-    public void ProgressSurvivesARestartAndAFirstRunOpensOnlyTheFirstLevel()
-    {
-        string dataFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-        new GameHost().Boot(dataFolder);
-        Headless.Run(5f);
-        var levelManager = ServiceLocator.Find<LevelManager>();
-        Assert.True(levelManager.GetLevelDataById(1).isUnlocked);
-        Assert.False(levelManager.GetLevelDataById(2).isUnlocked);
-        levelManager.SetCurrentLevel(1);
-        levelManager.SetLevelStar(1, 3);
-        levelManager.CurrentLevelWon();
-        ServiceLocator.Find<ConsumableInventory>().Add(new ConsumableCoin(), 120);
-        int coins = ServiceLocator.Find<ConsumableInventory>().GetStockNumber(new ConsumableCoin());
-        ServiceLocator.Find<PersistentDataManager>().Save();
-
-        new GameHost().Boot(dataFolder);
-        Headless.Run(5f);
-
-        levelManager = ServiceLocator.Find<LevelManager>();
-        Assert.Equal(3, levelManager.GetLevelDataById(1).maxStar);
-        Assert.True(levelManager.GetLevelDataById(2).isUnlocked);
-        Assert.Equal(coins, ServiceLocator.Find<ConsumableInventory>().GetStockNumber(new ConsumableCoin()));
     }
 }

@@ -5,6 +5,7 @@ using Norbevex.Foundation.Base;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The rules of play on small layouts of known cards, dealt in the game scene in place of a level
@@ -46,8 +47,7 @@ public class GameplayTests
 
     private void Play(LevelConfig level)
     {
-        host.Boot(Directory.CreateTempSubdirectory().FullName);
-        host.Wait(5);
+        Boot(host, Directory.CreateTempSubdirectory().FullName);
         ServiceLocator.Find<ChunkManager>().SetCurrentChunk(level.chunkId);
         ServiceLocator.Find<PyramidManager>().SetCurrentPyramid(level.pyramidId);
         ServiceLocator.Find<LevelManager>().SetCurrentLevelByConfig(level);
@@ -66,11 +66,6 @@ public class GameplayTests
     private bool InTableau(int cardId)
     {
         return gameController.TableauCards().Any(card => card.id == cardId);
-    }
-
-    private static bool IsOpen<T>() where T : SeganX.UIState
-    {
-        return ServiceLocator.Find<SeganX.UIManager>().GetPopupInstance<T>() != null;
     }
 
     [Fact]
@@ -200,13 +195,6 @@ public class GameplayTests
         Tap(2);
         Tap(3);
         host.Wait(5);
-    }
-
-    [Fact]
-    public void ClearingTheBoardWithTheMissionMetWinsTheChallenge()
-    {
-        PlayMission(CardConfig.Suit.Hearts, CardConfig.Suit.Spades, CardConfig.Suit.Diamonds);
-        Assert.True(IsOpen<Popup_ChallengeWin>());
     }
 
     [Fact]

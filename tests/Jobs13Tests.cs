@@ -1,13 +1,11 @@
 using System.IO;
-using System.Linq;
 using Host;
-using Newtonsoft.Json;
 using Norbevex.Foundation.Base;
 using Norbevex.Foundation.Base.SplitTesting;
-using RTLTMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// Boot, the screen changes, the saga map, its HUD and starting a level, as a player reaches them.
@@ -15,47 +13,7 @@ using Xunit;
 public class Jobs13Tests
 {
     private readonly GameHost host = new GameHost();
-
-    /// <summary>
-    /// A boot on a fresh folder whose stored data holds these entries (a service's name, its data).
-    /// </summary>
-    private void Boot(params (string key, object data)[] stored)
-    {
-        string folder = Directory.CreateTempSubdirectory().FullName;
-        File.WriteAllText(Path.Combine(folder, "playerprefs.json"),
-            JsonConvert.SerializeObject(stored.ToDictionary(entry => entry.key, entry => JsonConvert.SerializeObject(entry.data))));
-        host.Boot(folder);
-    }
-
-    private static (string, object) Inventory(int coins, int freeEntries)
-    {
-        return ("ConsumableInventory", new { items = new object[] { new { type = "ConsumableCoin", stock = coins }, new { type = "ConsumableLevelEntry", stock = freeEntries } } });
-    }
-
-    private static string Scene()
-    {
-        return SceneManager.GetActiveScene().name;
-    }
-
-    private string Text(string path)
-    {
-        return host.Find(path).GetComponent<RTLTextMeshPro>().text;
-    }
-
-    private static int Stock(ConsumableType type)
-    {
-        return ServiceLocator.Find<ConsumableInventory>().GetStockNumber(type);
-    }
-
-    private static bool IsOpen<T>() where T : SeganX.UIState
-    {
-        return ServiceLocator.Find<SeganX.UIManager>().GetPopupInstance<T>() != null;
-    }
-
-    private static void AssertNoFault()
-    {
-        Assert.DoesNotContain(Headless.Lines, line => line.StartsWith("[exception]") || line.StartsWith("[error]"));
-    }
+    private readonly string dataFolder = Directory.CreateTempSubdirectory().FullName;
 
     /// <summary>
     /// A tap that changes the screen: the loading scene shows until the next scene has loaded.
@@ -80,7 +38,6 @@ public class Jobs13Tests
     /// </summary>
     private void OpenFirstLevel()
     {
-        host.Wait(5);
         host.Tap("MapPortion1(Clone)/nodes/LevelNodeIcon#1");
         host.Wait(1);
         host.Tap("SkipDialogues");
@@ -90,7 +47,8 @@ public class Jobs13Tests
     [Fact]
     public void TheSplashStaysThreeSecondsWhileTheChainRunsThenTheMapOpensOnTheStoredData()
     {
-        Boot(Inventory(300, 0));
+        Store(dataFolder, "ConsumableInventory", Inventory(300));
+        host.Boot(dataFolder);
 
         host.Wait(2.8f);
         Assert.Equal("Splash", Scene());
@@ -110,15 +68,15 @@ public class Jobs13Tests
     [Fact]
     public void PlaySpendsAFreeEntryAndTheLoadingSceneLeadsToTheGameAndBackToTheMap()
     {
-        Boot(Inventory(300, 1));
+        Boot(host, dataFolder, "ConsumableInventory", Inventory(300, 1));
         OpenFirstLevel();
         Assert.Equal("1", Text("levelIndexLable"));
         Assert.Equal("100", Text("levelEntryCoin"));
         Assert.Equal("1 رایگان", Text("noEntranceText"));
 
         TapThroughLoading("OnClickPlay", "Game");
-        Assert.Equal(0, Stock(new ConsumableLevelEntry()));
-        Assert.Equal(300, Stock(new ConsumableCoin()));
+        Assert.Equal(0, ServiceLocator.Find<ConsumableInventory>().GetStockNumber(new ConsumableLevelEntry()));
+        Assert.Equal(300, Coins());
         Assert.Equal(1, ServiceLocator.Find<LevelManager>().CurrentLevel().id);
 
         host.Tap("menu/OnClickSettings");
@@ -128,25 +86,25 @@ public class Jobs13Tests
     [Fact]
     public void WithoutFreeEntriesPlayTakesTheEntryPriceAndWithTooFewCoinsOpensTheShopAndTakesNothing()
     {
-        Boot(Inventory(99, 0));
+        Boot(host, dataFolder, "ConsumableInventory", Inventory(99));
         OpenFirstLevel();
 
         host.Tap("Popup_LevelStart(Clone)/OnClickPlay");
         Assert.True(IsOpen<Popup_Shop>());
         Assert.True(IsOpen<Popup_LevelStart>());
         Assert.Contains("[message] سکه کافی ندارید.", Headless.Lines);
-        Assert.Equal(99, Stock(new ConsumableCoin()));
+        Assert.Equal(99, Coins());
         Assert.Equal("MapSaga", Scene());
 
         ServiceLocator.Find<ConsumableInventory>().Add(new ConsumableCoin(), 1);
         TapThroughLoading("Popup_LevelStart(Clone)/OnClickPlay", "Game");
-        Assert.Equal(0, Stock(new ConsumableCoin()));
+        Assert.Equal(0, Coins());
     }
 
     [Fact]
     public void BackClosesTheLevelPopupButNotWhileATutorialIsOpen()
     {
-        Boot();
+        Boot(host, dataFolder);
         var tutorial = ServiceLocator.Find<SeganX.UIManager>().OpenPopup<TutorialSuite>(new GameObject("Tutorial", typeof(TutorialSuite)));
         OpenFirstLevel();
 
@@ -162,9 +120,8 @@ public class Jobs13Tests
     [Fact]
     public void TheMapShowsEachLevelAndPinsTheLastPlayedOneWhileLockedNodesAndTheLastSignOnlyInform()
     {
-        Boot(("LevelManager", new { levels = new object[] { new { id = 1, maxStar = 2, isUnlocked = true }, new { id = 2, isUnlocked = true } }, lastPlayedLevel = 2 }),
-            ("ChunkManager", new { chunks = new[] { new { id = 1, isUnlocked = true, isOpened = true } } }));
-        host.Wait(5);
+        Boot(host, dataFolder, "LevelManager", "{'levels':[{'id':1,'maxStar':2,'isUnlocked':true},{'id':2,'isUnlocked':true}],'lastPlayedLevel':2}",
+            "ChunkManager", "{'chunks':[{'id':1,'isUnlocked':true,'isOpened':true}]}");
 
         Assert.Equal("stars2", Node(1, 1).starImage.sprite.name);
         Assert.Equal("9", Node(2, 1).levelIndexLabel.text);
@@ -190,8 +147,7 @@ public class Jobs13Tests
     [Fact]
     public void TheHarvestAndChallengeButtonsShowOnceTheirGatesArePassedAndTheChallengeButtonOpensTheHub()
     {
-        Boot();
-        host.Wait(5);
+        Boot(host, dataFolder);
         var hud = host.Find<MapHudPresenter>();
         Assert.False(hud.harvestButtonObject.activeSelf);
         Assert.False(hud.challengeButtonObject.activeSelf);

@@ -1,7 +1,7 @@
 using System.Linq;
 using Norbevex.Foundation.Base;
-using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The special cards and level variants, each on its level of the game's data; the hints; the

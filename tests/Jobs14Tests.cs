@@ -1,32 +1,25 @@
-using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Host;
 using Norbevex.Foundation.Base;
 using Raltevo.Gameplay.Events;
-using RTLTMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// Playing a level of the game's data and its boosters: undo, wild card, more cards, end game, and
 /// the win. Undo and more cards cost half their chunk price (40 in the first house) times one more
 /// than the purchases made so far.
 /// </summary>
-public partial class Jobs14Tests : EventListener
+public partial class Jobs14Tests
 {
     private readonly GameHost host = new GameHost();
-    private readonly List<GameEvent> events = new List<GameEvent>();
+    private readonly EventRecorder recorder = new EventRecorder();
     private GamePresenter game;
     private GameController gameController;
     private ConsumableInventory inventory;
-
-    void EventListener.OnEvent(GameEvent evt, object sender)
-    {
-        events.Add(evt);
-    }
 
     /// <summary>
     /// A new player who took the daily reward a moment ago, on the map, once the special offer it
@@ -35,7 +28,7 @@ public partial class Jobs14Tests : EventListener
     private void Boot()
     {
         TestGame.Boot(host, Directory.CreateTempSubdirectory().FullName,
-            "DailyRewardManager", "{'lastDailyRewardTime':'" + TimeConvertor.DateTimeToUnixTime(DateTime.Now) + "'}");
+            "DailyRewardManager", DailyRewardTaken());
         host.Tap("OnTapCloseButton");
         ServiceLocator.Find<ChunkManager>().ChunkOpen(1);
         inventory = ServiceLocator.Find<ConsumableInventory>();
@@ -49,7 +42,7 @@ public partial class Jobs14Tests : EventListener
         host.Wait(5);
         game = host.Find<GamePresenter>();
         gameController = ServiceLocator.Find<GameController>();
-        ServiceLocator.Find<EventManager>().Register(this);
+        ServiceLocator.Find<EventManager>().Register(recorder);
     }
 
     /// <summary>
@@ -107,24 +100,9 @@ public partial class Jobs14Tests : EventListener
         host.Wait(5);
     }
 
-    private int Coins()
-    {
-        return inventory.GetStockNumber(new ConsumableCoin());
-    }
-
-    private static bool IsOpen<T>() where T : SeganX.UIState
-    {
-        return TestGame.Popup<T>() != null;
-    }
-
-    private string Text(string path)
-    {
-        return host.Find(path).GetComponent<RTLTextMeshPro>().text;
-    }
-
     private int MatchCredits()
     {
-        return events.OfType<CardMatchScoreAppliedEvent>().Sum(match => match.tableauCredit);
+        return recorder.events.OfType<CardMatchScoreAppliedEvent>().Sum(match => match.tableauCredit);
     }
 
     /// <summary>
@@ -193,11 +171,11 @@ public partial class Jobs14Tests : EventListener
         Assert.True(tenOfSpades.transform.localScale.x > 1);
         host.Wait(3);
         Assert.Equal(4, gameController.TargetCard.rank);
-        Assert.DoesNotContain(events, evt => evt is NoMoveAvailableGameEvent);
+        Assert.DoesNotContain(recorder.events, evt => evt is NoMoveAvailableGameEvent);
 
         Draw();
         Assert.Equal(7, gameController.TargetCard.rank);
-        Assert.Contains(events, evt => evt is NoMoveAvailableGameEvent);
+        Assert.Contains(recorder.events, evt => evt is NoMoveAvailableGameEvent);
     }
 
     [Fact]
@@ -286,11 +264,11 @@ public partial class Jobs14Tests : EventListener
         Assert.True(IsOpen<Popup_Lose>());
         Assert.Equal(credits + 2 * credits, Coins());
         Assert.Equal(0, inventory.GetStockNumber(new ConsumableDoubleCredit()));
-        Assert.False(TestGame.Popup<Popup_Lose>().nextLevelButton.activeSelf);
+        Assert.False(Popup<Popup_Lose>().nextLevelButton.activeSelf);
 
         Press("RetryGame");
         host.Wait(5);
-        Assert.Equal("MapSaga", SceneManager.GetActiveScene().name);
+        Assert.Equal("MapSaga", Scene());
         Assert.Equal("4", Text("Popup_LevelStart(Clone)/levelIndexLable"));
     }
 

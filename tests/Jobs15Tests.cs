@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using Host;
 using Norbevex.Foundation.Base;
-using RTLTMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -30,24 +29,9 @@ public class Jobs15Tests
         return "{'levels':[" + string.Join(",", levels) + "],'lastPlayedLevel':" + won.Last() + "}";
     }
 
-    private static string Coins(int stock)
-    {
-        return "{'items':[{'type':'ConsumableCoin','stock':" + stock + "}]}";
-    }
-
     private static int[] Range(int first, int last)
     {
         return Enumerable.Range(first, last - first + 1).ToArray();
-    }
-
-    private string Text(string path)
-    {
-        return host.Find(path).GetComponent<RTLTextMeshPro>().text;
-    }
-
-    private static int CoinStock()
-    {
-        return ServiceLocator.Find<ConsumableInventory>().GetStockNumber(new ConsumableCoin());
     }
 
     /// <summary>
@@ -146,7 +130,7 @@ public class Jobs15Tests
         host.Tap("CollectButton");
         host.Wait(3);
 
-        Assert.Equal(300, CoinStock());
+        Assert.Equal(300, Coins());
         Assert.Contains("[notification] cancel all", Headless.Lines);
         Assert.Contains(Headless.Lines, line => line.StartsWith("[notification] send"));
         Assert.StartsWith("03:59:", Text("harvestTimer"));
@@ -156,17 +140,17 @@ public class Jobs15Tests
     [Fact]
     public void APassedChallengeRowPaysItsRewardInTheHubAndOpensTheNextRow()
     {
-        Boot(host, dataFolder, "ChunkManager", FirstHouseFinished, "LevelManager", Levels(Range(1, 9)), "ConsumableInventory", Coins(1000));
+        Boot(host, dataFolder, "ChunkManager", FirstHouseFinished, "LevelManager", Levels(Range(1, 9)), "ConsumableInventory", Inventory(1000));
         OpenChallenge(1, "Row(Clone)#5/content/ChallengeLevelNode(Clone)");
         host.Find("Popup_ChallengeLevelStart(Clone)/hardness#1");
         Assert.Equal("100", Text("Popup_ChallengeLevelStart(Clone)/coinText"));
         host.Tap("OnClickPlay");
         host.Wait(6);
-        Assert.Equal(900, CoinStock());
+        Assert.Equal(900, Coins());
         WinChallenge("7 d 4 d 4 d 4 1 d 2 d t");
-        int coins = CoinStock();
+        int coins = Coins();
         host.Tap("ClickOk");
-        Assert.Equal(coins + 200, CoinStock());
+        Assert.Equal(coins + 200, Coins());
         var rows = ServiceLocator.Find<PyramidManager>().GetPyramidDataById(1).rowData;
         Assert.True(rows[0].isFinished);
         Assert.True(rows[1].isUnlocked);
@@ -182,17 +166,17 @@ public class Jobs15Tests
         string rows = string.Join(",", Range(1, 5).Select(row => "{'index':" + row + ",'isUnlocked':true,'isFinished':" + (row < 5 ? "true" : "false") + "}"));
         Boot(host, dataFolder, "ChunkManager", FirstHouseFinished.Replace("'isOpened':true}", "'isOpened':true,'isPassed':true,'isFinished':true}"),
             "LevelManager", Levels(Range(1, 16).Concat(Range(201, 214)).ToArray(), "{'id':215,'isUnlocked':true}"),
-            "PyramidManager", "{'pyramids':[{'id':2,'isUnlocked':true,'rowData':[" + rows + "]}]}", "ConsumableInventory", Coins(1000));
+            "PyramidManager", "{'pyramids':[{'id':2,'isUnlocked':true,'rowData':[" + rows + "]}]}", "ConsumableInventory", Inventory(1000));
         OpenChallenge(2, "Row(Clone)#1/content/ChallengeLevelNode(Clone)");
         host.Tap("OnClickPlay");
         host.Wait(6);
         WinChallenge("5 d 6 d 6 d 5 1 d 2 d 1 d 2 t");
         var harvestManager = ServiceLocator.Find<HarvestManager>();
-        int coins = CoinStock();
+        int coins = Coins();
         int harvest = harvestManager.CurrentHarvestAmount();
 
         host.Tap("ClickOk");
-        Assert.Equal(coins + 750, CoinStock());
+        Assert.Equal(coins + 750, Coins());
         Assert.True(ServiceLocator.Find<PyramidManager>().GetPyramidDataById(2).isFinished);
         Assert.Equal(harvest + 50, harvestManager.CurrentHarvestAmount());
     }

@@ -6,6 +6,7 @@ using Norbevex.Foundation.Base;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// Coins, shop, purchases, free coins, ads, lucky wheel, daily reward and offers, played through
@@ -18,44 +19,13 @@ public class Jobs16Tests
 
     private ConsumableInventory Inventory => ServiceLocator.Find<ConsumableInventory>();
 
-    private int Coins => Inventory.GetStockNumber(new ConsumableCoin());
-
-    private static string SecondsAgo(double seconds)
-    {
-        return TimeConvertor.DateTimeToUnixTime(DateTime.Now.AddSeconds(-seconds)).ToString();
-    }
-
     /// <summary>
-    /// Stores a service's data under its key, as an earlier visit would have left it.
+    /// Boots on the data folder with these services' data stored, as an earlier visit would have
+    /// left it, and today's daily reward already taken.
     /// </summary>
-    private void Saved(string key, object data)
+    private void BootToMap(params string[] stored)
     {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataFolder);
-        Headless.Reset();
-        PlayerPrefs.SetString(key, JsonUtility.ToJson(data));
-        PlayerPrefs.Save();
-    }
-
-    /// <summary>
-    /// Boots on the data folder and waits for the map; unless said otherwise, today's daily reward
-    /// was already taken.
-    /// </summary>
-    private void BootToMap(bool dailyRewardTaken = true)
-    {
-        if (dailyRewardTaken)
-            Saved("DailyRewardManager", new DailyRewardManagerPersistentLoader.Data { lastDailyRewardTime = SecondsAgo(0) });
-        host.Boot(dataFolder);
-        host.Wait(6);
-    }
-
-    private static T Popup<T>() where T : SeganX.UIState
-    {
-        return ServiceLocator.Find<SeganX.UIManager>().GetPopupInstance<T>();
-    }
-
-    private string Text(string path)
-    {
-        return host.Find(path).GetComponent<TMPro.TMP_Text>().text;
+        Boot(host, dataFolder, stored.Concat(new[] { "DailyRewardManager", DailyRewardTaken() }).ToArray());
     }
 
     [Fact]
@@ -69,7 +39,7 @@ public class Jobs16Tests
 
         Inventory.Consume(new ConsumableCoin(), 2000);
         host.Wait(2);
-        Assert.Equal(1500, Coins);
+        Assert.Equal(1500, Coins());
         Assert.Equal("1,500", Text("hud/coins/coinLabel"));
 
         Inventory.Consume(new ConsumableCoin(), 1500);
@@ -108,13 +78,13 @@ public class Jobs16Tests
 
         host.Tap("bigItems/ShopBigItem(Clone)/BuyButton");
         host.Wait(2);
-        Assert.Equal(0, Coins);
+        Assert.Equal(0, Coins());
 
         BazaarPurchasePlugin.PayForPurchases = true;
         host.Tap("bigItems/ShopBigItem(Clone)/BuyButton");
         host.Wait(2);
 
-        Assert.Equal(5000, Coins);
+        Assert.Equal(5000, Coins());
         Assert.Equal(2, Inventory.GetStockNumber(new ConsumableWildCard()));
         Assert.Equal(2, Inventory.GetStockNumber(new ConsumableLevelEntry()));
         Assert.Single(Headless.Lines.FindAll(line => line == "[billing] consume big_bundle"));
@@ -123,11 +93,10 @@ public class Jobs16Tests
     [Fact]
     public void FreeCoinTasksOpenTheirLinkAndPayOnceOrAfterTheirCooldownAndAMissingAppIsSaidSo()
     {
-        Saved("CreditManager", new CreditManagerPersistentLoader.Data
+        BootToMap("CreditManager", JsonUtility.ToJson(new CreditManagerPersistentLoader.Data
         {
             lastAdvertisementTime = SecondsAgo(0), lastWhatsappTime = SecondsAgo(0), lastSmsTime = SecondsAgo(86400 + 60)
-        });
-        BootToMap();
+        }));
         host.Tap("hud/OnClickFreeCoin");
 
         host.Tap("telegram/OnButton");
@@ -143,7 +112,7 @@ public class Jobs16Tests
         host.Tap("rate/OnButton");
         host.Wait(3);
 
-        Assert.Equal(100 + 200, Coins);
+        Assert.Equal(100 + 200, Coins());
         Assert.Equal(2, Headless.Lines.Count(line => line.StartsWith("[OpenURL] sms:?body=")));
         Assert.Single(Headless.Lines.FindAll(line => line == "[OpenURL] https://example.org/survey"));
     }
@@ -151,11 +120,10 @@ public class Jobs16Tests
     [Fact]
     public void DuringTheAdCooldownTheVideoButtonShowsTheTimeLeftAndIgnoresTaps()
     {
-        Saved("CreditManager", new CreditManagerPersistentLoader.Data
+        BootToMap("CreditManager", JsonUtility.ToJson(new CreditManagerPersistentLoader.Data
         {
             lastAdvertisementTime = SecondsAgo(100), lastWhatsappTime = SecondsAgo(0), lastSmsTime = SecondsAgo(0)
-        });
-        BootToMap();
+        }));
         host.Tap("hud/OnClickFreeCoin");
 
         host.Tap("video/OnButton");
@@ -163,13 +131,13 @@ public class Jobs16Tests
 
         Assert.StartsWith("0:03:", Text("video/timerPanel/timerText"));
         Assert.DoesNotContain(Headless.Lines, line => line.StartsWith("[ad] tapsell request"));
-        Assert.Equal(0, Coins);
+        Assert.Equal(0, Coins());
     }
 
     [Fact]
     public void TheDailyChestGrantsCoinsAndEntriesAtTheStartOfAVisitOnlyOnceAnInterval()
     {
-        BootToMap(dailyRewardTaken: false);
+        Boot(host, dataFolder);
         host.Tap("Popup_DailyReward(Clone)/OnButton#1");
         host.Wait(2);
         int coins = int.Parse(Text("rewardPanel/coinText"));
@@ -178,15 +146,14 @@ public class Jobs16Tests
         host.Tap("Popup_DailyReward(Clone)/OnButton#1");
         host.Wait(3);
 
-        Assert.Equal(coins, Coins);
+        Assert.Equal(coins, Coins());
         Assert.Equal(entries, Inventory.GetStockNumber(new ConsumableLevelEntry()));
         Assert.Equal(0, coins % 500);
 
-        BootToMap(dailyRewardTaken: false);
+        Boot(host, dataFolder);
         Assert.Null(Popup<Popup_DailyReward>());
 
-        Saved("DailyRewardManager", new DailyRewardManagerPersistentLoader.Data { lastDailyRewardTime = SecondsAgo(86400 + 60) });
-        BootToMap(dailyRewardTaken: false);
+        Boot(host, dataFolder, "DailyRewardManager", DailyRewardTaken(86400 + 60));
         Assert.NotNull(Popup<Popup_DailyReward>());
     }
 
@@ -251,11 +218,10 @@ public class Jobs16Tests
     [Fact]
     public void AfterTheIdleTimeWithFewCoinsTheCustomOfferOpensWithItsTimerAndClosingKeepsIt()
     {
-        Saved("CustomOfferManager", new CustomOfferManagerPersistentLoader.Data
+        BootToMap("CustomOfferManager", JsonUtility.ToJson(new CustomOfferManagerPersistentLoader.Data
         {
             isIdleTimerActive = true, idleStartTime = SecondsAgo(31 * 60), activeStartTime = "0", coolDownStartTime = "0"
-        });
-        BootToMap();
+        }));
         host.Tap("Popup_SpecialOfferLiveOps(Clone)/OnTapCloseButton");
         host.Wait(1);
 
@@ -266,7 +232,7 @@ public class Jobs16Tests
         Assert.StartsWith("01:59:", Text("hud/specialOffer/timer"));
 
         PayForTheOfferOf("specialOffer", "Popup_CustomOffer");
-        Assert.Equal(2000, Coins);
+        Assert.Equal(2000, Coins());
         Assert.False(ServiceLocator.Find<CustomOfferManager>().IsCustomOfferAvailable());
     }
 
@@ -283,7 +249,7 @@ public class Jobs16Tests
         Assert.StartsWith("47:59:", Text("hud/liveOpsSpecialOffer/timerPanel/timer"));
 
         PayForTheOfferOf("liveOpsSpecialOffer", "Popup_SpecialOfferLiveOps");
-        Assert.Equal(8000, Coins);
+        Assert.Equal(8000, Coins());
         Assert.Equal(1, ServiceLocator.Find<LiveOpsSpecialOfferManager>().NumberOfPurchasedOffers());
     }
 }

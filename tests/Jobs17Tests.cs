@@ -7,7 +7,6 @@ using Norbevex.Foundation.Base;
 using Norbevex.Foundation.Base.SplitTesting;
 using Norbevex.Foundation.Unity.Configuration;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using static TestGame;
 
@@ -20,15 +19,10 @@ public class Jobs17Tests
     private readonly GameHost host = new GameHost();
     private readonly string dataFolder = Directory.CreateTempSubdirectory().FullName;
 
-    private static string Today()
-    {
-        return "{'lastDailyRewardTime':'" + DateTimeOffset.Now.ToUnixTimeSeconds() + "'}";
-    }
-
     /// <summary>
     /// A new player who took today's daily reward and has coins to spend.
     /// </summary>
-    private static readonly string[] NewPlayer = { "DailyRewardManager", Today(), "ConsumableInventory", "{'items':[{'type':'ConsumableCoin','stock':5000}]}" };
+    private static readonly string[] NewPlayer = { "DailyRewardManager", DailyRewardTaken(), "ConsumableInventory", Inventory(5000) };
 
     /// <summary>
     /// A player past the first house: levels 1 to 9 won, the second house open, the tutorials done.
@@ -41,8 +35,6 @@ public class Jobs17Tests
     }).ToArray();
 
     private const string LevelTen = "MapPortion2(Clone)/nodes/LevelNodeIcon#2";
-
-    private static int Coins => ServiceLocator.Find<ConsumableInventory>().GetStockNumber(new ConsumableCoin());
 
     /// <summary>
     /// From the map: the level's node, its house's story when it tells one, then Play.
@@ -69,11 +61,6 @@ public class Jobs17Tests
             (gameController.GetMatchCardPresenter() ?? game.GetCardPresenterOf(gameController.DeckCards()[0].id)).OnPointerClick(null);
             host.Wait(1.5f);
         }
-    }
-
-    private static string Scene()
-    {
-        return SceneManager.GetActiveScene().name;
     }
 
     [Fact]
@@ -124,14 +111,14 @@ public class Jobs17Tests
         StartLevel(LevelTen);
         ServiceLocator.Find<GameController>().GetMatchCardPresenter().OnPointerClick(null);
         host.Wait(2);
-        int coins = Coins;
+        int coins = Coins();
         host.Tap("menu/OnClickSettings");
         host.Tap("OnClickBackToMapButton");
         host.Wait(6);
         Assert.Equal("MapSaga", Scene());
 
         Boot(host, dataFolder);
-        Assert.Equal(coins, Coins);
+        Assert.Equal(coins, Coins());
         var sound = ServiceLocator.Find<SoundManager>();
         Assert.Equal(0.05f, sound.MusicVolume);
         Assert.Equal(0.6f, sound.SoundVolume);
@@ -172,8 +159,7 @@ public class Jobs17Tests
     [Fact]
     public void RateUsShowsOncePerSessionAndNoMoreAfterTheFourthLater()
     {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataFolder);
-        Headless.Reset();
+        Store(dataFolder);
         PlayerPrefs.SetInt("RateUsLaterNumber", 3);
         PlayerPrefs.Save();
         Boot(host, dataFolder, AfterTheFirstHouse);
@@ -228,7 +214,7 @@ public class Jobs17Tests
         Boot(host, dataFolder, NewPlayer);
         StartLevel("MapPortion1(Clone)/nodes/LevelNodeIcon#1", story: true);
         PlayToTheEnd();
-        string coinsWon = host.Find("Popup_Win(Clone)/coinsWon").GetComponent<TMPro.TMP_Text>().text;
+        string coinsWon = Text("Popup_Win(Clone)/coinsWon");
         host.Tap("RetryGame");
         host.Wait(6);
         host.Tap("OnClickPlay");
@@ -287,11 +273,10 @@ public class Jobs17Tests
     [Fact]
     public void WithoutLiveOpsFromTheServerItsConfigurationIsNotSet()
     {
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataFolder);
-        Headless.Reset();
+        Store(dataFolder);
         var server = Resources.Load<FakeLiveOpsServerCommunicatorConfigurer>("Configuration/FakeLiveOpsServerCommunicatorConfigurer");
         server.isLiveOpsActive = false;
-        var configuration = FrameworkTests.StartServices(server, Resources.Load<ScriptableConfiguration>("Configuration/LiveOpsManagerConfigurer"));
+        var configuration = StartServices(server, Resources.Load<ScriptableConfiguration>("Configuration/LiveOpsManagerConfigurer"));
         var liveOps = new LiveOpsManager(new FakeLiveOpsServerCommunicator());
 
         liveOps.ManageLiveOps(() => { });
@@ -316,12 +301,12 @@ public class Jobs17Tests
         StartLevel(LevelTen);
         ServiceLocator.Find<GameController>().GetMatchCardPresenter().OnPointerClick(null);
         host.Wait(2);
-        int coins = Coins;
+        int coins = Coins();
         host.Quit();
 
         Boot(host, dataFolder);
 
-        Assert.Equal(coins, Coins);
+        Assert.Equal(coins, Coins());
         var kept = new[]
         {
             ("LevelManager", "'id':9,'star':0,'maxStar':3,'isUnlocked':true"), ("ChunkManager", "'isFinished':true"),
@@ -340,12 +325,12 @@ public class Jobs17Tests
     {
         Boot(host, dataFolder, AfterTheFirstHouse);
         StartLevel(LevelTen);
-        int coins = Coins;
+        int coins = Coins();
 
         host.Tap("hud/OnClickCheat");
 
-        Assert.Equal(coins + 10000, Coins);
-        Assert.Equal(Coins.ToString("N0"), host.Find("hud/coins/coinLabel").GetComponent<TMPro.TMP_Text>().text);
+        Assert.Equal(coins + 10000, Coins());
+        Assert.Equal(Coins().ToString("N0"), Text("hud/coins/coinLabel"));
         AssertNoFault();
     }
 }

@@ -1,6 +1,6 @@
-// Stands in for UnityEngine's asset types: ScriptableObject, Sprite, Texture/Texture2D, Material,
+// Stands in for UnityEngine's asset types: ScriptableObject, Sprite, Material,
 // AudioClip, AnimationClip, TextAsset and AssetBundle. No art exists here: they are blank objects, and a
-// clip's length is a value the host may set.
+// clip lasts one second.
 namespace UnityEngine
 {
     public class ScriptableObject : Object
@@ -8,21 +8,6 @@ namespace UnityEngine
     }
 
     public sealed class Sprite : Object
-    {
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return new Sprite { name = texture.name };
-        }
-    }
-
-    public class Texture : Object
-    {
-        public int width { get; }
-
-        public int height { get; }
-    }
-
-    public sealed class Texture2D : Texture
     {
     }
 
@@ -34,14 +19,10 @@ namespace UnityEngine
     {
     }
 
-    public class Motion : Object
+    public sealed class AnimationClip : Object
     {
-    }
-
-    public sealed class AnimationClip : Motion
-    {
-        // Seconds; a placeholder clip lasts one second unless the host says otherwise.
-        public float length { get; set; } = 1;
+        // Seconds; a placeholder clip lasts one second.
+        public float length { get; } = 1;
 
         // A placeholder clip has no curves: sampling changes nothing.
         public void SampleAnimation(GameObject go, float time)

@@ -12,10 +12,6 @@ namespace UnityEngine
         internal int scene;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(typeof(Transform), name)
         {
         }

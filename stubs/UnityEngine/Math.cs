@@ -1,4 +1,4 @@
-// Stands in for Unity's math value types: Vector2, Vector3, Quaternion, Color, Rect and Mathf.
+// Stands in for Unity's math value types: Vector2, Vector3, Quaternion, Color and Mathf.
 using System;
 
 namespace UnityEngine
@@ -54,7 +54,6 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-        public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator *(float d, Vector3 a) { return a * d; }
         public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
@@ -171,19 +170,6 @@ namespace UnityEngine
         public static Color black { get { return new Color(0, 0, 0, 1); } }
         public static Color white { get { return new Color(1, 1, 1, 1); } }
         public static Color green { get { return new Color(0, 1, 0, 1); } }
-    }
-
-    [Serializable]
-    public struct Rect
-    {
-        public Vector2 position;
-        public Vector2 size;
-
-        public Rect(Vector2 position, Vector2 size)
-        {
-            this.position = position;
-            this.size = size;
-        }
     }
 
     public static class Mathf

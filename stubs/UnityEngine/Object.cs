@@ -106,7 +106,6 @@ namespace UnityEngine
     [Flags]
     public enum HideFlags
     {
-        None = 0,
         HideInHierarchy = 1,
         HideAndDontSave = 61
     }

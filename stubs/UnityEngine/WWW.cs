@@ -3,7 +3,6 @@
 // as without a connection. No real address is ever called.
 using System;
 using System.Collections.Generic;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -11,10 +10,6 @@ namespace UnityEngine
     {
         internal static readonly Dictionary<string, Func<WebRequestInfo, WebResponse>> servers = new Dictionary<string, Func<WebRequestInfo, WebResponse>>();
         private WebResponse response;
-
-        public WWW(string url) : this(url, null, null)
-        {
-        }
 
         // A body makes it a POST.
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
@@ -42,11 +37,6 @@ namespace UnityEngine
         public string error { get { return isDone ? Error(response) : null; } }
 
         public string text { get { return isDone && response.text != null ? response.text : ""; } }
-
-        public byte[] bytes { get { return Encoding.UTF8.GetBytes(text); } }
-
-        // No images are decoded here: a blank texture.
-        public Texture2D texture { get { return new Texture2D { name = url }; } }
 
         internal static WebResponse Answer(WebRequestInfo request)
         {

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
     public enum UnityEventCallState
     {
         Off,
-        EditorAndRuntime,
         RuntimeOnly
     }
 

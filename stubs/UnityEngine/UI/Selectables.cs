@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
+    public class Selectable : UIBehaviour, IPointerUpHandler
     {
         public bool interactable = true;
 
@@ -30,10 +30,6 @@ namespace UnityEngine.UI
                 }
             }
             return interactable;
-        }
-
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
         }
 
         public virtual void OnPointerUp(PointerEventData eventData)

@@ -6,7 +6,7 @@ using UnityEngine;
 namespace Norbevex.Foundation.Base.SplitTesting
 {
     /// <summary>
-    /// Stands in for the split-test server on this machine: the cohort answer comes from the
+    /// Stands in for the split-test server: the cohort answer comes from the
     /// fields, which its configurer sets, and arrives before the request returns.
     /// </summary>
     public class FakeSplitTestServerCommunicator : SplitTestServerCommunicator

@@ -5,7 +5,7 @@ using Norbevex.Foundation.Base.MarketFunctionality;
 namespace Norbevex.Foundation.Unity.PlatformFunctionality
 {
     /// <summary>
-    /// Cafe Bazaar's side of the store functions, through the billing plugin's bridge.
+    /// Bazaar's side of the store functions, through the billing plugin's bridge.
     /// </summary>
     public class BazaarFunctionalityManager : MarketFunctionalityManager, Service
     {
