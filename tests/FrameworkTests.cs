@@ -3,6 +3,7 @@ using System.IO;
 using Norbevex.Bazaar;
 using Norbevex.Bazaar.NiceJson;
 using Norbevex.Foundation.Base;
+using Norbevex.Foundation.Base.Configuration;
 using Norbevex.Foundation.Base.PersistentData;
 using Norbevex.Foundation.Base.PlatformFunctionality;
 using Norbevex.Foundation.Base.SplitTesting;
@@ -33,7 +34,7 @@ public class FrameworkTests
     }
 
     [Fact]
-    public void AConfigurerServesTheClassItIsRegisteredForAndItsSubclasses()
+    public void AConfigurerServesTheClassItIsRegisteredForAndItsSubclassesAndNoneServesTheOthers()
     {
         NewDataFolder();
         StartServices(
@@ -42,6 +43,7 @@ public class FrameworkTests
 
         Assert.Equal(4, new FakeSplitTestServerCommunicator().cohortId);
         Assert.Equal(1.5f, new ChallengeLevelRewardController(null, null, null, null).rewardModifier);
+        Assert.Null(ServiceLocator.Find<ConfigurationManager>().FindConfigurer<FakeLiveOpsServerCommunicator>());
     }
 
     [Fact]

@@ -95,6 +95,10 @@ public class Jobs13Tests
         Assert.Contains("[message] سکه کافی ندارید.", Headless.Lines);
         Assert.Equal(99, Coins());
         Assert.Equal("MapSaga", Scene());
+        host.Back();
+        host.Wait(0.1f);
+        Assert.False(IsOpen<Popup_Shop>());
+        Assert.True(IsOpen<Popup_LevelStart>());
 
         ServiceLocator.Find<ConsumableInventory>().Add(new ConsumableCoin(), 1);
         TapThroughLoading("Popup_LevelStart(Clone)/OnClickPlay", "Game");
