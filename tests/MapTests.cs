@@ -10,7 +10,7 @@ using static TestGame;
 /// <summary>
 /// Boot, the screen changes, the saga map, its HUD and starting a level, as a player reaches them.
 /// </summary>
-public class Jobs13Tests
+public class MapTests
 {
     private readonly GameHost host = new GameHost();
     private readonly string dataFolder = Directory.CreateTempSubdirectory().FullName;

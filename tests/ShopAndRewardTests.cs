@@ -12,7 +12,7 @@ using static TestGame;
 /// Coins, shop, purchases, free coins, ads, lucky wheel, daily reward and offers, played through
 /// the host as a player does.
 /// </summary>
-public class Jobs16Tests
+public class ShopAndRewardTests
 {
     private readonly GameHost host = new GameHost();
     private readonly string dataFolder = Directory.CreateTempSubdirectory().FullName;

@@ -14,7 +14,7 @@ using static TestGame;
 /// Tutorials, settings, rate us, back and quit, analytics, split testing, live ops, saving and the
 /// developer cheat, played through the host on the shipped data.
 /// </summary>
-public class Jobs17Tests
+public class AppServiceTests
 {
     private readonly GameHost host = new GameHost();
     private readonly string dataFolder = Directory.CreateTempSubdirectory().FullName;

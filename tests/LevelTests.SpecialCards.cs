@@ -7,7 +7,7 @@ using static TestGame;
 /// The special cards and level variants, each on its level of the game's data; the hints; the
 /// streaks. A card is matched by making a free wild card the target first.
 /// </summary>
-public partial class Jobs14Tests
+public partial class LevelTests
 {
     private void PlayLevel(int id)
     {

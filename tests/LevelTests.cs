@@ -13,7 +13,7 @@ using static TestGame;
 /// the win. Undo and more cards cost half their chunk price (40 in the first house) times one more
 /// than the purchases made so far.
 /// </summary>
-public partial class Jobs14Tests
+public partial class LevelTests
 {
     private readonly GameHost host = new GameHost();
     private readonly EventRecorder recorder = new EventRecorder();

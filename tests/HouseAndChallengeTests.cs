@@ -12,7 +12,7 @@ using static TestGame;
 /// House stories, the harvest and the challenge pyramids, played through the host on the shipped
 /// data from progress stored as the game stores it.
 /// </summary>
-public class Jobs15Tests
+public class HouseAndChallengeTests
 {
     private const string FirstHouseFinished = "{'chunks':[{'id':1,'isUnlocked':true,'isOpened':true,'isPassed':true,'isFinished':true},{'id':2,'isUnlocked':true,'isOpened':true}]}";
 
