@@ -61,7 +61,8 @@ namespace Host
             }, "HelpButton", "Credits", "SupportEmail", "MoreGames", "Back");
             Popup<Popup_Help>(null, "Back");
             Popup<Popup_Credits>(null, "Back");
-            Popup<Popup_Confirmation>(null, "OnClickYesButton", "OnClickNoButton");
+            // The code opens it with no message, so its question is the prefab's own.
+            Popup<Popup_Confirmation>(popup => (popup.messageLabel = Add<RTLTextMeshPro>(popup.transform, "messageLabel")).text = "آیا مطمئن هستید؟", "OnClickYesButton", "OnClickNoButton");
             Popup<Popup_Message>(null, "ClickOk");
             Popup<Popup_RateUs>(popup =>
             {

@@ -219,10 +219,13 @@ namespace Host
             hud.freeWildCardLabel = PriceLabel(hud.wildCardObject, "freeWildCard");
             hud.moreCardsObject = Node(hud.transform, "moreCards");
             hud.moreCardsButton = Button(hud.moreCardsObject.transform, game, "MoreCards").gameObject.AddComponent<RectTransform>();
+            // Both start slid below the screen; the game shows them once the deck is empty.
+            hud.moreCardsButton.anchoredPosition = new Vector2(0, -100);
             hud.moreCardPriceLabel = PriceLabel(hud.moreCardsObject, "moreCardPrice");
             hud.freeMoreCardLabel = PriceLabel(hud.moreCardsObject, "freeMoreCard");
             hud.endGameObject = Node(hud.transform, "endGame");
             hud.endGameButton = Button(hud.endGameObject.transform, game, "EndGame").gameObject.AddComponent<RectTransform>();
+            hud.endGameButton.anchoredPosition = new Vector2(0, -100);
             hud.menuObject = Node(hud.transform, "menu");
             Button(hud.menuObject.transform, hud, "OnClickSettings");
             Button(hud.transform, hud, "OnClickCheat");
@@ -294,6 +297,9 @@ namespace Host
             hub.leftButton = Button(hub.transform, hub, "OnClickLeftButton");
             hub.rightButton = Button(hub.transform, hub, "OnClickRightButton");
             hub.challengeHudPresenter = Add<ChallengeHudPresenter>(hub.transform, "hud");
+            // The coin label follows coin changes as the map's does.
+            var coins = Add<HudCoinIcon>(hub.challengeHudPresenter.transform, "coins");
+            hub.challengeHudPresenter.coinValueLabel = coins.coinLabel = Add<RTLTextMeshPro>(coins.transform, "coinLabel");
             Buttons(hub.challengeHudPresenter, "OnClickPlusIcon", "GoToMap", "OnClickSettings");
             Fill(hub.gameObject);
         }

@@ -16,6 +16,8 @@ namespace Host
     /// indented under its parent, with its text, its picture, the face of a face-up or discarded
     /// card, the back of another card when it has a picture, a slider's value, and [button] where
     /// it takes a tap.
+    /// A button the game has slid below the screen is off screen, and so are the pages of a scroll
+    /// snap other than the one it shows.
     /// A line starts with the object's path segment: its name, with "#N" when siblings share the
     /// name. A path is the segments joined by "/", from a root or any unique tail of it.
     /// </summary>
@@ -74,13 +76,23 @@ namespace Host
             return Walk("", Headless.RootObjects.ToList());
         }
 
+        private static bool OffScreen(GameObject gameObject)
+        {
+            if (gameObject.transform is RectTransform rect && rect.anchoredPosition.y < 0 && gameObject.GetComponent<Selectable>() != null)
+                return true;
+            var scroll = gameObject.transform.parent?.parent?.GetComponent<ScrollRect>();
+            if (scroll == null || scroll.content != gameObject.transform.parent || scroll.GetComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>() == null || scroll.content.childCount < 2)
+                return false;
+            return gameObject.transform.GetSiblingIndex() != Mathf.RoundToInt(scroll.horizontalNormalizedPosition * (scroll.content.childCount - 1));
+        }
+
         /// <summary>
         /// Namesakes are counted among all siblings, shown or not, so a path stays the same while
         /// its siblings come and go.
         /// </summary>
         private static IEnumerable<(string path, GameObject gameObject)> Walk(string parentPath, List<GameObject> siblings)
         {
-            foreach (var gameObject in siblings.Where(sibling => sibling.activeSelf))
+            foreach (var gameObject in siblings.Where(sibling => sibling.activeSelf && !OffScreen(sibling)))
             {
                 var namesakes = siblings.FindAll(sibling => sibling.name == gameObject.name);
                 string path = parentPath + gameObject.name + (namesakes.Count > 1 ? "#" + (namesakes.IndexOf(gameObject) + 1) : "");

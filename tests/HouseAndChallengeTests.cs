@@ -56,6 +56,7 @@ public class HouseAndChallengeTests
         host.Wait(5);
         for (int i = 1; i < page; i++)
             host.Tap("OnClickRightButton");
+        host.Wait(1);
         host.Tap("Pyramid(Clone)#" + page + "/rows/" + node);
     }
 

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using Host;
@@ -65,6 +66,12 @@ public partial class LevelTests
     private void Draw()
     {
         Tap(gameController.DeckCards()[0]);
+    }
+
+    private void DrawAll()
+    {
+        while (gameController.DeckCards().Count > 0)
+            Draw();
     }
 
     private void Press(string button)
@@ -224,12 +231,34 @@ public partial class LevelTests
         inventory.Add(new ConsumableMoreCards());
         foreach (int coins in new[] { 100, 80, 40 })
         {
-            while (gameController.DeckCards().Count > 0)
-                Draw();
+            DrawAll();
             Press("MoreCards");
             Assert.Equal(5, gameController.DeckCards().Count);
             Assert.Equal(coins, Coins());
         }
+    }
+
+    /// <summary>
+    /// While the deck has cards the game keeps both buttons slid below the screen.
+    /// </summary>
+    [Fact]
+    public void MoreCardsAndEndGameShowOnlyOnceTheDeckIsEmptyAndTakeOneTap()
+    {
+        Boot();
+        Play(4, 100);
+        Assert.Throws<ArgumentException>(() => host.Tap("MoreCards"));
+        Assert.Throws<ArgumentException>(() => host.Tap("EndGame"));
+
+        DrawAll();
+        Press("MoreCards");
+        Assert.Equal(5, gameController.DeckCards().Count);
+        Assert.Throws<ArgumentException>(() => host.Tap("MoreCards"));
+        Assert.Throws<ArgumentException>(() => host.Tap("EndGame"));
+
+        DrawAll();
+        Press("EndGame");
+        Assert.Throws<ArgumentException>(() => host.Tap("EndGame"));
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<Popup_Lose>());
     }
 
     [Fact]
@@ -237,7 +266,7 @@ public partial class LevelTests
     {
         Boot();
         Play(4);
-        Draw();
+        DrawAll();
         var target = gameController.TargetCard;
 
         Press("Undo");
@@ -247,7 +276,7 @@ public partial class LevelTests
         Assert.True(IsOpen<Popup_Shop>());
         Assert.Equal(3, Headless.Lines.Count(line => line == "[message] سکه کافی ندارید."));
         Assert.Equal(target, gameController.TargetCard);
-        Assert.Equal(8, gameController.DeckCards().Count);
+        Assert.Empty(gameController.DeckCards());
     }
 
     [Fact]
@@ -260,6 +289,7 @@ public partial class LevelTests
         int credits = MatchCredits();
         Assert.True(credits > 0);
 
+        DrawAll();
         Press("EndGame");
         Assert.True(IsOpen<Popup_Lose>());
         Assert.Equal(credits + 2 * credits, Coins());
@@ -278,6 +308,7 @@ public partial class LevelTests
         Boot();
         Play(2);
         ServiceLocator.Find<LevelManager>().GetLevelDataById(3).isUnlocked = true;
+        DrawAll();
         Press("EndGame");
 
         Press("NextLevel");
