@@ -25,6 +25,9 @@ namespace Host
             if (dataFolder != null)
                 Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataFolder);
             Headless.Reset();
+            // The other apps on the device: package names, separated by commas.
+            foreach (string package in (Environment.GetEnvironmentVariable("INSTALLED_PACKAGES") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+                Headless.InstallPackage(package);
             ResetStatics();
             Scenes.Register();
             Popups.Register();

@@ -118,6 +118,26 @@ public class ShopAndRewardTests
     }
 
     [Fact]
+    public void WithTheAppsInstalledTelegramPaysOnceAndWhatsAppOnceAnInterval()
+    {
+        BootToMap();
+        Headless.InstallPackage("org.thunderdog.challegram");
+        Headless.InstallPackage("com.whatsapp");
+        host.Tap("hud/OnClickFreeCoin");
+
+        foreach (string task in new[] { "telegram", "telegram", "whatsapp", "whatsapp" })
+        {
+            host.Tap(task + "/OnButton");
+            host.Wait(3);
+        }
+
+        Assert.Equal(200 + 100, Coins());
+        Assert.Equal(2, Headless.Lines.Count(line => line == "[OpenURL] https://example.org/telegram"));
+        Assert.Equal(2, Headless.Lines.Count(line => line.StartsWith("[OpenURL] whatsapp://send?text=")));
+        Assert.DoesNotContain("[message] برنامه مورد نظر یافت نشد", Headless.Lines);
+    }
+
+    [Fact]
     public void DuringTheAdCooldownTheVideoButtonShowsTheTimeLeftAndIgnoresTaps()
     {
         BootToMap("CreditManager", JsonUtility.ToJson(new CreditManagerPersistentLoader.Data

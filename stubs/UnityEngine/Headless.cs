@@ -17,8 +17,8 @@ namespace UnityEngine
         // Where lines go.
         public static Action<string> Output = Console.WriteLine;
 
-        // Destroys every object and forgets scenes, resources, servers, Java classes, cached prefs, time,
-        // keys and the quit flag.
+        // Destroys every object and forgets scenes, resources, servers, Java classes, installed packages,
+        // cached prefs, time, keys and the quit flag.
         public static void Reset()
         {
             Engine.Reset();
@@ -26,6 +26,7 @@ namespace UnityEngine
             Resources.Reset();
             WWW.servers.Clear();
             AndroidJavaObject.standIns.Clear();
+            AndroidJavaObject.installedPackages.Clear();
             PlayerPrefs.Reset();
             Random.InitState(0);
             lines.Clear();
@@ -50,6 +51,12 @@ namespace UnityEngine
         public static void RegisterJavaClass(string className, JavaClassStandIn standIn)
         {
             AndroidJavaObject.standIns[className] = standIn;
+        }
+
+        // Installs another app on the device, by its package name.
+        public static void InstallPackage(string package)
+        {
+            AndroidJavaObject.installedPackages.Add(package);
         }
 
         public static void Step()

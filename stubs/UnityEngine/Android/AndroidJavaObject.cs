@@ -1,8 +1,8 @@
 // Stands in for Unity's Android bridge: AndroidJavaObject, AndroidJavaClass and AndroidJNI. A class the
 // host registered (Headless.RegisterJavaClass) answers through its JavaClassStandIn; any other class
 // answers defaults (0, false, "", a dummy object for object results) and logs the call as
-// "[android] <class>.<method>(<args>)". The device has no other app installed: getLaunchIntentForPackage
-// answers null (no such app).
+// "[android] <class>.<method>(<args>)". getLaunchIntentForPackage answers an intent only for a package
+// installed on the device (Headless.InstallPackage), else null (no such app).
 using System;
 using System.Collections.Generic;
 
@@ -11,6 +11,7 @@ namespace UnityEngine
     public class AndroidJavaObject : IDisposable
     {
         internal static readonly Dictionary<string, JavaClassStandIn> standIns = new Dictionary<string, JavaClassStandIn>();
+        internal static readonly HashSet<string> installedPackages = new HashSet<string>();
         private readonly string className;
 
         public AndroidJavaObject(string className, params object[] args)
@@ -60,6 +61,10 @@ namespace UnityEngine
                 return standIn.CallStatic(methodName, returnType, args) ?? Default(returnType, methodName);
             }
             Headless.Log("[android] " + className + "." + methodName + "(" + string.Join(", ", args) + ")");
+            if (methodName == "getLaunchIntentForPackage")
+            {
+                return installedPackages.Contains((string)args[0]) ? new AndroidJavaObject("android.content.Intent") : null;
+            }
             return Default(returnType, methodName);
         }
 
@@ -75,7 +80,7 @@ namespace UnityEngine
             }
             if (typeof(AndroidJavaObject).IsAssignableFrom(type))
             {
-                return member == "getLaunchIntentForPackage" ? null : new AndroidJavaObject(className + "." + member);
+                return new AndroidJavaObject(className + "." + member);
             }
             return type.IsValueType ? Activator.CreateInstance(type) : null;
         }
