@@ -855,7 +855,7 @@ public class GameController : Service
     {
         foreach (Card card in tableauController.FacedUpCards())
         {
-            if (IsMatch(card, TargetCard))
+            if (TargetCard is WildCard || IsMatch(card, TargetCard))
                 return gamePresenter.GetCardPresenterOf(card);
         }
 
@@ -887,7 +887,7 @@ public class GameController : Service
         var facedUpTableauCards = tableauController.FacedUpCards();
         foreach (Card availableCard in facedUpTableauCards)
         {
-            if (IsMatch(availableCard, TargetCard))
+            if (TargetCard is WildCard || IsMatch(availableCard, TargetCard))
             {
                 isMatchCardAvailable = true;
             }

@@ -247,16 +247,18 @@ public class AppServiceTests
     }
 
     [Fact]
-    public void ANewPlayerGetsTheServersCohortOnceAndKeepsIt()
+    public void ANewPlayerGetsTheServersCohortOnceAndKeepsItAndTheCohortSetsTheCardFaces()
     {
         Boot(host, dataFolder, NewPlayer);
         Assert.Equal(4, ServiceLocator.Find<UserCohortAssignmentManager>().AssignedCohortId());
         Assert.Contains("\"assignedCohortId\":4", PlayerPrefs.GetString("UserCohortAssignmentManager"));
+        Assert.Equal("Art/Cards/Ace of Spades", new CardConfigsController().Find(0).image.name);
 
         Boot(host, dataFolder, "UserCohortAssignmentManager", "{'assignedCohortId':2}");
         Assert.Equal(2, ServiceLocator.Find<UserCohortAssignmentManager>().AssignedCohortId());
         Assert.Contains(Headless.Lines, line => line.StartsWith("[adjust] ") && line.Contains("cohort_version=2"));
         Assert.DoesNotContain(Headless.Lines, line => line.Contains("cohort_version=4"));
+        Assert.Equal("Art/Cards/Flat Pictures/Ace of Spades", new CardConfigsController().Find(0).image.name);
     }
 
     [Fact]

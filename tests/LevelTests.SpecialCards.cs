@@ -171,7 +171,7 @@ public partial class LevelTests
     }
 
     [Fact]
-    public void J13_AfterThreeIdleSecondsThePointerShowsAPlayableCardOrTheDeckWhenNoneIs()
+    public void J13_AfterThreeIdleSecondsThePointerShowsAPlayableCardOrTheDeckWhenNoneIsAndAnyCardOnAWildCard()
     {
         PlayLevel(4);
         var pointer = host.Find<InGameHinter>().pointer;
@@ -186,6 +186,13 @@ public partial class LevelTests
         host.Wait(3.1f);
         Assert.True(pointer.activeSelf);
         Assert.Equal(gameController.GetDeckTransform().position, pointer.transform.position);
+
+        // Any card plays on a wild card.
+        inventory.Add(new ConsumableWildCard());
+        Press("WildCard");
+        host.Wait(1);
+        Assert.True(gameController.IsMatchAvailable());
+        Assert.Equal(gameController.GetMatchCardPresenter().transform.position, pointer.transform.position);
     }
 
     /// <summary>
