@@ -146,32 +146,43 @@ namespace Host
             }, "OnClose");
             Popup<Popup_LoadingScene>(null);
             Popup<Popup_Loading>(null);
+            Tutorial("Map", suite =>
+            {
+                var levelNode = Tap<ElementFinderLevelNode, ElementHighlighter>(suite, "map_level_node");
+                levelNode.chunkIndex = 1;
+                levelNode.levelIndex = 1;
+            });
             Tutorial("Level1", suite =>
             {
-                Page<InitializerLevel1TutorialPage>(suite).levelConfig = Resources.Load<LevelConfig>("Levels/1");
+                Page<InitializerLevel1TutorialPage>(suite, "level1_setup").levelConfig = Resources.Load<LevelConfig>("Levels/1");
+                var instruction = Page<TextTutorialPage>(suite, "level1_instruction");
+                instruction.message = "Tap a card one higher or one lower than the open card.";
+                Button(instruction.transform, instruction, "GoToNextPage");
+                Stage(instruction, "CoinHudSetting", "InGameSettingsButtonSetting");
                 // Once a match leaves the jack to play, the jack is lifted above the others and
-                // waited for.
-                Page<MatchHintTutorialPage>(suite);
-                var tapCard = Page<InteractiveTutorialPage>(suite);
-                var finder = tapCard.gameObject.AddComponent<ElementFinderByCardRank>();
-                finder.cardRank = 11;
-                tapCard.elementFinder = finder;
-                tapCard.elementHighlighter = tapCard.gameObject.AddComponent<CardElementHighlighter>();
-                tapCard.elementHighlighter.elementFinder = finder;
-                tapCard.elementHighlighter.clickable = true;
-                tapCard.elementHighlighter.sortingLayerName = "UI";
+                // waited for, then the queen it uncovers.
+                Page<MatchHintTutorialPage>(suite, "level1_match_hint");
+                Tap<ElementFinderByCardRank, CardElementHighlighter>(suite, "level1_jack").cardRank = 11;
+                Tap<ElementFinderByCardId, CardElementHighlighter>(suite, "level1_queen").cardId = 1;
             });
             Tutorial("Level2", suite =>
             {
-                Page<InitializerLevel2TutorialPage>(suite).levelConfig = Resources.Load<LevelConfig>("Levels/2");
-                Page<MatchHintTutorialPage>(suite).isSpecialTextAvailable = false;
+                Page<InitializerLevel2TutorialPage>(suite, "level2_setup").levelConfig = Resources.Load<LevelConfig>("Levels/2");
+                var matchHint = Page<MatchHintTutorialPage>(suite, "level2_match_hint");
+                matchHint.isSpecialTextAvailable = false;
+                Stage(matchHint, "CoinHudSetting");
+                // A wrong draw shows the draw page, and the next draw goes back to the match hint.
+                Page<ShowDeckDiscardTutorialPage>(suite, "level2_draw").mainTutorialPageOffset = 1;
             });
             Tutorial("Level3", suite =>
             {
-                Page<InitializerLevel3TutorialPage>(suite).levelConfig = Resources.Load<LevelConfig>("Levels/3");
-                Page<MatchHintTutorialPage>(suite).isSpecialTextAvailable = false;
-                Page<ShowUndoTutorialPage>(suite).isHintType = true;
+                Page<InitializerLevel3TutorialPage>(suite, "level3_setup").levelConfig = Resources.Load<LevelConfig>("Levels/3");
+                var matchHint = Page<MatchHintTutorialPage>(suite, "level3_match_hint");
+                matchHint.isSpecialTextAvailable = false;
+                Stage(matchHint, "CoinHudSetting");
+                Page<ShowUndoTutorialPage>(suite, "level3_undo").isHintType = true;
             });
+            Tutorial("Win", suite => Page<DisableRetryButtonInWinPopupTutorialPage>(suite, "win_retry"));
         }
 
         /// <summary>
@@ -189,9 +200,40 @@ namespace Host
             });
         }
 
-        private static T Page<T>(TutorialSuite suite) where T : TutorialPage
+        /// <summary>
+        /// A page, with the name and step its tutorial event reports when it closes.
+        /// </summary>
+        private static T Page<T>(TutorialSuite suite, string pageName) where T : TutorialPage
         {
-            return Add<T>(suite.transform, typeof(T).Name);
+            var page = Add<T>(suite.transform, typeof(T).Name);
+            page.pageName = pageName;
+            page.tutorialStep = suite.transform.childCount;
+            return page;
+        }
+
+        /// <summary>
+        /// A page that lifts what its finder finds above the rest and waits for a tap on it.
+        /// </summary>
+        private static TFinder Tap<TFinder, THighlighter>(TutorialSuite suite, string pageName) where TFinder : ElementFinder where THighlighter : ElementHighlighter
+        {
+            var page = Page<InteractiveTutorialPage>(suite, pageName);
+            page.elementFinder = page.gameObject.AddComponent<TFinder>();
+            page.elementHighlighter = page.gameObject.AddComponent<THighlighter>();
+            page.elementHighlighter.elementFinder = page.elementFinder;
+            page.elementHighlighter.clickable = true;
+            page.elementHighlighter.sortingLayerName = "UI";
+            return (TFinder)page.elementFinder;
+        }
+
+        /// <summary>
+        /// The tutorial stage a page opens: the HUD parts it names (TutorialGameSettings) hide.
+        /// </summary>
+        private static void Stage(TutorialPage page, params string[] hiddenParts)
+        {
+            var stage = page.gameObject.AddComponent<StageSettingsInitializer>();
+            stage.gameSettings = hiddenParts.Select(part => new StageSettingsInitializer.GameSetting { gameSetting = "Raltevo.Gameplay.Tutorial." + part }).ToList();
+            page.OnPageOpened = new UnityEvent();
+            page.OnPageOpened.AddPersistentListener(stage, "SetupSettings");
         }
 
         private static void Popup<T>(Action<T> build, params string[] handlers) where T : SeganX.UIState

@@ -4,8 +4,9 @@ using Norbevex.Foundation.Base.Configuration;
 using Norbevex.Foundation.Unity.Configuration;
 
 /// <summary>
-/// Each tutorial of the first levels opens its suite when Play is pressed on its level, before the
-/// game scene loads, so the suite's initializer page can set up that level.
+/// Each tutorial opens its suite on the game event it names when the context condition it names
+/// holds for its level id. The first levels' tutorials open when Play is pressed on their level,
+/// before the game scene loads, so the suite's initializer page can set up that level.
 /// </summary>
 public class BasicTutorialManagerConfigurer : ScriptableConfiguration, Configurer<BasicTutorialManager>
 {
@@ -15,8 +16,8 @@ public class BasicTutorialManagerConfigurer : ScriptableConfiguration, Configure
     {
         foreach (LevelTutorial tutorial in levelTutorials)
         {
-            entity.Register(new TutorialHandler(tutorial.id, tutorial.suite, new FtueContextCondition(tutorial.levelId),
-                new BasicGameEventCondition(typeof(LevelPlayButtonPressedGameEvent))));
+            var context = (GameContexCondition)Activator.CreateInstance(Type.GetType(tutorial.contextCondition), tutorial.levelId);
+            entity.Register(new TutorialHandler(tutorial.id, tutorial.suite, context, new BasicGameEventCondition(Type.GetType(tutorial.triggerEvent))));
         }
     }
 
@@ -31,5 +32,7 @@ public class BasicTutorialManagerConfigurer : ScriptableConfiguration, Configure
         public string id;
         public TutorialSuite suite;
         public string levelId;
+        public string triggerEvent;
+        public string contextCondition;
     }
 }

@@ -1,10 +1,13 @@
+using Norbevex.Foundation.Base;
+using Raltevo.Gameplay.Events;
 using SeganX;
 
 /// <summary>
 /// The popup of one tutorial: shows its TutorialPage children one at a time, in hierarchy order,
-/// and closes after the last one.
+/// and closes after the last one, or when the game goes back to the map, so that no tutorial
+/// outlives its level.
 /// </summary>
-public class TutorialSuite : UIState
+public class TutorialSuite : UIState, EventListener
 {
     private TutorialPage[] pages;
     private int currentPageIndex;
@@ -16,6 +19,7 @@ public class TutorialSuite : UIState
     public void InitContent(TutorialHandler handler)
     {
         handler.MarkAsComplete();
+        ServiceLocator.Find<EventManager>().Register(this);
         pages = GetComponentsInChildren<TutorialPage>(true);
         foreach (TutorialPage page in pages)
         {
@@ -51,6 +55,18 @@ public class TutorialSuite : UIState
     }
 
     /// <summary>
+    /// The page that shows stops listening too, since it ends without the event it waits for.
+    /// </summary>
+    public void OnEvent(GameEvent evt, object sender)
+    {
+        if (evt is GameBackToMapGameEvent)
+        {
+            ServiceLocator.Find<EventManager>().UnRegister(pages[currentPageIndex] as EventListener);
+            FinishTutorial();
+        }
+    }
+
+    /// <summary>
     /// The back action goes to the page that is showing.
     /// </summary>
     public override void Back()
@@ -65,6 +81,7 @@ public class TutorialSuite : UIState
         page.SetVisible(false);
         if (index >= pages.Length)
         {
+            ServiceLocator.Find<EventManager>().UnRegister(this);
             Close();
             return;
         }

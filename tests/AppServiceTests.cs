@@ -31,7 +31,7 @@ public class AppServiceTests
     {
         "LevelManager", "{'levels':[" + string.Join(",", Enumerable.Range(1, 9).Select(id => "{'id':" + id + ",'maxStar':3,'isUnlocked':true,'roundPlayed':1,'roundWon':1}")) + ",{'id':10,'isUnlocked':true}]}",
         "ChunkManager", "{'chunks':[{'id':1,'isUnlocked':true,'isOpened':true,'isPassed':true,'isFinished':true},{'id':2,'isUnlocked':true,'isOpened':true}]}",
-        "TutorialManager", "{'completedTutorialIds':['level_1','level_2','level_3']}"
+        "TutorialManager", "{'completedTutorialIds':['map','level_1','level_2','level_3','win']}"
     }).ToArray();
 
     private const string LevelTen = "MapPortion2(Clone)/nodes/LevelNodeIcon#2";
@@ -64,11 +64,13 @@ public class AppServiceTests
     }
 
     [Fact]
-    public void TheFirstLevelsTutorialWaitsForTheHighlightedCardAndDoesNotComeBack()
+    public void TheFirstLevelsTutorialsWaitForTheHighlightedCardsDoNotComeBackAndEndWithTheirLevel()
     {
         Boot(host, dataFolder, NewPlayer);
         StartLevel("MapPortion1(Clone)/nodes/LevelNodeIcon#1", story: true);
         var suite = Popup<TutorialSuite>();
+        Assert.False(host.Find<GameHudPresenter>().menuObject.activeSelf);
+        host.Tap("GoToNextPage");
         Assert.IsType<MatchHintTutorialPage>(suite.GetComponentInChildren<TutorialPage>());
         Assert.False(host.Find<GameHudPresenter>().undoObject.activeSelf);
 
@@ -79,13 +81,31 @@ public class AppServiceTests
         Assert.Equal("UI", jack.sortingGroup.sortingLayerName);
         host.Tap("tableau/Card(Clone)#3");
         host.Wait(2);
-        Assert.Null(Popup<TutorialSuite>());
         Assert.Equal(11, ServiceLocator.Find<GameController>().TargetCard.rank);
+        host.Tap("tableau/Card(Clone)#1");
+        host.Wait(2);
+        Assert.Null(Popup<TutorialSuite>());
+        Assert.Equal(12, ServiceLocator.Find<GameController>().TargetCard.rank);
 
         Boot(host, dataFolder);
         StartLevel("MapPortion1(Clone)/nodes/LevelNodeIcon#1");
         Assert.Null(Popup<TutorialSuite>());
         Assert.True(host.Find<GameHudPresenter>().undoObject.activeSelf);
+
+        // Level 3 won without the undo its tutorial waits for: the tutorial ends with the level.
+        Boot(host, dataFolder, "LevelManager", "{'levels':[{'id':1,'maxStar':3,'isUnlocked':true},{'id':2,'maxStar':3,'isUnlocked':true},{'id':3,'isUnlocked':true}]}",
+            "TutorialManager", "{'completedTutorialIds':['map','level_1','level_2']}");
+        StartLevel("MapPortion1(Clone)/nodes/LevelNodeIcon#3");
+        ServiceLocator.Find<GameController>().DiscardTheTopCardFromDeck();
+        host.Wait(2);
+        Assert.IsType<ShowUndoTutorialPage>(Popup<TutorialSuite>().GetComponentInChildren<TutorialPage>());
+        PlayToTheEnd();
+        Assert.False(Popup<Popup_Win>().retryButton.interactable);
+        host.Tap("Popup_Win(Clone)/Back");
+        host.Wait(6);
+        Assert.Equal("MapSaga", Scene());
+        Assert.Null(Popup<TutorialSuite>());
+        Assert.Contains(Headless.Lines, line => line.StartsWith("[adjust] y9f43r ") && line.Contains("page_name=level3_undo"));
         AssertNoFault();
     }
 
