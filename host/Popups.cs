@@ -157,7 +157,7 @@ namespace Host
             {
                 Page<InitializerLevel1TutorialPage>(suite, "level1_setup").levelConfig = Resources.Load<LevelConfig>("Levels/1");
                 var instruction = Page<TextTutorialPage>(suite, "level1_instruction");
-                instruction.message = "Tap a card one higher or one lower than the open card.";
+                instruction.message = "کارتی را بزنید که یکی بالاتر یا پایین‌تر از کارت رو باشد.";
                 Button(instruction.transform, instruction, "GoToNextPage");
                 Stage(instruction, "CoinHudSetting", "InGameSettingsButtonSetting");
                 // Once a match leaves the jack to play, the jack is lifted above the others and
