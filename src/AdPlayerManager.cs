@@ -13,6 +13,7 @@ public class AdPlayerManager : Service
     private Action<AdShowResult> onSuccessCallback;
     private Action<AdRequestResult> onFailureCallback;
     private Popup_Loading loading;
+    private int id;
 
     public AdPlayerManager()
     {
@@ -25,16 +26,17 @@ public class AdPlayerManager : Service
         // replaces its callbacks.
         this.onSuccessCallback = onSuccessCallback;
         this.onFailureCallback = onFailureCallback;
+        this.id = id;
 
         loading = ServiceLocator.Find<UIManager>().OpenPopup<Popup_Loading>()
             .Setup();
 
-        AdvertisementManager.Instance.RequestAd(0, OnSucceedRequest, OnFailureRequest, false);
+        AdvertisementManager.Instance.RequestAd(id, OnSucceedRequest, OnFailureRequest, false);
     }
 
     private void OnSucceedRequest()
     {
-        AdvertisementManager.Instance.ShowAd(0, OnSucceedShow, OnFailureRequest);
+        AdvertisementManager.Instance.ShowAd(id, OnSucceedShow, OnFailureRequest);
     }
 
     private void OnSucceedShow(AdShowResult res)

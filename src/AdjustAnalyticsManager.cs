@@ -684,8 +684,8 @@ public class AdjustAnalyticsManager : AnalyticsManagerTemplate
 
         // 1 means below the global setting and 0 means equal within 0.00001, which absorbs float
         // rounding. 2 means above.
-        int difficulty = factor < 0 ? 1 :
-                         Math.Abs(factor) < 0.00001 ? 0 : 2;
+        int difficulty = Math.Abs(factor) < 0.00001 ? 0 :
+                         factor < 0 ? 1 : 2;
 
         // The three digits are packed into one step value as red, black, difficulty. For example,
         // linked draw cards (1), no required links (2) and an easier level (1) give 121.

@@ -109,7 +109,7 @@ public partial class Network : Base
 
             // Runs after callback so that work started inside it, such as GetAssetBundles, still
             // finds the loader.
-            if (!loader.isDownloading)
+            if (loader != null && !loader.isDownloading)
             {
                 loader.Close();
                 loader = null;

@@ -236,8 +236,7 @@ public class SoundManager : MonoBehaviour, Service
         }
 
         mapBackgroundMusic.SetVolume(MusicVolume);
-        // dialoguePlayer is not refreshed here, so it keeps the music volume it had when Awake
-        // ran.
+        dialoguePlayer.SetVolume(MusicVolume);
         gameBackgroundMusic.SetVolume(MusicVolume);
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 [Serializable]
@@ -24,11 +25,11 @@ public class UDateTime : ISerializationCallbackReceiver
     public void OnAfterDeserialize()
     {
         // On a parse failure TryParse sets dateTime to DateTime.MinValue.
-        DateTime.TryParse(_dateTime, out dateTime);
+        DateTime.TryParse(_dateTime, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out dateTime);
     }
     public void OnBeforeSerialize()
     {
-        // Saved in the current culture's format, which OnAfterDeserialize parses back.
-        _dateTime = dateTime.ToString();
+        // Saved in the round-trip format, which OnAfterDeserialize parses back under any culture.
+        _dateTime = dateTime.ToString("o", CultureInfo.InvariantCulture);
     }
 }

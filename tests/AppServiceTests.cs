@@ -251,6 +251,17 @@ public class AppServiceTests
     }
 
     [Fact]
+    public void ClosingTheLevelPopupIsSentAsAClose()
+    {
+        Boot(host, dataFolder, AfterTheFirstHouse);
+        host.Tap(LevelTen);
+        host.Wait(1);
+        host.Tap("OnClickClose");
+
+        Assert.Contains("activity_name=match_info_close,", Assert.Single(Headless.Lines, line => line.StartsWith("[adjust] j02u3p ")));
+    }
+
+    [Fact]
     public void AnEventMarkedOfflineOnlyIsNotSentWithoutAConnection()
     {
         Boot(host, dataFolder, NewPlayer);

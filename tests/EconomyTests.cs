@@ -55,7 +55,7 @@ public class EconomyTests
     }
 
     [Fact]
-    public void ARewardedAdGrantsItsRewardOnce()
+    public void ARewardedAdGrantsItsRewardOnceAndAnotherPlacementShowsItsOwnAd()
     {
         var host = new GameHost();
         Boot(host, Directory.CreateTempSubdirectory().FullName);
@@ -70,5 +70,10 @@ public class EconomyTests
         Assert.Equal(ServiceLocator.Find<CreditManager>().adveritsementReward,
             ServiceLocator.Find<ConsumableInventory>().GetStockNumber(new ConsumableCoin()));
         Assert.Single(Headless.Lines.FindAll(line => line.StartsWith("[ad] tapsell show")));
+
+        Resources.Load<AdvertisementPlatformData>(nameof(AdvertisementPlatformData)).zoneIds.Add("SECOND_ZONE");
+        ServiceLocator.Find<AdPlayerManager>().RequestAndShowAd(1, result => { }, result => { });
+        host.Wait(1);
+        Assert.Contains("[ad] tapsell show SECOND_ZONE", Headless.Lines);
     }
 }

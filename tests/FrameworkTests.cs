@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Norbevex.Bazaar;
 using Norbevex.Bazaar.NiceJson;
@@ -141,6 +142,20 @@ public class FrameworkTests
 
         Assert.True(wentOn);
         Assert.Equal(-1, cohortManager.AssignedCohortId());
+    }
+
+    [Fact]
+    public void ALiveOpsDateWrittenUnderOneCultureIsReadWholeUnderAnother()
+    {
+        var data = new UnityLiveOpsServerCommunicator.LiveOpsData { date = new DateTime(2024, 1, 13, 10, 20, 30, 456) };
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
+        string json = JsonUtility.ToJson(data);
+        CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+        DateTime read = JsonUtility.FromJson<UnityLiveOpsServerCommunicator.LiveOpsData>(json).date;
+        CultureInfo.CurrentCulture = culture;
+
+        Assert.Equal(data.date.dateTime, read);
     }
 
     [Fact]

@@ -135,6 +135,7 @@ namespace Advertisement
         {
             Debug.Log($"TaplighAdvertisementPlayer    OnLoadReadyListener   for {unit.ToString()} for token {token}");
             lastAdToken = token;
+            isAdAvailable = true;
             onLoadSuccessCallback?.Invoke();
         }
 

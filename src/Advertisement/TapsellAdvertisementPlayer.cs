@@ -110,6 +110,7 @@ namespace Advertisement
             // This resets lastLoadedUnitIndex to -1 whichever unit is removed.
             loadedAds[unitIndex] = null;
             lastLoadedUnitIndex = -1;
+            isAdAvailable = false;
         }
     }
 }

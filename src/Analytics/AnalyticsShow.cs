@@ -78,11 +78,7 @@ namespace Analytics
             public static KeyValuePair<string,object> MapOpen => new KeyValuePair<string,object>("activity_name", "map_open");
             
             public static KeyValuePair<string,object> MatchInfoOpen => new KeyValuePair<string,object>("activity_name", "match_info_open");
-            /// <summary>
-            /// The value text is the same as MatchInfoOpen's, so the two events carry the same
-            /// name.
-            /// </summary>
-            public static KeyValuePair<string,object> MatchInfoClose => new KeyValuePair<string,object>("activity_name", "match_info_open");
+            public static KeyValuePair<string,object> MatchInfoClose => new KeyValuePair<string,object>("activity_name", "match_info_close");
             public static KeyValuePair<string,object> AdReady => new KeyValuePair<string,object>("activity_name", "ad_ready");
             public static KeyValuePair<string,object> AdRequest => new KeyValuePair<string,object>("activity_name", "ad_request");
             public static KeyValuePair<string,object> AdComplete => new KeyValuePair<string,object>("activity_name", "ad_complete");

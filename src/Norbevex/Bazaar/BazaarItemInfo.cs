@@ -40,7 +40,7 @@ namespace Norbevex.Bazaar
 			this.price = otherItem.price;
 			this.type = otherItem.type;
 			this.description = otherItem.description;
-		
+			this.currencySymbol = otherItem.currencySymbol;
 
 		}
 
