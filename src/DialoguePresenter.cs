@@ -35,6 +35,7 @@ public class DialoguePresenter : MonoBehaviour
         // repeat Setup.
         ClearAll();
         chunkManager = ServiceLocator.Find<ChunkManager>();
+        soundManager = ServiceLocator.Find<SoundManager>();
         var chunkData = chunkManager.CurrentChunk();
         chunkId = chunkData.id;
 
@@ -71,8 +72,6 @@ public class DialoguePresenter : MonoBehaviour
         }
         else
         {
-            // No story plays here, but FinishDialogues still uses soundManager, which is set only
-            // by ShowStory.
             onFinish += onFinishCallback;
             FinishDialogues();
         }

@@ -97,6 +97,18 @@ public class HouseAndChallengeTests
     }
 
     [Fact]
+    public void AHouseWithNoStoryToTellFinishesAtOnce()
+    {
+        Boot(host, dataFolder, "ChunkManager", FirstHouseFinished, "LevelManager", Levels(Range(1, 9)));
+        ServiceLocator.Find<ChunkManager>().SetCurrentChunk(2);
+        bool finished = false;
+
+        host.Find<DialoguePresenter>().Setup(() => finished = true, () => { });
+
+        Assert.True(finished);
+    }
+
+    [Fact]
     public void APassedHouseTellsItsEpilogueThenFinishesAndOpensTheNextHouse()
     {
         Boot(host, dataFolder, "ChunkManager", "{'chunks':[{'id':1,'isUnlocked':true,'isOpened':true,'isPassed':true}]}", "LevelManager", Levels(Range(1, 8)));

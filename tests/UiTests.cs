@@ -1,7 +1,10 @@
 using System.Collections.Generic;
+using DalreTor.HexaWord.Presentation.UserIntruction;
 using Norbevex.Foundation.Base;
+using Raltevo.Presentation.Tutorial;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.UI;
 using Xunit;
 using static TestGame;
 
@@ -47,5 +50,51 @@ public class UiTests
         Headless.Step();
         eventManager.Propagate(new LevelPlayButtonPressedGameEvent(), this);
         Assert.Null(manager.GetPopupInstance<TutorialSuite>());
+    }
+
+    private class ElementFinderOf : ElementFinder
+    {
+        public GameObject element;
+
+        public override GameObject Find()
+        {
+            return element;
+        }
+    }
+
+    [Fact]
+    public void AHighlightedElementGetsItsOwnCanvasOrderBack()
+    {
+        Headless.Reset();
+        var element = new GameObject("Element");
+        element.AddComponent<Canvas>().sortingOrder = 3;
+        var highlighter = new GameObject("Page").AddComponent<ElementHighlighter>();
+        highlighter.elementFinder = highlighter.gameObject.AddComponent<ElementFinderOf>();
+        ((ElementFinderOf)highlighter.elementFinder).element = element;
+        highlighter.sortingOrder = 10;
+
+        highlighter.Highlight();
+        Assert.Equal(10, element.GetComponent<Canvas>().sortingOrder);
+        highlighter.DeHighlight();
+        Assert.Equal(3, element.GetComponent<Canvas>().sortingOrder);
+    }
+
+    [Fact]
+    public void AButtonPressedInATutorialRunsEachListenerOnceThenTheStep()
+    {
+        Headless.Reset();
+        var button = new GameObject("Button").AddComponent<Button>();
+        var shown = new GameObject("Shown");
+        button.onClick.AddPersistentListener(shown, "SetActive", false);
+        var presses = new List<string>();
+        button.onClick.AddListener(() => presses.Add("listener"));
+        var interactable = button.gameObject.AddComponent<UiButtonTutorialInteractable>();
+        interactable.targetButton = button;
+        interactable.OverwriteCallback(() => presses.Add("step"));
+
+        button.OnPointerClick(null);
+
+        Assert.False(shown.activeSelf);
+        Assert.Equal(new[] { "listener", "step" }, presses);
     }
 }

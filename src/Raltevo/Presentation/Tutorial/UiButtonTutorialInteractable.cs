@@ -13,25 +13,30 @@ namespace Raltevo.Presentation.Tutorial
         public Button targetButton;
 
         private Action callback;
+        private Button.ButtonClickedEvent originalOnClick;
 
         public override void OverwriteCallback(Action callback)
         {
             this.callback = callback;
 
-            // Persistent inspector listeners are muted so only OnClicked reacts to the press.
-            // Listeners added in code still fire.
+            // Persistent inspector listeners are muted, and the button's event with the listeners
+            // added in code is set aside for one holding OnClicked, so only OnClicked reacts to the
+            // press.
             for (int i = 0; i < targetButton.onClick.GetPersistentEventCount(); i++)
             {
                 targetButton.onClick.SetPersistentListenerState(i, UnityEventCallState.Off);
             }
+            originalOnClick = targetButton.onClick;
+            targetButton.onClick = new Button.ButtonClickedEvent();
             targetButton.onClick.AddListener(OnClicked);
         }
 
         private void OnClicked()
         {
-            // The interceptor is removed before the replay Invoke, so the press is not intercepted
-            // twice.
+            // The interceptor is removed and the button's own event put back before the replay
+            // Invoke, so the press is not intercepted twice and each listener runs once.
             targetButton.onClick.RemoveListener(OnClicked);
+            targetButton.onClick = originalOnClick;
 
             for (int i = 0; i < targetButton.onClick.GetPersistentEventCount(); i++)
             {

@@ -27,6 +27,9 @@ namespace DalreTor.HexaWord.Presentation.UserIntruction
         
         protected bool   originalOverrideSorting;
         protected string originalSortingLayerName;
+        private int originalCanvasSortingOrder;
+        private bool originalBlocksRaycasts;
+        private bool originalIgnoreParentGroups;
 
         public virtual void Highlight()
         {
@@ -42,6 +45,7 @@ namespace DalreTor.HexaWord.Presentation.UserIntruction
             {
                 originalOverrideSorting  = canvas.overrideSorting;
                 originalSortingLayerName = canvas.sortingLayerName;
+                originalCanvasSortingOrder = canvas.sortingOrder;
             }
 
             // A GraphicRaycaster is needed here because the element's own canvas would otherwise
@@ -50,7 +54,11 @@ namespace DalreTor.HexaWord.Presentation.UserIntruction
             
             canvasGroup = TryAdd<CanvasGroup>(element, out hadCanvasGroup);
             if (hadCanvasGroup)
+            {
                 Debug.LogWarning("Element already had CanvasGroup.", this);
+                originalBlocksRaycasts = canvasGroup.blocksRaycasts;
+                originalIgnoreParentGroups = canvasGroup.ignoreParentGroups;
+            }
 
             canvas.overrideSorting = true;
             canvas.sortingLayerName = sortingLayerName;
@@ -87,6 +95,11 @@ namespace DalreTor.HexaWord.Presentation.UserIntruction
             
             if (!hadCanvasGroup)
                 DestroyImmediate(canvasGroup);
+            else
+            {
+                canvasGroup.blocksRaycasts = originalBlocksRaycasts;
+                canvasGroup.ignoreParentGroups = originalIgnoreParentGroups;
+            }
 
             // The raycaster is removed before the canvas because GraphicRaycaster requires a
             // Canvas.
@@ -101,6 +114,7 @@ namespace DalreTor.HexaWord.Presentation.UserIntruction
 
             canvas.sortingLayerName = originalSortingLayerName;
             canvas.overrideSorting  = originalOverrideSorting;
+            canvas.sortingOrder = originalCanvasSortingOrder;
         }
     }
 }
