@@ -11,6 +11,7 @@ public class Dealer : MonoBehaviour
 
     private void Start()
     {
+        Random.InitState(randomSeed);
         Shuffle();
     }
 
@@ -31,8 +32,6 @@ public class Dealer : MonoBehaviour
     private void Shuffle()
     {
         shuffledCards = new HashSet<int>();
-        // Reseeding with the same seed makes every reshuffle give the same order.
-        Random.InitState(randomSeed);
         var added = 0;
         do
         {

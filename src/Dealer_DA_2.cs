@@ -32,8 +32,11 @@ public class Dealer_DA_2 : MonoBehaviour
 
     public CardConfig DrawForDeck()
     {
-        // Throws when the shuffled list is empty; unlike DrawForTableau(), this does not refill
-        // it.
+        if (shuffledCards.Count == 0)
+        {
+            Shuffle();
+        }
+
         var card = cardConfigs[shuffledCards.First() - 1];
         shuffledCards.Remove(shuffledCards.First());
         return card;
@@ -41,6 +44,13 @@ public class Dealer_DA_2 : MonoBehaviour
 
     public CardConfig DrawForTableau()
     {
+        if (shuffledCards.Count == 0)
+        {
+            Shuffle();
+        }
+
+        // Other draws remove cards without reweighing, so the weights are rebuilt to line up.
+        CalculateCandidateCardWeights();
         var cardIndex = shuffledCardsWeights.WeightedRandomIndex();
         var card = cardConfigs[shuffledCards[cardIndex] - 1];
         shuffledCards.RemoveAt(cardIndex);
@@ -115,8 +125,7 @@ public class Dealer_DA_2 : MonoBehaviour
     public void CalculateTableauCardsValue()
     {
         tableauFacedUpCardValues = new Dictionary<Card, float>();
-        // The list is reset before the loop, so the loop never runs and the value map stays empty.
-        tableauFacedUpCards = new List<Card>();
+        tableauFacedUpCards = new List<Card>(gameController.tableauController.FacedUpCards());
 
         for (var index = 0; index < tableauFacedUpCards.Count; index++)
         {
@@ -164,7 +173,7 @@ public class Dealer_DA_2 : MonoBehaviour
 
     /// <summary>
     /// Counts cards reachable by rank links in breadth-first order; each card is removed from cards
-    /// when dequeued, which bounds the walk.
+    /// when queued, so it is counted once and the walk is bounded.
     /// </summary>
     private float CalculateCardValue(Card card, List<Card> cards)
     {
@@ -180,6 +189,7 @@ public class Dealer_DA_2 : MonoBehaviour
             {
                 count += 1;
                 queue.Enqueue(linked);
+                cards.Remove(linked);
             }
         } while (queue.Count > 0);
 

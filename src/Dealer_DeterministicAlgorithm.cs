@@ -216,14 +216,15 @@ public class Dealer_DeterministicAlgorithm : MonoBehaviour
                 cardWeight = (0.4f + difficultyFactor) * unlinkedFactor;
             }
 
-            // shuffledCardsWeights[i] belongs to shuffledCards[i]. Any change to shuffledCards
-            // must be followed by a recompute before the next DrawForDeck.
+            // shuffledCardsWeights[i] belongs to shuffledCards[i]. Other draws change shuffledCards
+            // without a recompute, so DrawForDeck recomputes before it draws.
             shuffledCardsWeights.Add(cardWeight);
         }
     }
     
     public CardConfig DrawForDeck()
     {
+        CalculateCandidateCardWeights();
         var drawn = MathExtra.WeightedRandomIndex(shuffledCardsWeights);
         
         var result = cardConfigs[shuffledCards[drawn] - 1];
@@ -587,8 +588,8 @@ public class Dealer_DeterministicAlgorithm : MonoBehaviour
     }
 
     /// <summary>
-    /// Breadth-first walk over link chains; each linked card found adds 1. The cards list is
-    /// consumed.
+    /// Breadth-first walk over link chains; each linked card found adds 1 and leaves the cards list,
+    /// so it is counted once. The cards list is consumed.
     /// </summary>
     private float CalculateCardValue(Card card, List<Card> cards)
     {
@@ -608,6 +609,7 @@ public class Dealer_DeterministicAlgorithm : MonoBehaviour
             {
                 value++;
                 cardsToBeChecked.Enqueue(linkedCard);
+                cards.Remove(linkedCard);
             }
         } while (cardsToBeChecked.Count > 0);
 
@@ -717,5 +719,7 @@ internal class CardRankComparer : IEqualityComparer<Card>
         }
     }
 
-    public int GetHashCode(Card obj) => obj.id;
+    // A big card equals cards of either of its ranks, so only one shared hash keeps equal cards
+    // together.
+    public int GetHashCode(Card obj) => 0;
 }

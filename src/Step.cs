@@ -49,7 +49,11 @@ public class Step {
 
     public override int GetHashCode() {
         if (conditions == null) return 0;
-        return conditions.GetHashCode();
+        int hash = 0;
+        foreach (Condition condition in conditions) {
+            hash = hash * 31 + condition.GetHashCode();
+        }
+        return hash;
     }
 
     public override string ToString() {

@@ -135,6 +135,41 @@ public class GameplayTests
         Assert.Equal(101, gameController.TargetCard.id);
     }
 
+    [Fact]
+    public void ADeckDrawAfterALinkedFirstTargetPlaysOnTheTableau()
+    {
+        var level = Level(false, new LevelConfig.CardEditorData[0], Card(1, 5, CardConfig.Suit.Hearts));
+        level.drawPileNumber = 3;
+        level.isDrawCardsLinked = true;
+        // Unlinked cards weigh nothing, so each deck draw is a 4 or a 6.
+        level.unlinkedFactor = 0;
+        Play(level);
+
+        gameController.DiscardTheTopCardFromDeck();
+        host.Wait(4);
+        Assert.Contains(gameController.TargetCard.rank, new[] {4, 6});
+    }
+
+    [Fact]
+    public void TheSecondDealerDealsPastAFullPassAndKeepsTheFaceUpTableau()
+    {
+        var top = Card(2, 8, CardConfig.Suit.Hearts);
+        top.hides.Add(1);
+        Play(Level(false, Deck(7, 10), Card(1, 3, CardConfig.Suit.Clubs), top));
+        var dealer = game.gameObject.AddComponent<Dealer_DA_2>();
+        dealer.cardConfigs = Enumerable.Range(0, 52).Select(i => game.cardConfigController.Find(i)).ToList();
+        dealer.Init(gameController);
+
+        dealer.DrawForTableau();
+        for (var i = 0; i < 52; i++)
+        {
+            dealer.DrawForDeck();
+        }
+
+        Tap(2);
+        Assert.Contains(dealer.tableauFacedUpCards, card => card.id == 1);
+    }
+
     /// <summary>
     /// From a king, cards 1 to 6 in turn make a streak as long as the cards tapped.
     /// </summary>
