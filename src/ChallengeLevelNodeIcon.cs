@@ -78,6 +78,10 @@ public class ChallengeLevelNodeIcon : MonoBehaviour
         completedState.SetActive(false);
         openState.SetActive(false);
         closeState.SetActive(false);
+        foreach (var star in starGameObjects)
+            star.SetActive(false);
+        foreach (var difficultyImage in difficultyImages)
+            difficultyImage.SetActive(false);
     }
 
     public void SetLevelIndex(int levelIndex) {

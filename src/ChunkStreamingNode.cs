@@ -16,13 +16,15 @@ public class ChunkStreamingNode : MonoBehaviour
         AssetBundle myLoadedAssetBundle = AssetBundle.LoadFromFile(Application.streamingAssetsPath + bundlePath);
         GameObject chunkPrefab = myLoadedAssetBundle.LoadAsset<GameObject>("Assets/Bundles/Chunk_1.prefab");
         GameObject chunk = chunkPrefab.Clone();
+        // The clone keeps its assets; the bundle itself is released so a later load can open it.
+        myLoadedAssetBundle.Unload(false);
         chunk.transform.SetParent(transform);
         chunk.GetComponent<ChunkIcon>().Setup(chunkManager);
     }
 
     IEnumerator DoLoadFromCacheOrDownload(string url, int version, System.Action<AssetBundle> callback, System.Action<float> onProgressCallback = null)
     {
-        UnityWebRequest webRequest = UnityWebRequestAssetBundle.GetAssetBundle(bundlePath);
+        using UnityWebRequest webRequest = UnityWebRequestAssetBundle.GetAssetBundle(url);
         yield return webRequest.SendWebRequest();
         callback(DownloadHandlerAssetBundle.GetContent(webRequest));
     }

@@ -93,9 +93,9 @@ public class GamePlayDevOptions : DevelopmentOptionsDefinition
 
     static void TryRestartMap()
     {
-        // Needs a MapSagaPresenter in the loaded scene. Start is called directly to redraw the map
-        // from the changed flags.
-        UnityEngine.Object.FindObjectOfType<MapSagaPresenter>().Start();
+        // With a MapSagaPresenter in the loaded scene, Start is called directly to redraw the map
+        // from the changed flags; elsewhere the next map load draws them.
+        UnityEngine.Object.FindObjectOfType<MapSagaPresenter>()?.Start();
     }
 
     [DevOption("Gameplay", "Unlock Level")]

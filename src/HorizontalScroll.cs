@@ -29,7 +29,8 @@ public class HorizontalScroll : MonoBehaviour
             items.Add(t);
 
         ReloadData();
-        print(items[1].anchoredPosition.x - items[0].anchoredPosition.x);
+        if (items.Count > 1)
+            print(items[1].anchoredPosition.x - items[0].anchoredPosition.x);
     }
 
     private void Update()
@@ -44,6 +45,7 @@ public class HorizontalScroll : MonoBehaviour
         itemsCount = itemsPanel.childCount;
         itemsWidth = itemsPanel.sizeDelta.x;
 
+        itemsPos = 0;
         itemsPanel.anchoredPosition = new Vector2(0, itemsPanel.anchoredPosition.y);
     }
 

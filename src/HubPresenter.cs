@@ -39,6 +39,7 @@ public class HubPresenter : MonoBehaviour
     private void Start()
     {
         pyramidManager = ServiceLocator.Find<PyramidManager>();
+        content.RemoveChildren();
         List<PyramidManager.PyramidData> allPyramids = pyramidManager.GetAllData();
         int count = allPyramids.Count;
         pyramidPresenters = new Dictionary<int, PyramidPresenter>(count);

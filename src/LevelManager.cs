@@ -461,9 +461,10 @@ public class LevelManager : Service
 
     public void ClearData()
     {
-        // Only levelData is reset. levelConfigs and the sorted chunk lists keep the old LevelData
-        // objects, so InitData has to be called again before use.
+        // levelData and the sorted chunk lists are reset while levelConfigs stay, so InitData and
+        // InitializeChunkLevelsSortedByIndex have to be called again before use.
         levelData = new Dictionary<int, LevelData>();
+        chunkLevelsSortedByIndex.Clear();
     }
 
 

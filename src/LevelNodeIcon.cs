@@ -118,12 +118,16 @@ public class LevelNodeIcon : MonoBehaviour
         // up to the highest maxStar.
         starImage.sprite = starSprites[levelData.maxStar];
 
-        // The harvest icon is only ever switched on here, never off, so a redraw after the level
-        // is won leaves it showing.
+        // The harvest icon shows on the chunk's last level until it is won, and a redraw after the
+        // win hides it.
         if (!levelData.IsLevelWon() && levelManager.IsLastLevelOfChunk(levelData))
         {
             levelNodeTypeIcon.sprite = harvestReadySprite;
             levelNodeTypeIcon.gameObject.SetActive(true);
+        }
+        else
+        {
+            levelNodeTypeIcon.gameObject.SetActive(false);
         }
     }
 

@@ -37,12 +37,15 @@ public class LiveOpsSpecialOfferIcon : MonoBehaviour
     IEnumerator Timer()
     {
         // The remaining time drops one second per real second; it ignores pauses and clock drift.
+        // At zero the countdown hides, as it does at Start for an ended offer.
         while (remainedTime > TimeSpan.Zero)
         {
             timer.text = GetTimeInStringFormat(remainedTime);
             yield return new WaitForSeconds(1f);
             remainedTime -= OneSecond;
         }
+
+        timer.transform.parent.gameObject.SetActive(false);
     }
 
     string GetTimeInStringFormat(TimeSpan time)

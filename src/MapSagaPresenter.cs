@@ -142,8 +142,9 @@ public class MapSagaPresenter : MonoBehaviour
          CurrentPortionIndexChanged(0, 1);
       }
  
-      // levelNodeIcon can be null here, since only the scroll position above checks for it.
-      pinPresenter.SetPinPosition(levelNodeIcon.transform);
+      // levelNodeIcon is null when no portion holds the level; the pin then stays where it is.
+      if (levelNodeIcon != null)
+         pinPresenter.SetPinPosition(levelNodeIcon.transform);
       GeneralSetup();
       ServiceLocator.Find<EventManager>().Propagate(new SceneLoadingFinished(), this);
    }

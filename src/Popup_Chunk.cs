@@ -90,10 +90,11 @@ public class Popup_Chunk : UIState
         if (level.ChunkId == chunkConfig.id)
         {
             // Levels are grouped three to a row. E.g. index 7 is row 2; with 12 children there are
-            // 4 rows, so the target is 1 - 2/4 = 0.5. Fewer than 3 children make totalChunk zero.
+            // 4 rows, so the target is 1 - 2/4 = 0.5. Fewer than 3 children make no full row, and
+            // the list stays at the top.
             var chunk = (level.Index - 1) / 3;
             var totalChunk = levelContent.childCount / 3;
-            normal = 1 - (float)chunk / totalChunk;
+            normal = totalChunk == 0 ? 1 : 1 - (float)chunk / totalChunk;
         }
         else 
         {
@@ -208,12 +209,14 @@ public class Popup_Chunk : UIState
         ), this);
 
         // The handler is added after LoadScene, which finishes loading on a later frame, so the
-        // load is still caught; it is never removed, so it also runs on every later scene load.
+        // load is still caught; it removes itself, so it runs on that load alone.
         SceneManager.LoadScene("Game");
-        SceneManager.sceneLoaded += (scene, sceneLoadMode) =>
+        void OnSceneLoaded(Scene scene, LoadSceneMode sceneLoadMode)
         {
+            SceneManager.sceneLoaded -= OnSceneLoaded;
             Close();
-        };
+        }
+        SceneManager.sceneLoaded += OnSceneLoaded;
     }
 
     public void OnClickPlusIcon()

@@ -36,8 +36,8 @@ public class Popup_Shop : UIState
         this.onPurchaseFailed = onPurchaseFailed;
         this.pageName = pageName;
         this.pageSource = pageSource;
-        // The field is assigned to itself, so it keeps whatever value it already held.
-        this.activitySource = activitySource;
+        // The more button's shop-open event carries the same activity source as the first one.
+        this.activitySource = "normal";
 
         ServiceLocator.Find<SoundManager>().PlayGeneralClick();
 

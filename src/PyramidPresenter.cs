@@ -224,14 +224,14 @@ public class PyramidPresenter : MonoBehaviour
     }
 
     /// <summary>
-    /// Row r maps to child 5 - r, so with the banner at index 0 row 1 is child 4. The upper row is
-    /// read before the row 5 check; the rows below ask for child 5 - (row + 1).
+    /// Row r maps to child 5 - r, so with the banner at index 0 row 1 is child 4. The rows below
+    /// row 5 also read their upper row, child 5 - (row + 1); row 5 has none.
     /// </summary>
     private void ShowRowPassed(RowPassed item)
     {
         var row = item.currentRow;
         var currentRow = content.GetChild(5 - row).AsRectTransform();
-        var upperRow = content.GetChild(5 - (row + 1)).AsRectTransform();
+        var upperRow = row == 5 ? null : content.GetChild(5 - (row + 1)).AsRectTransform();
         var rowModifier = ServiceLocator.Find<PyramidManager>().GetRowModifierOfPyramid(pyramidData.id, row);
         var rowReward = pyramidData.config.baseRowReward * rowModifier;
 

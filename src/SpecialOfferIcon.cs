@@ -29,7 +29,7 @@ using UnityEngine.UI;
         private void UpdateTimer()
         {
             TimeSpan remainingTime = customOfferManager.RemainingActiveTime();
-            int hour = remainingTime.Hours;
+            int hour = (int)remainingTime.TotalHours;
             int minute = remainingTime.Minutes;
             int second = remainingTime.Seconds;
             timer.text = GetDoubleDigitTime(hour) + ":" + GetDoubleDigitTime(minute) + ":" +

@@ -172,4 +172,19 @@ public class MapTests
 
         TapThroughLoading("GoToChallenges", "Hub");
     }
+
+    [Fact]
+    public void TheOfferIconsCountDownTheWholeTimeLeftAndTheLiveOpsCountdownHidesWhenItEnds()
+    {
+        Boot(host, dataFolder, "CustomOfferManager", "{'idleStartTime':'0','activeStartTime':'" + SecondsAgo(0) + "','coolDownStartTime':'0'}");
+        ServiceLocator.Find<CustomOfferManager>().SetConfiguration(30, 3 * 24 * 60, 1.5f, 1440);
+        ServiceLocator.Find<LiveOpsManager>().SetEndOfLiveOpsDate(System.DateTime.Now.AddSeconds(10));
+        SceneManager.LoadScene("MapSaga");
+        host.Wait(1);
+
+        Assert.StartsWith("71:59:", Text("hud/specialOffer/timer"));
+        Assert.StartsWith("00:00:0", Text("liveOpsSpecialOffer/timerPanel/timer"));
+        host.Wait(11);
+        Assert.Throws<System.ArgumentException>(() => host.Find("liveOpsSpecialOffer/timerPanel"));
+    }
 }

@@ -47,5 +47,9 @@ namespace UnityEngine
         {
             return null;
         }
+
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+        }
     }
 }
