@@ -141,6 +141,14 @@ public class ButterflyController : MonoBehaviour
         {
             JumpOn( daArray );
         }
+        else
+        {
+            // The only slot is its own card, even once it has left: the jump ends there, the counter
+            // starts over, and the record keeps one undo record per discard.
+            undoButterflyStack.Push( new ButterflyNoOp( counter, isQueued ) );
+            ResetCounter();
+            isQueued = false;
+        }
     }
 
     private void QueueTheButterfly()
@@ -266,8 +274,10 @@ public class ButterflyController : MonoBehaviour
     private void UndoButterflyLeaving( ButterflyLeaving butterflyLeaving )
     {
         var presenter = gameController.gamePresenter.GetCardPresenterOf( butterflyLeaving.previousCard );
-        // The leave record keeps the card, so its butterfly marker can be turned back on.
+        // The leave record keeps the card, so its butterfly marker can be turned back on and the
+        // card blocked again.
         presenter.ChangeButterflyActiveness( true );
+        gameController.tableauController.DisableCard( butterflyLeaving.previousCard );
 
         gameController.gamePresenter.undoButton.interactable = false;
         butterflySkeleton.transform.DOMove( presenter.transform.position, 1f ).OnComplete( () => gameController.gamePresenter.undoButton.interactable = true );

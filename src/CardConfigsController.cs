@@ -57,7 +57,7 @@ public class CardConfigsController
 
     /// <summary>
     /// Indexes 0–2 map to Spades and 3–5 to Hearts, with ranks shifted round to the top of the
-    /// suit: 0→12, 1→13, 2→1, 3→10, 4→11, 5→12.
+    /// suit: 0→12, 1→13, 2→1, 3→12, 4→13, 5→1.
     /// </summary>
     public CardConfigBig FindBig( int index )
     {

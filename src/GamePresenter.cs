@@ -538,7 +538,7 @@ public class GamePresenter : MonoBehaviour
             clone.rootAnimationTransform.eulerAngles = Vector3.up * 180;
             clone.sortingGroup.sortingLayerName = "Draw";
             clone.sortingGroup.sortingOrder = deckCards[i].order;
-            cardPresenters.Add(deckCards[i], clone);
+            cardPresenters[deckCards[i]] = clone;
         }
 
         for (int i = 0; i < deckCards.Count; i++)

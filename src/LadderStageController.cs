@@ -53,7 +53,11 @@ public class LadderStageController : MonoBehaviour
     public void DiscardLadderCard(LadderCard card, Action onComplete)
     {
         // Extra ladder cards are ignored once the requirement is met.
-        if (requiredLadders == 0) return;
+        if (requiredLadders == 0)
+        {
+            onComplete();
+            return;
+        }
 
         requiredLadders--;
         requiredLadderLabel.text = requiredLadders.ToString();

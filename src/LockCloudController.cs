@@ -77,13 +77,15 @@ public class LockCloudController : MonoBehaviour
     public LockItemIcon FindLockThatOpensBy(Card card)
     {
         LockItemIcon lockItem = null;
-        // When several locks match, the last cloud's lock is returned.
+        // When several locks match, the first cloud's lock is taken; the others stay for another
+        // card.
         foreach (LockCloudPresenter lockCloudPresenter in lockClouds)
         {
             var found = lockCloudPresenter.FindLockThatOpensBy(card);
             if (found != null)
             {
                 lockItem = found;
+                break;
             }
         }
 

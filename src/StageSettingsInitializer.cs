@@ -35,7 +35,7 @@ public class StageSettingsInitializer : MonoBehaviour
             // that takes (GamePresenter, bool); an unknown name throws.
             var settingClass = 
                 (TutorialGameSettings) Activator.CreateInstance(
-                    Type.GetType(gameSetting.gameSetting) ?? throw new Exception($"Type {gameSetting} is not supported yet."), gamePresenter,
+                    Type.GetType(gameSetting.gameSetting) ?? throw new Exception($"Type {gameSetting.gameSetting} is not supported yet."), gamePresenter,
                     gameSetting.isActive);
             output.Add(settingClass);
         }

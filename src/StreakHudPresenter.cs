@@ -110,10 +110,10 @@ public class StreakHudPresenter : MonoBehaviour
 
     internal void SetStreak(Stack<StreakController.StreakObject> streakStack)
     {
-        // Stack ToArray lists the newest first, so dots fill from the most recent card; this
-        // assumes currentIndex starts at zero.
+        // Stack ToArray lists the newest first, so it is read from the end to fill the dots oldest
+        // first, as in play; this assumes currentIndex starts at zero.
         var streakObjects = streakStack.ToArray();
-        for (int i = 0; i < streakObjects.Length; i++)
+        for (int i = streakObjects.Length - 1; i >= 0; i--)
         {
             IncreaseStreak(streakObjects[i].card.color);
         }

@@ -43,4 +43,6 @@ public abstract class StreakReward : IEquatable<StreakReward>
     {
         return other != null && GetType().Equals(other.GetType());
     }
+
+    public override int GetHashCode() => GetType().GetHashCode();
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Norbevex.Foundation.Base;
 
 // Three Cards to row
 public class StreakReward_5_3xCards : StreakReward {
@@ -7,15 +8,21 @@ public class StreakReward_5_3xCards : StreakReward {
     /// </summary>
     public StreakReward_5_3xCards() : base(5) { }
     readonly int numberOfRewardCards = 3;
-    List<Card> addedCards;
+    readonly List<Card> addedCards = new List<Card>();
 
     public override void Apply(GameController gameController) {
-        // Each Apply replaces the list, so only the latest batch can be undone.
-        addedCards = new List<Card>(gameController.AddCardToDeckRandomPlace(numberOfRewardCards));
+        // Cards from every Apply accumulate, so each undo takes back the newest batch.
+        addedCards.AddRange(gameController.AddCardToDeckRandomPlace(numberOfRewardCards));
+
+        var gameMode = gameController.levelConfig.isChallengeLevel ? "core_challenge" : "core_campaign";
+
+        ServiceLocator.Find<EventManager>().Propagate(new StreakDoneEvent(requiredAmount, gameMode, 0), this);
     }
 
     public override void UndoApply(GameController gameController) {
-        // Called before any Apply, addedCards is still null.
-        gameController.UndoAddCardToDeckRandomPlace(addedCards);
+        // Called before any Apply, GetRange throws on the negative index.
+        var addedCardsInLastStreak = addedCards.GetRange(addedCards.Count - numberOfRewardCards, numberOfRewardCards);
+        addedCards.RemoveRange(addedCards.Count - numberOfRewardCards, numberOfRewardCards);
+        gameController.UndoAddCardToDeckRandomPlace(addedCardsInLastStreak);
     }
 }

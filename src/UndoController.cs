@@ -89,6 +89,12 @@ public class UndoController
             // A lone face-up is undone together with the entry beneath it.
             Undo(false);
         }
+        else if (undoObject is UndoLockExplode or UndoLockFinish)
+        {
+            // A lock is recorded once the card reaches it, after the card's discard, so its entries
+            // go with the entry beneath them; the lock itself is not put back.
+            Undo(false);
+        }
 
         if (increaseUsed)
         {

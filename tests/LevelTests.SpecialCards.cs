@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Norbevex.Foundation.Base;
 using Xunit;
@@ -9,10 +10,15 @@ using static TestGame;
 /// </summary>
 public partial class LevelTests
 {
-    private void PlayLevel(int id)
+    /// <summary>
+    /// The level as the data has it, or as changed here before it is dealt.
+    /// </summary>
+    private void PlayLevel(int id, Action<LevelConfig> change = null)
     {
         Boot();
-        ServiceLocator.Find<ChunkManager>().SetCurrentChunk(ServiceLocator.Find<LevelManager>().GetLevelDataById(id).config.chunkId);
+        var config = ServiceLocator.Find<LevelManager>().GetLevelDataById(id).config;
+        change?.Invoke(config);
+        ServiceLocator.Find<ChunkManager>().SetCurrentChunk(config.chunkId);
         Play(id);
     }
 
@@ -122,7 +128,18 @@ public partial class LevelTests
         Match(perch);
         Assert.NotNull(Card(perch.id));
 
+        // Undoing the clear brings the butterfly back onto its card.
         Match(Card(10 - perch.id));
+        Undo();
+        Match(perch);
+        Assert.NotNull(Card(perch.id));
+
+        // Gone, it stays gone through three draws and their undos.
+        Match(Card(10 - perch.id));
+        for (int i = 0; i < 3; i++)
+            Draw();
+        for (int i = 0; i < 3; i++)
+            Undo();
         Match(perch);
         Assert.Null(Card(perch.id));
     }
@@ -152,6 +169,37 @@ public partial class LevelTests
         Assert.NotNull(Card(6));
 
         Tap(Card(4));
+        Match(Card(6));
+        Assert.Null(Card(6));
+    }
+
+    [Fact]
+    public void OneUndoTakesBackTheCardThatOpenedALock()
+    {
+        PlayLevel(13);
+        Match(Card(4));
+
+        Undo();
+        Assert.NotNull(Card(4));
+    }
+
+    /// <summary>
+    /// Level 13 with a second cloud like the first and card 5 a second 7 of hearts.
+    /// </summary>
+    [Fact]
+    public void TwoCloudsAskingForTheSameCardOpenOneForEachCard()
+    {
+        PlayLevel(13, config =>
+        {
+            var cloud = config.lockCloudConfig[0];
+            config.lockCloudConfig.Add(new LockCloudConfig { cloudDirection = cloud.cloudDirection, lockPosX = cloud.lockPosX, locks = cloud.locks });
+            var five = config.cardPriorities.Single(card => card.id == 5);
+            five.rank = 7;
+            five.suit = CardConfig.Suit.Hearts;
+        });
+        Match(Card(4));
+        Match(Card(5));
+
         Match(Card(6));
         Assert.Null(Card(6));
     }
@@ -212,5 +260,28 @@ public partial class LevelTests
         Assert.Equal(deck, gameController.DeckCards().Count);
         Match(gameController.TableauCards().First(card => card.IsFacedUp));
         Assert.Equal(deck + 3, gameController.DeckCards().Count);
+    }
+
+    /// <summary>
+    /// Level 16: ten matches in a row, each card a rank above the last, after one wild card.
+    /// </summary>
+    [Fact]
+    public void UndoingTwoStreaksOfFiveTakesBothRewardsOutOfTheDeck()
+    {
+        PlayLevel(16);
+        inventory.Add(new ConsumableWildCard());
+        Press("WildCard");
+        var deck = gameController.DeckCards();
+        for (int rank = 1; rank <= 10; rank++)
+        {
+            var card = gameController.tableauController.FacedUpCards().First();
+            card.rank = rank;
+            Tap(card);
+        }
+        Assert.Equal(deck.Count + 6, gameController.DeckCards().Count);
+
+        for (int i = 0; i < 10; i++)
+            Undo();
+        Assert.Equal(deck, gameController.DeckCards());
     }
 }

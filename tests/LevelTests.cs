@@ -236,6 +236,14 @@ public partial class LevelTests
             Assert.Equal(5, gameController.DeckCards().Count);
             Assert.Equal(coins, Coins());
         }
+
+        // A second tap before the button has slid away buys five more.
+        inventory.Add(new ConsumableMoreCards(), 2);
+        DrawAll();
+        host.Tap("MoreCards");
+        Press("MoreCards");
+        Assert.Equal(10, gameController.DeckCards().Count);
+        Assert.Equal(10, game.drawPile.childCount);
     }
 
     /// <summary>

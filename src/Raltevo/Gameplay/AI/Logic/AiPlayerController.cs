@@ -82,9 +82,8 @@ namespace Raltevo.Gameplay.AI.Logic
 
         /// <summary>
         /// Depth-first search that returns every longest chain starting from sequence. It adds and
-        /// removes cards from both lists in place, so they come back unchanged. Every result list
-        /// is the same sequence object, so all the results end up showing its final contents, not
-        /// separate copies.
+        /// removes cards from both lists in place, so they come back unchanged. Each result is a
+        /// copy of the chain taken at its dead end.
         /// </summary>
         private List<List<Card>> CalculateAndGetSequences(List<Card> sequence, List<Card> cards)
         {
@@ -93,7 +92,7 @@ namespace Raltevo.Gameplay.AI.Logic
             // A dead end: the current chain is one finished result.
             if (matches.Count == 0)
             {
-                return new List<List<Card>> {sequence};
+                return new List<List<Card>> {new List<Card>(sequence)};
             }
 
             var resultSequences = new List<List<Card>>(matches.Count);
