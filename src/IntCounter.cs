@@ -96,11 +96,11 @@ public class IntCounter : MonoBehaviour
         if(current < targetNumber)
         {
             // For example, 150 left falls in 101–1000, so the step is 20 to 30.
-            current += GetNumber(targetNumber - current);
+            current += GetStep(targetNumber - current);
         }
         else if(current > targetNumber)
         {
-            current -= GetNumber(current - targetNumber);
+            current -= GetStep(current - targetNumber);
         }
         else
         {
@@ -112,13 +112,13 @@ public class IntCounter : MonoBehaviour
         this.targetText.text = current.ToString("N0");
     }
 
-    private int GetNumber(int currentTargetNumber)
+    private int GetStep(int distance)
     {
         int index = -1;
         for(int i = 0; i < intRanges.Length; i++)
         {
-            if(intRanges[i].minRange <= currentTargetNumber &&
-               currentTargetNumber <= intRanges[i].maxRange)
+            if(intRanges[i].minRange <= distance &&
+               distance <= intRanges[i].maxRange)
             {
                 index = i;
                 break;

@@ -77,13 +77,13 @@ namespace DalreTor.HexaWord.Presentation.UserIntruction
         /// hadComp reports whether the component existed before, which tells the caller whether it
         /// owns it.
         /// </summary>
-        protected T TryAdd<T>(GameObject obj, out bool hadComp) where T : Component
+        protected T TryAdd<T>(GameObject target, out bool hadComp) where T : Component
         {
-            T comp = obj.GetComponent<T>();
+            T comp = target.GetComponent<T>();
             hadComp = comp != null;
             if (comp == null)
             {
-                comp = obj.AddComponent<T>();
+                comp = target.AddComponent<T>();
             }
 
             return comp;

@@ -24,10 +24,10 @@ namespace DalreTor.HexaWord.Presentation.UserIntruction
                 elementHighlighter.elementFinder = elementFinder;
             }
 
-            var obj = elementFinder.Find();
+            var element = elementFinder.Find();
             // Without a TutorialInteractable, no tap could ever advance this step, so the step is
             // skipped.
-            if (obj == null || obj.GetComponent<TutorialInteractable>() == null)
+            if (element == null || element.GetComponent<TutorialInteractable>() == null)
             {
                 Debug.LogWarning("Component did not have TutorialInteractable", this);
                 suite.GoToNextPage();
@@ -36,7 +36,7 @@ namespace DalreTor.HexaWord.Presentation.UserIntruction
 
             elementHighlighter.Highlight();
 
-            interactable = obj.GetComponent<TutorialInteractable>();
+            interactable = element.GetComponent<TutorialInteractable>();
             // The tap now removes the highlight before moving to the next page.
             interactable.OverwriteCallback(Clicked);
         }
