@@ -12,8 +12,7 @@ public class CoinLucky : LuckyWheelReward
         float chunkModifier = ServiceLocator.Find<ChunkManager>().CurrentChunk().config.chunkModifier;
         // Scaled by the current chunk's modifier and rounded up. For example, number1 101 with
         // modifier 1.25 gives 127.
-        int amountBeforeModifying = Mathf.CeilToInt(number1 * chunkModifier);
-        return amountBeforeModifying;
+        return Mathf.CeilToInt(number1 * chunkModifier);
     }
 
     public override void ApplyReward(bool isPremiumLuckyWheel)

@@ -93,8 +93,8 @@ public class DailyRewardManager : Service
         int maxPlayedChunkId = ServiceLocator.Find<ChunkManager>().MaxPlayedChunk();
         float maxPlayedChunkModifier = ServiceLocator.Find<ChunkManager>().GetChunkDataById(maxPlayedChunkId).config.chunkModifier;
 
-        float firstCoin = (float)basicFreeCoin1 * maxPlayedChunkModifier;
-        float lastCoin = (float)basicFreeCoin2 * maxPlayedChunkModifier;
+        float firstCoin = basicFreeCoin1 * maxPlayedChunkModifier;
+        float lastCoin = basicFreeCoin2 * maxPlayedChunkModifier;
         // The random coin amount is scaled by the highest played chunk's modifier and rounded down
         // to a multiple of 500. For example, 1000..3000 × 1.2 gives 1200..3600, and a roll of 2999
         // yields 2500. A result under 500 becomes 500 below.

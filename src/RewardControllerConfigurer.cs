@@ -11,6 +11,6 @@ public class RewardControllerConfigurer : Norbevex.Foundation.Unity.Configuratio
 
     public override void RegisterSelf(ConfigurationManager manager)
     {
-        manager.Register(this as Configurer<RewardController>);
+        manager.Register<RewardController>(this);
     }
 }

@@ -11,7 +11,7 @@ public class StreakReward_5_Coin : StreakReward {
         var chunkModifier = ServiceLocator.Find<ChunkManager>().CurrentChunk().config.chunkModifier;
         // Scales the base reward by the current chunk; e.g. 100 * 1.25 gives 125, and 100 * 1.21
         // rounds up to 121.
-        var rewardAmount = (int) Mathf.CeilToInt(coinBaseRewardAmount * chunkModifier);
+        var rewardAmount = Mathf.CeilToInt(coinBaseRewardAmount * chunkModifier);
         gameController.AddCoinReward(rewardAmount);
 
         var gameMode = gameController.levelConfig.isChallengeLevel ? "core_challenge" : "core_campaign";
