@@ -675,12 +675,12 @@ public class AdjustAnalyticsManager : AnalyticsManagerTemplate
         // required, and 0 for one or two.
         int hasBlackLink = data.config.minLinkedCardsInTableau == 0 ? 2 : data.config.minLinkedCardsInTableau > 2 ? 1 : 0;
 
-        DifficultyManager dManager = ServiceLocator.Find<DifficultyManager>();
+        DifficultyManager difficultyManager = ServiceLocator.Find<DifficultyManager>();
 
         // This is the level's own difficulty and unlinked factors minus the global ones. A
         // negative result means the level is easier than the global setting.
         float factor = data.config.difficultyFactor + data.config.unlinkedFactor -
-                       (dManager.globalDifficultyFactor + dManager.globalUnlinkedFactor);
+                       (difficultyManager.globalDifficultyFactor + difficultyManager.globalUnlinkedFactor);
 
         // 1 means below the global setting and 0 means equal within 0.00001, which absorbs float
         // rounding. 2 means above.

@@ -33,7 +33,7 @@ public class CoinRewardFlow : MonoBehaviour
             // Each coin starts up to 0.4 units from source.
             Vector3 randomCoinSource = UnityEngine.Random.insideUnitCircle * 0.4f;
             randomCoinSource += source;
-            var tmpCoin = Instantiate(coinPrefabUI, randomCoinSource, default(Quaternion), transform);
+            var coin = Instantiate(coinPrefabUI, randomCoinSource, default(Quaternion), transform);
             Vector3 coin1 = randomCoinSource;
             float x = destination.x + distanceRight;
             float y = source.y + distanceUp;
@@ -59,7 +59,7 @@ public class CoinRewardFlow : MonoBehaviour
             // to coin1 then destination, with coin2..coin4 and destination as controls.
             Vector3[] path = {coin2, coin1, coin3, coin5, coin4, coin6};
             int counter = i;
-            tmpCoin.DOPath(path, UnityEngine.Random.Range(1.5f, 2f), PathType.CubicBezier).SetEase(Ease.InSine)
+            coin.DOPath(path, UnityEngine.Random.Range(1.5f, 2f), PathType.CubicBezier).SetEase(Ease.InSine)
                 .SetDelay(UnityEngine.Random.Range(0f, 0.1f)).OnComplete(() =>
                 {
                     // Only coin 0 fires onComplete, once, even though random durations and delays
@@ -69,7 +69,7 @@ public class CoinRewardFlow : MonoBehaviour
                         onComplete();
                     }
 
-                    Destroy(tmpCoin.gameObject);
+                    Destroy(coin.gameObject);
                 });
         }
     }

@@ -41,8 +41,8 @@ public class RateUsManager : Service, EventListener
         var levelData = ServiceLocator.Find<LevelManager>().CurrentLevel();
         // Rating is offered only for a win on a level whose id is above the first level of chunk
         // 2.
-        var lastLevel = ServiceLocator.Find<LevelManager>().GetChunkLevelsSortedByIndex(2).First();
-        if (levelData.id > lastLevel.id && evt.isWon)
+        var firstLevelOfChunk2 = ServiceLocator.Find<LevelManager>().GetChunkLevelsSortedByIndex(2).First();
+        if (levelData.id > firstLevelOfChunk2.id && evt.isWon)
         {
             ServiceLocator.Find<BlackboardManager>().Add(new RateUs());
         }

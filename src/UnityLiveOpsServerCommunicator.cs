@@ -38,13 +38,13 @@ public class UnityLiveOpsServerCommunicator : LiveOpsServerCommunicator
     {
         JsonObject data = CreateDefaultData(globalUniqueId);
 
-        HTTPRequestBuilder constructorRequest = new HTTPRequestBuilder()
+        HTTPRequestBuilder requestBuilder = new HTTPRequestBuilder()
             .AddHeader("Content-Type", "application/json")
             .SetType(HTTPRequestType.POST)
             .SetBody(data.ToJsonString())
             .SetURL("https://liveops.example/info");
 
-        ServiceLocator.Find<UnityServerConnection>().Request(constructorRequest.Build(), 
+        ServiceLocator.Find<UnityServerConnection>().Request(requestBuilder.Build(), 
             OnSuccessfulCallback, OnFailureCallback);
     }
 

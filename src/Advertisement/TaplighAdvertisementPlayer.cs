@@ -125,9 +125,9 @@ namespace Advertisement
         /// The string from Tapligh is only logged. The reward callback gets the unit index from the
         /// last RequestAd.
         /// </summary>
-        private void OnShowRewardListener(string st)
+        private void OnShowRewardListener(string reward)
         {
-            Debug.Log($"TaplighAdvertisementPlayer    OnShowRewardListener   reward is : {st}");
+            Debug.Log($"TaplighAdvertisementPlayer    OnShowRewardListener   reward is : {reward}");
             onRewardListenerCallback?.Invoke(lastLoadedUnitIndex);
         }
 
