@@ -41,7 +41,7 @@ namespace Host
             var primary = main.primaryServicesContainer.transform;
             Add<UnityConfigurationManager>(primary, "UnityConfigurationManager").configurationMasters =
                 new[] { Resources.Load<UnityConfigurationMaster>("Configuration/Master") };
-            Add<TelreTro.UIManager>(primary, "UIManager").gameObject.AddComponent<Canvas>();
+            Add<SeganX.UIManager>(primary, "UIManager").gameObject.AddComponent<Canvas>();
             Add<UnityClock>(primary, "UnityClock");
             Set(Add<SoundManager>(primary, "SoundManager"), "chromaticCardCollect", Blanks<AudioClip>("chromaticCardCollect", 1));
             Add<SceneLoadingManager>(primary, "SceneLoadingManager").loadingType = LoadingType.Scene;

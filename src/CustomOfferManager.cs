@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Norbevex.Foundation.Base;
 using Norbevex.Foundation.Base.Configuration;
 using Norbevex.Foundation.Base.PersistentData;
-using TelreTro;
+using SeganX;
 
 /// <summary>
 /// Schedules one personalised coin offer at a time through three persisted timers: idle, active and

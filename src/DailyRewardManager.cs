@@ -4,7 +4,7 @@ using UnityEngine;
 using Norbevex.Foundation.Base.Configuration;
 using Solitaire.Utiltiy.Base;
 using Norbevex.Foundation.Base.PersistentData;
-using TelreTro;
+using SeganX;
 
 /// <summary>
 /// Gives a randomised coin and entry reward. It is available only when both the interval has passed

@@ -4,7 +4,7 @@ using DG.Tweening;
 using Norbevex.Foundation.Base;
 using Norbevex.Foundation.Base.Configuration;
 using Norbevex.Foundation.Base.PersistentData;
-using TelreTro;
+using SeganX;
 using Solitaire.Utiltiy.Base;
 using UnityEngine;
 using UnityEngine.Assertions;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Norbevex.Foundation.Base;
 using Norbevex.Foundation.Base.PersistentData;
-using TelreTro;
+using SeganX;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;

@@ -49,7 +49,7 @@ public class MapSagaPresenter : MonoBehaviour
 
    private void Awake()
    {
-      ServiceLocator.Find<TelreTro.UIManager>().SetCamera(Camera.main);
+      ServiceLocator.Find<SeganX.UIManager>().SetCamera(Camera.main);
       ServiceLocator.Find<SoundManager>().PlayMapMusic();
       ServiceLocator.Find<ConfigurationManager>().Configure(this);
    }
@@ -198,7 +198,7 @@ public class MapSagaPresenter : MonoBehaviour
       {
             // The order is: dialogue, then the chunk-finish popup, then marking the chunk
             // finished, then the house effect, then moving the pin to the next chunk.
-            ServiceLocator.Find<TelreTro.UIManager>().OpenPopup<Popup_ChunkFinish>().Setup(chunkData, () =>
+            ServiceLocator.Find<SeganX.UIManager>().OpenPopup<Popup_ChunkFinish>().Setup(chunkData, () =>
             {
                ServiceLocator.Find<ChunkManager>().ChunkFinished(chunkData.id);
                ShowHouseFixingEffect(chunkData, () =>
@@ -347,7 +347,7 @@ public class MapSagaPresenter : MonoBehaviour
       pinPresenter.MovePinFromTo(previousIcon.transform, newLevelIcon.transform, () =>
       {
          unblockUiInput.Invoke();
-         ServiceLocator.Find<TelreTro.UIManager>().OpenPopup<Popup_LuckyWheel>().Setup(nextLevelData.config.id, () =>
+         ServiceLocator.Find<SeganX.UIManager>().OpenPopup<Popup_LuckyWheel>().Setup(nextLevelData.config.id, () =>
          {
             ServiceLocator.Find<BlackboardManager>().Consume(new LuckyWheel());
             ServiceLocator.Find<LevelManager>().CurrentLevelWon();
@@ -380,12 +380,12 @@ public class MapSagaPresenter : MonoBehaviour
          
          dialoguePresenter.Setup(() =>
          {
-            ServiceLocator.Find<TelreTro.UIManager>().OpenPopup<Popup_LevelStart>().Setup(levelData, levelData.id, 
+            ServiceLocator.Find<SeganX.UIManager>().OpenPopup<Popup_LevelStart>().Setup(levelData, levelData.id, 
                levelData.Index, levelData.maxStar, OnStartLevel);
          }, OnEpilogueDialogueFinished);
          return;
       }
-      ServiceLocator.Find<TelreTro.UIManager>().OpenPopup<Popup_LevelStart>().Setup(levelData, levelData.id,
+      ServiceLocator.Find<SeganX.UIManager>().OpenPopup<Popup_LevelStart>().Setup(levelData, levelData.id,
          levelData.Index, levelData.maxStar, OnStartLevel);
    }
 
@@ -451,7 +451,7 @@ public class MapSagaPresenter : MonoBehaviour
 
    private void ShowDailyReward(Action onFinish)
    {
-      ServiceLocator.Find<TelreTro.UIManager>().OpenPopup<Popup_DailyReward>().Setup(coinIcon.position, onFinish);
+      ServiceLocator.Find<SeganX.UIManager>().OpenPopup<Popup_DailyReward>().Setup(coinIcon.position, onFinish);
    }
    
    private void ShowCustomOffer(Action onFinish)
@@ -473,7 +473,7 @@ public class MapSagaPresenter : MonoBehaviour
    private void ShowLiveOpsSpecialOffer(Action onFinish)
    {
       LiveOpsSpecialOfferManager liveOpsSpecialOfferManager = ServiceLocator.Find<LiveOpsSpecialOfferManager>();
-      ServiceLocator.Find<TelreTro.UIManager>().OpenPopup<Popup_SpecialOfferLiveOps>()
+      ServiceLocator.Find<SeganX.UIManager>().OpenPopup<Popup_SpecialOfferLiveOps>()
          .Setup(liveOpsSpecialOfferManager.CurrentConfig(), (item, purchaseToken) =>
          {
             item.Apply(1,"map_campaign", "on_demand", purchaseToken);
@@ -536,7 +536,7 @@ public class MapSagaPresenter : MonoBehaviour
 
    private void OnEpilogueDialogueFinished()
    {
-      ServiceLocator.Find<TelreTro.UIManager>().OpenPopup<Popup_ChunkFinish>().Setup(chunkManager.CurrentChunk(), () =>
+      ServiceLocator.Find<SeganX.UIManager>().OpenPopup<Popup_ChunkFinish>().Setup(chunkManager.CurrentChunk(), () =>
       {
          ServiceLocator.Find<ChunkManager>().ChunkFinished(ServiceLocator.Find<ChunkManager>().CurrentChunk().id);
       });
@@ -564,10 +564,10 @@ public class MapSagaPresenter : MonoBehaviour
       {
          // While any popup is open, Escape is ignored here, so the quit confirmation never stacks
          // on top of another popup.
-         if (ServiceLocator.Find<TelreTro.UIManager>().CurrentPopup != null)
+         if (ServiceLocator.Find<SeganX.UIManager>().CurrentPopup != null)
             return;
 
-         ServiceLocator.Find<TelreTro.UIManager>().OpenPopup<Popup_Confirmation>().Setup(string.Empty, () =>
+         ServiceLocator.Find<SeganX.UIManager>().OpenPopup<Popup_Confirmation>().Setup(string.Empty, () =>
          {
             ServiceLocator.Find<SoundManager>().StopMapMusic();
             // Persistent data is saved before Application.Quit, so progress is written even if the

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
 using System;
-using TelreTro;
+using SeganX;
 
 
 public partial class Network : Base

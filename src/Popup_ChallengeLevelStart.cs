@@ -4,7 +4,7 @@ using Norbevex.Foundation.Base;
 using Norbevex.Foundation.Base.Logging;
 using Norbevex.Foundation.Base.PersistentData;
 using RTLTMPro;
-using TelreTro;
+using SeganX;
 using UnityEngine;
 
 /// <summary>

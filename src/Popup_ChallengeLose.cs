@@ -3,7 +3,7 @@ using Norbevex.Foundation.Base;
 using Norbevex.Foundation.Base.PersistentData;
 using RTLTMPro;
 using Solitaire.Utiltiy.Base;
-using TelreTro;
+using SeganX;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,7 @@ using System;
 using Norbevex.Foundation.Base;
 using Norbevex.Foundation.Unity;
 using RTLTMPro;
-using TelreTro;
+using SeganX;
 using Solitaire.Utiltiy.Base;
 using Spine;
 using Spine.Unity;

@@ -1,6 +1,6 @@
 using System;
 using DG.Tweening;
-using TelreTro;
+using SeganX;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Serialization;

@@ -1,6 +1,6 @@
 using DG.Tweening;
 using RTLTMPro;
-using TelreTro;
+using SeganX;
 using Solitaire.Core;
 using Solitaire.Utiltiy.Base;
 

@@ -2,7 +2,7 @@ using System.Collections;
 using Norbevex.Foundation.Base;
 using Norbevex.Foundation.Unity;
 using RTLTMPro;
-using TelreTro;
+using SeganX;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;

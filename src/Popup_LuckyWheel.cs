@@ -3,7 +3,7 @@ using DG.Tweening;
 using Norbevex.Foundation.Base;
 using Norbevex.Foundation.Base.PersistentData;
 using RTLTMPro;
-using TelreTro;
+using SeganX;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;

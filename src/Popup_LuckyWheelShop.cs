@@ -1,5 +1,5 @@
 using RTLTMPro;
-using TelreTro;
+using SeganX;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using RTLTMPro;
-using TelreTro;
+using SeganX;
 
 public class Popup_Message : UIState
 {

@@ -1,7 +1,7 @@
 using DG.Tweening;
 using Norbevex.Foundation.Base;
 using Solitaire.Logic;
-using TelreTro;
+using SeganX;
 using Spine.Unity;
 using System;
 using UnityEngine;

@@ -5,7 +5,7 @@ using Norbevex.Foundation.Base;
 using Norbevex.Foundation.Base.PersistentData;
 using Presenter;
 using RTLTMPro;
-using TelreTro;
+using SeganX;
 using Solitaire.Utiltiy.Base;
 using UnityEngine;
 using UnityEngine.Serialization;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TelreTro;
+using SeganX;
 
 public class UiLoaderProgress : MonoBehaviour
 {

@@ -15,7 +15,7 @@ public class UiTests
     {
         Headless.Reset();
         StartServices();
-        var manager = new GameObject("UIManager").AddComponent<TelreTro.UIManager>();
+        var manager = new GameObject("UIManager").AddComponent<SeganX.UIManager>();
         ServiceLocator.Register(manager);
         var levelManager = new LevelManager();
         levelManager.InitConfigs(new List<LevelConfig> { new LevelConfig { id = 1 }, new LevelConfig { id = 2 } });
