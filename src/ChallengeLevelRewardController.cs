@@ -134,11 +134,11 @@ public class ChallengeLevelRewardController : RewardController
         var discardedCardRatio = statsController.NumberOfUsedDrawPileCards() / (float)statsController.totalDrawPileCards.Value();
         // Star point scale from the chunk modifier, e.g. a modifier of 1.0 gives 1.0 × 0.2 × 10 =
         // 2.
-        double temp = chunkModifier * ((chunkModifier - 0.6) / 2) * 10;
+        double starPointScale = chunkModifier * ((chunkModifier - 0.6) / 2) * 10;
 
         // Points are added before EarnedStar is read below, so the coin modifier reflects this
         // result.
-        hudStarBar.AddPoint((int)(temp * GetWinPoint(discardedCardRatio)));
+        hudStarBar.AddPoint((int)(starPointScale * GetWinPoint(discardedCardRatio)));
 
         float coinModifier = CoinModifier( hudStarBar.EarnedStar );
 

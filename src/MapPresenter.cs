@@ -131,27 +131,27 @@ public class MapPresenter : MonoBehaviour
     
     private bool CheckBlackboard()
     {
-        var chunkManager = ServiceLocator.Find<BlackboardManager>();
+        var blackboard = ServiceLocator.Find<BlackboardManager>();
 
-        if (chunkManager.Has(new NextLevel()))
+        if (blackboard.Has(new NextLevel()))
         {
             ShowNextLevel();
             return true;
         }
 
-        if (chunkManager.Has(new RetryLevel()))
+        if (blackboard.Has(new RetryLevel()))
         {
             ShowRetryLevel();
             return true;
         }
 
-        if (chunkManager.Has(new BackToMap()))
+        if (blackboard.Has(new BackToMap()))
         {
             ShowChunk();
             return true;
         }
 
-        if (chunkManager.Has(new LuckyWheel()))
+        if (blackboard.Has(new LuckyWheel()))
         {
             ShowLuckyWheel();
             return true;

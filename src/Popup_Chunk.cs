@@ -92,9 +92,9 @@ public class Popup_Chunk : UIState
             // Levels are grouped three to a row. E.g. index 7 is row 2; with 12 children there are
             // 4 rows, so the target is 1 - 2/4 = 0.5. Fewer than 3 children make no full row, and
             // the list stays at the top.
-            var chunk = (level.Index - 1) / 3;
-            var totalChunk = levelContent.childCount / 3;
-            normal = totalChunk == 0 ? 1 : 1 - (float)chunk / totalChunk;
+            var row = (level.Index - 1) / 3;
+            var totalRows = levelContent.childCount / 3;
+            normal = totalRows == 0 ? 1 : 1 - (float)row / totalRows;
         }
         else 
         {
@@ -112,31 +112,31 @@ public class Popup_Chunk : UIState
 
     private bool CheckBlackboard()
     {
-        var chunkManager = ServiceLocator.Find<BlackboardManager>();
+        var blackboard = ServiceLocator.Find<BlackboardManager>();
 
-        if (chunkManager.Has(new NextLevel()))
+        if (blackboard.Has(new NextLevel()))
         {
             ShowNextLevel();
-            chunkManager.Consume(new NextLevel());
+            blackboard.Consume(new NextLevel());
             return true;
         }
 
-        if (chunkManager.Has(new RetryLevel()))
+        if (blackboard.Has(new RetryLevel()))
         {
             ShowRetryLevel();
-            chunkManager.Consume(new RetryLevel());
+            blackboard.Consume(new RetryLevel());
             return true;
         }
 
-        if (chunkManager.Has(new BackToMap()))
+        if (blackboard.Has(new BackToMap()))
         {
-            chunkManager.Consume(new BackToMap());
+            blackboard.Consume(new BackToMap());
             return true;
         }
 
         // The lucky-wheel flag is not consumed here; it is consumed only when the wheel finishes,
         // in ShowLuckyWheel.
-        if (chunkManager.Has(new LuckyWheel()))
+        if (blackboard.Has(new LuckyWheel()))
         {
             ShowLuckyWheel();
             return true;

@@ -178,17 +178,15 @@ public class Popup_LuckyWheel : UIState
             itemNumber = 9;
         }
 
-        // Holds a duration, not an angle: how long the first step takes.
-        var ANGLE_OFFSET = firstItemRotateDuration;
-        var totalDurationOfIncrement = totalDuration - ANGLE_OFFSET;
+        var totalDurationOfIncrement = totalDuration - firstItemRotateDuration;
 
         // Step durations rise linearly. Example: first 0.2, total 2.5, itemNumber 9 gives step 2.3
         // / 9 ≈ 0.256, so step i lasts 0.2 + i * 0.256.
         var incrementStep = totalDurationOfIncrement / itemNumber;
 
-        float GetTheRotateEulerAngle(int index)
+        float StepDuration(int index)
         {
-            return ANGLE_OFFSET + (index * incrementStep);
+            return firstItemRotateDuration + (index * incrementStep);
         }
 
         sequence.AppendCallback(() => 
@@ -197,7 +195,7 @@ public class Popup_LuckyWheel : UIState
         });
 
         sequence.Append(
-            arrow.DORotate(new Vector3(0f, 0f, FIRST_ITEM_ANGLE_OFFSET), GetTheRotateEulerAngle(0), RotateMode.FastBeyond360).SetRelative(true).SetEase(Ease.Linear)
+            arrow.DORotate(new Vector3(0f, 0f, FIRST_ITEM_ANGLE_OFFSET), StepDuration(0), RotateMode.FastBeyond360).SetRelative(true).SetEase(Ease.Linear)
         );
 
         // Starts at 1 because step 0 is the half step above; the closing half step is added after
@@ -213,7 +211,7 @@ public class Popup_LuckyWheel : UIState
             });
 
             sequence.Append(
-                arrow.DORotate(new Vector3(0f, 0f, ITEM_ANGULAR_WIDTH), GetTheRotateEulerAngle(i), RotateMode.FastBeyond360).SetRelative(true).SetEase(Ease.Linear)
+                arrow.DORotate(new Vector3(0f, 0f, ITEM_ANGULAR_WIDTH), StepDuration(i), RotateMode.FastBeyond360).SetRelative(true).SetEase(Ease.Linear)
             );
         }
 
@@ -224,12 +222,12 @@ public class Popup_LuckyWheel : UIState
         if (itemNumber == 8)
         {
             rotateIndex = 7;
-            lastItemRotationDuration = GetTheRotateEulerAngle(itemNumber - 1);
+            lastItemRotationDuration = StepDuration(itemNumber - 1);
         }
         else
         {
             rotateIndex = itemNumber % 8 - 1;
-            lastItemRotationDuration = GetTheRotateEulerAngle(itemNumber - 1);
+            lastItemRotationDuration = StepDuration(itemNumber - 1);
         }
 
         sequence.AppendCallback(() =>
@@ -344,14 +342,13 @@ public class Popup_LuckyWheel : UIState
             itemNumber = 9;
         }
 
-        var ANGLE_OFFSET = firstItemRotateDuration;
-        var totalDurationOfIncrement = totalDuration - ANGLE_OFFSET;
+        var totalDurationOfIncrement = totalDuration - firstItemRotateDuration;
 
         var incrementStep = totalDurationOfIncrement / itemNumber;
 
-        float GetTheRotateEulerAngle(int index)
+        float StepDuration(int index)
         {
-            return ANGLE_OFFSET + (index * incrementStep);
+            return firstItemRotateDuration + (index * incrementStep);
         }
 
         sequence.AppendCallback(() =>
@@ -360,7 +357,7 @@ public class Popup_LuckyWheel : UIState
         });
 
         sequence.Append(
-            arrow.DORotate(new Vector3(0f, 0f, FIRST_ITEM_ANGLE_OFFSET), GetTheRotateEulerAngle(0), RotateMode.FastBeyond360).SetRelative(true).SetEase(Ease.Linear)
+            arrow.DORotate(new Vector3(0f, 0f, FIRST_ITEM_ANGLE_OFFSET), StepDuration(0), RotateMode.FastBeyond360).SetRelative(true).SetEase(Ease.Linear)
         );
 
         for (int i = 1; i < itemNumber - 1; i++)
@@ -373,7 +370,7 @@ public class Popup_LuckyWheel : UIState
             });
 
             sequence.Append(
-                arrow.DORotate(new Vector3(0f, 0f, ITEM_ANGULAR_WIDTH), GetTheRotateEulerAngle(i), RotateMode.FastBeyond360).SetRelative(true).SetEase(Ease.Linear)
+                arrow.DORotate(new Vector3(0f, 0f, ITEM_ANGULAR_WIDTH), StepDuration(i), RotateMode.FastBeyond360).SetRelative(true).SetEase(Ease.Linear)
             );
         }
 
@@ -382,12 +379,12 @@ public class Popup_LuckyWheel : UIState
         if (itemNumber == 8)
         {
             rotateIndex = 7;
-            lastItemRotationDuration = GetTheRotateEulerAngle(itemNumber - 1);
+            lastItemRotationDuration = StepDuration(itemNumber - 1);
         }
         else
         {
             rotateIndex = itemNumber % 8 - 1;
-            lastItemRotationDuration = GetTheRotateEulerAngle(itemNumber - 1);
+            lastItemRotationDuration = StepDuration(itemNumber - 1);
         }
 
         sequence.AppendCallback(() =>
