@@ -124,11 +124,11 @@ public class ChallengePyramidSlider : MonoBehaviour
 
                 // Shifts by the whole pool width; e.g. 3 panels of 1025 moves 3075 units left.
                 pyramidPoolItems[pyramidPoolItems.Count - 1].anchoredPosition -= new Vector2(pyramidWidth * pyramidPoolItems.Count, 0);
-                var temp = pyramidPoolItems[pyramidPoolItems.Count - 1];
-                pyramidPoolItems.Insert(0, temp);
+                var panel = pyramidPoolItems[pyramidPoolItems.Count - 1];
+                pyramidPoolItems.Insert(0, panel);
                 pyramidPoolItems.RemoveAt(pyramidPoolItems.Count - 1);
 
-                OnLoadPyramid(levelLoadedIndex, pyramidPoolDictionary[temp]);
+                OnLoadPyramid(levelLoadedIndex, pyramidPoolDictionary[panel]);
             }
         }
         else if (pyramidPoolItems[0].transform.position.x < loadPoint1.transform.position.x && levelLoadedIndex < numberOfPyramids - 2) {
@@ -136,12 +136,12 @@ public class ChallengePyramidSlider : MonoBehaviour
             levelLoadedIndex++;
 
             pyramidPoolItems[0].anchoredPosition += new Vector2(pyramidWidth * pyramidPoolItems.Count, 0);
-            var temp = pyramidPoolItems[0];
-            pyramidPoolItems.Add(temp);
+            var panel = pyramidPoolItems[0];
+            pyramidPoolItems.Add(panel);
             pyramidPoolItems.RemoveAt(0);
 
             // With three panels the new last panel shows levelLoadedIndex + 2.
-            OnLoadPyramid(levelLoadedIndex + 2, pyramidPoolDictionary[temp]);
+            OnLoadPyramid(levelLoadedIndex + 2, pyramidPoolDictionary[panel]);
         }
 
         if (!isDraging) {

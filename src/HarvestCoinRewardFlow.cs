@@ -28,7 +28,6 @@ public class HarvestCoinRewardFlow : UnityEngine.MonoBehaviour
 			UnityEngine.Vector3 position = UnityEngine.Random.insideUnitCircle * 0.4f;
 			position += source.position;
 			UnityEngine.RectTransform coinPresenter = UnityEngine.Object.Instantiate(coinPrefabUI, position, default(UnityEngine.Quaternion), base.transform);
-			UnityEngine.Vector3 startPosition = position;
 			float peakX = destination.position.x + 2f;
 			float y = source.position.y + 1f;
 			UnityEngine.Vector3 randomPosition = RandomPosition(new UnityEngine.Vector3(peakX, y, source.position.z));
@@ -47,16 +46,15 @@ public class HarvestCoinRewardFlow : UnityEngine.MonoBehaviour
 				secondControl = new UnityEngine.Vector3(randomPosition.x - 2f, randomPosition.y + 1f, randomPosition.z);
 			}
 			UnityEngine.Vector3 endPosition = destination.position;
-			UnityEngine.Vector3 finalPosition = endPosition;
 			// DOTween's CubicBezier path takes groups of three: waypoint, then two control points.
-			UnityEngine.Vector3[] path = new UnityEngine.Vector3[6] { randomPosition, startPosition, firstControl, endPosition, secondControl, finalPosition };
-			int counter = i;
+			UnityEngine.Vector3[] path = new UnityEngine.Vector3[6] { randomPosition, position, firstControl, endPosition, secondControl, endPosition };
+			int coinIndex = i;
 			coinPresenter.DOPath(path, UnityEngine.Random.Range(1.5f, 2f), DG.Tweening.PathType.CubicBezier, DG.Tweening.PathMode.Full3D, 10).SetDelay(UnityEngine.Random.Range(0f, 0.1f)).SetEase(DG.Tweening.Ease.InSine)
 				.OnComplete(delegate
 				{
 					// Only coin 0 fires onComplete. With the random delay and duration, other
 					// coins may still be flying when it does.
-					if (counter == 0)
+					if (coinIndex == 0)
 					{
 						onComplete();
 					}

@@ -77,7 +77,7 @@ public class HubPresenter : MonoBehaviour
         ServiceLocator.Find<EventManager>().Propagate(new SceneLoadingFinished(), this);
     }
 
-    private void Highlight(int arg1, int arg2)
+    private void Highlight(int currentIndex, int previousIndex)
     {
     }
 

@@ -146,14 +146,14 @@ public class MapHudPresenter : MonoBehaviour
         ServiceLocator.Find<SoundManager>().PlayGeneralClick();
     }
 
-    private void SucceedAd(AdShowResult obj) 
+    private void SucceedAd(AdShowResult result) 
     {
-        ServiceLocator.Find<InGameMessageLogger>().Log(obj.ToString());
+        ServiceLocator.Find<InGameMessageLogger>().Log(result.ToString());
     }
 
-    private void FailedAd(AdRequestResult obj) 
+    private void FailedAd(AdRequestResult result) 
     { 
-        ServiceLocator.Find<InGameMessageLogger>().Log(obj.ToString());
+        ServiceLocator.Find<InGameMessageLogger>().Log(result.ToString());
     }
 
     public void OnClickFreeCoin()

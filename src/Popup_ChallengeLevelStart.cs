@@ -56,11 +56,11 @@ public class Popup_ChallengeLevelStart : UIState
     
        
         
-        var nocount = ServiceLocator.Find<ConsumableInventory>().GetStockNumber(new ConsumableLevelEntry());
-        if (nocount>0)
+        var stockNumber = ServiceLocator.Find<ConsumableInventory>().GetStockNumber(new ConsumableLevelEntry());
+        if (stockNumber>0)
         {
             noEntranceObject.SetActive(true);
-            noEntranceText.text = nocount + " رایگان";
+            noEntranceText.text = stockNumber + " رایگان";
 
         }
         else

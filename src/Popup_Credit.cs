@@ -136,9 +136,9 @@ public class Popup_Credit : UIState
         ServiceLocator.Find<AdPlayerManager>().RequestAndShowAd(0,SucceedAd,  FailedAd);
     }
 
-    private void SucceedAd(AdShowResult obj)
+    private void SucceedAd(AdShowResult result)
     {
-        switch (obj)
+        switch (result)
         {
             case AdShowResult.Finished:
                 creditManager.AdvertisementDone();
@@ -159,9 +159,9 @@ public class Popup_Credit : UIState
         }
     }
 
-    private void FailedAd(AdRequestResult obj)
+    private void FailedAd(AdRequestResult result)
     {
-        switch (obj)
+        switch (result)
         {
             case AdRequestResult.NoAdAvailable:
             case AdRequestResult.NoAdReady:
@@ -192,9 +192,9 @@ public class Popup_Credit : UIState
 
     public bool IsAppInstalled(string bundleID)
     {
-        AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");
-        AndroidJavaObject packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
 
         Debug.Log(" ********LaunchOtherApp ");
         AndroidJavaObject launchIntent = null;

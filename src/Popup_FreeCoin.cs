@@ -135,8 +135,8 @@ public class Popup_FreeCoin : UIState {
     ServiceLocator.Find<AdPlayerManager>().RequestAndShowAd(0, SucceedAd, FailedAd);
   }
 
-  private void SucceedAd(AdShowResult obj) {
-    switch (obj) {
+  private void SucceedAd(AdShowResult result) {
+    switch (result) {
       case AdShowResult.Finished:
         // Resets the countdown right away so the video row returns to its timer before the coin
         // animation ends.
@@ -154,8 +154,8 @@ public class Popup_FreeCoin : UIState {
     }
   }
 
-  private void FailedAd(AdRequestResult obj) {
-    switch (obj) {
+  private void FailedAd(AdRequestResult result) {
+    switch (result) {
       case AdRequestResult.None:
       case AdRequestResult.InvalidUnit:
       // AdAvailable arriving on the failure path is reported as an unknown error.
@@ -192,9 +192,9 @@ public class Popup_FreeCoin : UIState {
   /// logged and reported as not installed.
   /// </summary>
   public bool IsAppInstalled(string bundleID) {
-    AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-    AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");
-    AndroidJavaObject packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
+    AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+    AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+    AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
     Debug.Log(" ********LaunchOtherApp ");
 
     AndroidJavaObject launchIntent = null;

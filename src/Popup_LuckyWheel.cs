@@ -240,7 +240,7 @@ public class Popup_LuckyWheel : UIState
         );
     }
 
-    void SelectItemOnTheWheel(Sequence sequence, int i)
+    void SelectItemOnTheWheel(Sequence sequence, int itemNumber)
     {
         sequence.AppendCallback(() =>
         {
@@ -249,7 +249,7 @@ public class Popup_LuckyWheel : UIState
             spine.AnimationState.AddAnimation(1, normalRotation, false, -0.667f); //normal_rotate
             // Selection names are indexed 0-based by the 1-based item number; arrays need one
             // entry per wheel item.
-            spine.AnimationState.SetAnimation(0, normalItemsSelection[i - 1], true); //normal_begin...
+            spine.AnimationState.SetAnimation(0, normalItemsSelection[itemNumber - 1], true); //normal_begin...
         });
     }
 
@@ -397,12 +397,12 @@ public class Popup_LuckyWheel : UIState
         );
     }
 
-    void SelectItemOnThePremiumWheel(Sequence sequence, int i)
+    void SelectItemOnThePremiumWheel(Sequence sequence, int itemNumber)
     {
         sequence.AppendCallback(() =>
         {
             spine.AnimationState.AddAnimation(1, premiumRotation, false, -0.667f); //premium_rotate
-            spine.AnimationState.SetAnimation(0, premiumItemsSelection[i - 1], true); //premium_begin....
+            spine.AnimationState.SetAnimation(0, premiumItemsSelection[itemNumber - 1], true); //premium_begin....
         });
     }
 

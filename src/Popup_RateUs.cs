@@ -26,15 +26,15 @@ public class Popup_RateUs : UIState
     public void StarButton(int index)
     {
         score = index + 1;
-        for (int a = 0; a < starsObject.Length; a++)
+        for (int i = 0; i < starsObject.Length; i++)
         {
-            if (a <= index)
+            if (i <= index)
             {
-                starsObject[a].SetActive(true);
+                starsObject[i].SetActive(true);
             }
             else
             {
-                starsObject[a].SetActive(false);
+                starsObject[i].SetActive(false);
             }
         }
         EnableSubmitButton();
