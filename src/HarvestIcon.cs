@@ -60,7 +60,7 @@ public class HarvestIcon : UnityEngine.MonoBehaviour
 		// which then reports the harvest as ready.
 		if (remainingTime.TotalSeconds > 0.0)
 		{
-			unityClock.Schedule(1f, new System.Action(UpdateHarvestTimer), this);
+			unityClock.Schedule(1f, UpdateHarvestTimer, this);
 		}
 		else
 		{

@@ -437,7 +437,7 @@ public class LevelManager : Service
     {
         LevelConfig levelConfig = GetLevelDataById(id).config;
         // The chunk's entry price is rounded down to a whole number.
-        return Mathf.FloorToInt((float)ServiceLocator.Find<ChunkManager>().GetChunkDataById(levelConfig.chunkId).config.levelEntryPrice);
+        return Mathf.FloorToInt(ServiceLocator.Find<ChunkManager>().GetChunkDataById(levelConfig.chunkId).config.levelEntryPrice);
     }
 
     public List<LevelData> GetAllLevelData()

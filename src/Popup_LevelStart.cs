@@ -63,13 +63,13 @@ public class Popup_LevelStart : SeganX.UIState
 			// Back() does nothing while a TutorialSuite popup is open, yet the callback still
 			// runs.
 			base.Back();
-			callback(levelData, arg2: true);
+			callback(levelData, true);
 		}
 		else if (ServiceLocator.Find<ConsumableInventory>().Has(new ConsumableCoin(), levelEntryPrice))
 		{
 			ServiceLocator.Find<ConsumableInventory>().Consume(new ConsumableCoin(), levelEntryPrice);
 			base.Back();
-			callback(levelData, arg2: false);
+			callback(levelData, false);
 		}
 		else
 		{

@@ -96,7 +96,7 @@ namespace UnityEngine.UI.Extensions
         {
         	// Item index maps to index / (childCount - 1), e.g. item 2 of 5 children gives 0.5.
         	// The tween runs 0.3 s.
-        	scrollRect.DOHorizontalNormalizedPos((float)index / (float)(scrollRect.content.childCount - 1), 300f / 1000f);
+        	scrollRect.DOHorizontalNormalizedPos((float)index / (scrollRect.content.childCount - 1), 300f / 1000f);
 
         	// Fires as soon as the tween starts, not when it finishes.
         	onSnap(index);
@@ -104,7 +104,7 @@ namespace UnityEngine.UI.Extensions
 
         private void SnapToItemImmediately(int index)
         {
-        	scrollRect.horizontalNormalizedPosition = (float)index / (float)(scrollRect.content.childCount - 1);
+        	scrollRect.horizontalNormalizedPosition = (float)index / (scrollRect.content.childCount - 1);
 
         	onSnap(index);
         }
