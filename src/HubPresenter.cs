@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Norbevex.Foundation.Base;
 using Norbevex.Foundation.Base.PersistentData;
-using TelreTro;
+using SeganX;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
@@ -77,7 +77,7 @@ public class HubPresenter : MonoBehaviour
         ServiceLocator.Find<EventManager>().Propagate(new SceneLoadingFinished(), this);
     }
 
-    private void Highlight(int arg1, int arg2)
+    private void Highlight(int currentIndex, int previousIndex)
     {
     }
 
