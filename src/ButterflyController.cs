@@ -131,15 +131,15 @@ public class ButterflyController : MonoBehaviour
     private void StartJumpingProcess()
     {
         Debug.Log( "Start Jump Process" );
-        var daArray = GetAnAvailableCardToJumpOn();
-        if ( daArray == null )
+        var cardToJumpOn = GetAnAvailableCardToJumpOn();
+        if ( cardToJumpOn == null )
         {
             Debug.Log( "Nothing Available" );
             QueueTheButterfly();
         }
-        else if ( !daArray.Equals( currentCard ) )
+        else if ( !cardToJumpOn.Equals( currentCard ) )
         {
-            JumpOn( daArray );
+            JumpOn( cardToJumpOn );
         }
         else
         {

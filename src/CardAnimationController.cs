@@ -18,8 +18,8 @@ public class CardAnimationController : MonoBehaviour
         Vector3 secondPoint = startPoint;
 
         // thirdPoint
-        var tP_X = (discardPile.position.x + presenter.transform.position.x) / 2;
-        Vector3 thirdPoint = new Vector3(tP_X, startPoint.y + 2.5f, startPoint.z);
+        var thirdPointX = (discardPile.position.x + presenter.transform.position.x) / 2;
+        Vector3 thirdPoint = new Vector3(thirdPointX, startPoint.y + 2.5f, startPoint.z);
 
         // forthPoint
         Vector3 forthPoint = new Vector3(startPoint.x, thirdPoint.y, startPoint.z);

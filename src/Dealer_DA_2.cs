@@ -143,7 +143,7 @@ public class Dealer_DA_2 : MonoBehaviour
     {
         shuffledCardsWeights = new List<float>();
 
-        foreach (var cardConfig in shuffledCards)
+        foreach (var cardId in shuffledCards)
         {
             var maxWeightToLinkInTableau = 0f;
             foreach (var facedUpCard in tableauFacedUpCards)
@@ -153,7 +153,7 @@ public class Dealer_DA_2 : MonoBehaviour
 
             // Cards linked to the target get weight (1 - difficultyFactor) * linkModifier, others
             // 1 + difficultyFactor; with factor 0.25 and modifier 1 that is 0.75 vs 1.25.
-            if (IsLinked(cardConfigs[cardConfig - 1].rank, gameController.TargetCard.rank))
+            if (IsLinked(cardConfigs[cardId - 1].rank, gameController.TargetCard.rank))
             {
                 shuffledCardsWeights.Add((1 - difficultyFactor) * linkModifier);
             }

@@ -641,7 +641,7 @@ public class GamePresenter : MonoBehaviour
                     .Log("سکه کافی ندارید.");
                 // This is the used count capped at chunkCapNumber, the same factor that drives the
                 // price, and it goes to analytics.
-                int coinNum = System.Math.Min(
+                int undoFactor = System.Math.Min(
                     statsController.totalUsedUndo.Value(),
                     chunkCapNumber
                 );
@@ -650,7 +650,7 @@ public class GamePresenter : MonoBehaviour
                     .Propagate(
                         new InventoryFailedEvent(
                             "power_up",
-                            coinNum,
+                            undoFactor,
                             "undo_move",
                             undoPrice
                         ),
@@ -861,22 +861,22 @@ public class GamePresenter : MonoBehaviour
         {
             // The loop index is copied so that each queued callback reports its own card and
             // index, not the value the loop ends with.
-            var index1 = index;
-            CardPresenter presenter = GetCardPresenterOf(deckCards[index1]);
+            var cardIndex = index;
+            CardPresenter presenter = GetCardPresenterOf(deckCards[cardIndex]);
             sequence
                 .Insert(
-                    index1 * 0.3f - 0.1f,
+                    cardIndex * 0.3f - 0.1f,
                     presenter.transform.DOLocalMoveY(1, 0.3f, false)
                 )
                 .InsertCallback(
-                    (index1 + 1) * 0.3f - 0.2f,
+                    (cardIndex + 1) * 0.3f - 0.2f,
                     () =>
                     {
-                        ShowRewardForDeckCard(deckCards[index1], index1);
+                        ShowRewardForDeckCard(deckCards[cardIndex], cardIndex);
                     }
                 )
                 .Insert(
-                    (index1 + 1) * 0.3f,
+                    (cardIndex + 1) * 0.3f,
                     presenter.transform.DOScale(0f, 0.18f)
                 )
                 .AppendCallback(() =>
@@ -949,8 +949,8 @@ public class GamePresenter : MonoBehaviour
         {
             ServiceLocator.Find<UIManager>().OpenPopup<Popup_Shop>().Setup(ServiceLocator.Find<ShopManager>().GetSortedShopItems(), (item, purchaseToken) => item.Apply(1, "match", "on_demand", purchaseToken), (item, message) => item.Failed(1, "match", "on_demand"), "match", "on_demand");
             ServiceLocator.Find<InGameMessageLogger>().Log("سکه کافی ندارید.");
-            int coinNum=System.Math.Min(statsController.totalUsedMoreCard.Value(), chunkCapNumber);
-            ServiceLocator.Find<EventManager>().Propagate( new InventoryFailedEvent("power_up",coinNum, "more_cards", moreCardPrice), this);
+            int moreCardFactor=System.Math.Min(statsController.totalUsedMoreCard.Value(), chunkCapNumber);
+            ServiceLocator.Find<EventManager>().Propagate( new InventoryFailedEvent("power_up",moreCardFactor, "more_cards", moreCardPrice), this);
 
             ServiceLocator.Find<SoundManager>().PlayGeneralClick();
         }
@@ -1221,8 +1221,7 @@ public class GamePresenter : MonoBehaviour
         // card itself still goes to discard.
         if (card is LadderCard ladderCard)
         {
-            GameObject ladderGameObject = null;
-            ladderGameObject = new GameObject("Ladder");
+            GameObject ladderGameObject = new GameObject("Ladder");
             ladderGameObject.AddComponent<SpriteRenderer>().sprite = presenter.ladderSprite;
             ladderGameObject.transform.SetParent(
                 tableau,
@@ -1286,8 +1285,7 @@ public class GamePresenter : MonoBehaviour
     {
         undoButton.interactable = false;
 
-        GameObject flowerGameObject = null;
-        flowerGameObject = presenter.flower.Clone(tableau, true).gameObject;
+        GameObject flowerGameObject = presenter.flower.Clone(tableau, true).gameObject;
         SortingGroup sortingGroup = flowerGameObject.AddComponent<SortingGroup>();
         sortingGroup.sortingLayerName = "CardMoving";
         sortingGroup.sortingOrder = maxOrder++;
@@ -1862,12 +1860,12 @@ public class GamePresenter : MonoBehaviour
     internal void ChangeCardValue(Card card)
     {
         CardPresenter presenter = cardPresenters[card];
-        CardConfig newCast = cardConfigController.Find(
+        CardConfig cardConfig = cardConfigController.Find(
             presenter.card.suit,
             presenter.card.rank
         );
 
-        presenter.SetImage(newCast.image);
+        presenter.SetImage(cardConfig.image);
     }
 
     /// <summary>
@@ -2216,24 +2214,24 @@ public class GamePresenter : MonoBehaviour
 
     private Vector3 PositionOfCardInDrawPile(Card card)
     {
-        Vector3 CardInDrawPilePosition;
+        Vector3 cardInDrawPilePosition;
         int index = gameController.CardIndexInDeck(card);
         if (drawPile.childCount == 0)
         {
-            CardInDrawPilePosition = Vector3.forward * 0.001f;
+            cardInDrawPilePosition = Vector3.forward * 0.001f;
         }
         else
         {
             Vector3 previousCardPosition = drawPile
                 .GetChild<CardPresenter>(index)
                 .card.position;
-            CardInDrawPilePosition = Vector3.right
+            cardInDrawPilePosition = Vector3.right
                 * (previousCardPosition.x + drawPileCardsOffset);
-            CardInDrawPilePosition += Vector3.forward
+            cardInDrawPilePosition += Vector3.forward
                 * (previousCardPosition.z - 0.001f);
         }
 
-        return CardInDrawPilePosition;
+        return cardInDrawPilePosition;
     }
 
     private void MoveRestOfTheCardsInDeckToLeft(Card card)
@@ -2410,13 +2408,13 @@ public class GamePresenter : MonoBehaviour
 
         if (tableauController.IsACardConnectedTo(card))
         {
-            var nextCard = tableauController.ConnectedCardTo(card);
-            if (!nextCard.IsFacedUp)
+            var connectedCard = tableauController.ConnectedCardTo(card);
+            if (!connectedCard.IsFacedUp)
             {
                 return;
             }
 
-            var connectedPres = GetCardPresenterOf(nextCard);
+            var connectedPres = GetCardPresenterOf(connectedCard);
             connectedPres.ObscureCard(true);
         }
     }
@@ -2615,14 +2613,14 @@ public class GamePresenter : MonoBehaviour
 
         ServiceLocator.Find<UIManager>().OpenPopup<Popup_Confirmation>().Setup(string.Empty, () =>
         {
-            var pRate = statsController.TableauCredits();
+            var tableauCredits = statsController.TableauCredits();
             var gameType =
                 levelConfig.isChallengeLevel
                     ? "core_challenge"
                     : "core_campaign";
             ServiceLocator.Find<EventManager>()
                 .Propagate(new InMatchBackEvent(gameType,
-                    pRate), this);
+                    tableauCredits), this);
             BackToMap(false, false);
         }, () => { });
     }

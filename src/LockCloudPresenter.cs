@@ -111,10 +111,10 @@ public class LockCloudPresenter : MonoBehaviour {
         gameController.undoController.Add(new UndoLockExplode(lockCloudConfig, index, lockItem.Config()));
         // Locks start to drop partway through the explosion, a fraction dropStarDelay of its
         // length.
-        StartCoroutine(DropDem(index, lockItem.ExplosionDuration() * dropStarDelay));
+        StartCoroutine(DropLockItemsAfter(index, lockItem.ExplosionDuration() * dropStarDelay));
     }
 
-    private IEnumerator DropDem(int index, float delay) {
+    private IEnumerator DropLockItemsAfter(int index, float delay) {
         yield return new WaitForSeconds(delay);
         DropLockItems(index);
     }
