@@ -30,9 +30,8 @@ public class FreeMoreCards : LuckyWheelReward
         ServiceLocator.Find<ConsumableInventory>().Add(new ConsumableMoreCards(), amount);
 
         // sending more cards event
-        EventManager _em = ServiceLocator.Find<EventManager>();
         // The premium wheel is reported as 1, the regular wheel as 0.
-        _em.Propagate(new BonusEvent("on_demand", "more_cards", isPremiumLuckyWheel ? 1 : 0, "lucky_wheel", 0), this);
+        ServiceLocator.Find<EventManager>().Propagate(new BonusEvent("on_demand", "more_cards", isPremiumLuckyWheel ? 1 : 0, "lucky_wheel", 0), this);
     }
 }
 
@@ -63,7 +62,6 @@ public class FreeUndo : LuckyWheelReward
         ServiceLocator.Find<ConsumableInventory>().Add(new ConsumableUndo(), amount);
 
         // sending undo event.
-        EventManager _em = ServiceLocator.Find<EventManager>();
-        _em.Propagate(new BonusEvent("on_demand", "undo_move", isPremiumLuckyWheel ? 1 : 0, "lucky_wheel", 0), this);
+        ServiceLocator.Find<EventManager>().Propagate(new BonusEvent("on_demand", "undo_move", isPremiumLuckyWheel ? 1 : 0, "lucky_wheel", 0), this);
     }
 }

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// Three-segment star progress bar. Points fill one segment per star threshold, and the last
 /// positive points can be undone.
 /// </summary>
-public class HudStarBar : UnityEngine.MonoBehaviour, Norbevex.Foundation.Base.EventListener
+public class HudStarBar : MonoBehaviour, EventListener
 {
 	public float fillSpeed = 5f;
 	public GameObject oneStarIcon;
@@ -17,8 +17,8 @@ public class HudStarBar : UnityEngine.MonoBehaviour, Norbevex.Foundation.Base.Ev
 	public Image oneStarImage;
 	public Image twoStarImage;
 	public Image threeStarImage;
-	private readonly System.Collections.Generic.Dictionary<UnityEngine.UI.Image, float> barsToUpdate = new System.Collections.Generic.Dictionary<UnityEngine.UI.Image, float>();
-	private readonly System.Collections.Generic.List<int> undoPoints = new System.Collections.Generic.List<int>();
+	private readonly Dictionary<Image, float> barsToUpdate = new Dictionary<Image, float>();
+	private readonly List<int> undoPoints = new List<int>();
 	private RewardController rewardController;
 	private GameSettings gameSettings;
 	private int totalPoint;
@@ -113,8 +113,8 @@ public class HudStarBar : UnityEngine.MonoBehaviour, Norbevex.Foundation.Base.Ev
 		}
 		else if (totalPoint > twoStarThreshold)
 		{
-			float threeStarProgress = (float)(totalPoint - twoStarThreshold) / (float)(threeStarThreshold - twoStarThreshold);
-			AddBarsToUpdate(threeStarImage, UnityEngine.Mathf.Clamp(threeStarProgress, 0f, 1f));
+			float threeStarProgress = (float)(totalPoint - twoStarThreshold) / (threeStarThreshold - twoStarThreshold);
+			AddBarsToUpdate(threeStarImage, Mathf.Clamp(threeStarProgress, 0f, 1f));
 			AddBarsToUpdate(twoStarImage, 1f);
 			AddBarsToUpdate(oneStarImage, 1f);
 			threeStarIcon.SetActive(false);
@@ -123,9 +123,9 @@ public class HudStarBar : UnityEngine.MonoBehaviour, Norbevex.Foundation.Base.Ev
 		}
 		else if (totalPoint > oneStarThreshold)
 		{
-			float twoStarProgress = (float)(totalPoint - oneStarThreshold) / (float)(twoStarThreshold - oneStarThreshold);
+			float twoStarProgress = (float)(totalPoint - oneStarThreshold) / (twoStarThreshold - oneStarThreshold);
 			AddBarsToUpdate(threeStarImage, 0f);
-			AddBarsToUpdate(twoStarImage, UnityEngine.Mathf.Clamp(twoStarProgress, 0f, 1f));
+			AddBarsToUpdate(twoStarImage, Mathf.Clamp(twoStarProgress, 0f, 1f));
 			AddBarsToUpdate(oneStarImage, 1f);
 			threeStarIcon.SetActive(false);
 			twoStarIcon.SetActive(false);
@@ -135,10 +135,10 @@ public class HudStarBar : UnityEngine.MonoBehaviour, Norbevex.Foundation.Base.Ev
 		{
 			// Divides by oneStarThreshold. If it is 0, the float result is NaN or infinity before
 			// the clamp.
-			float oneStarProgress = (float)totalPoint / (float)oneStarThreshold;
+			float oneStarProgress = (float)totalPoint / oneStarThreshold;
 			AddBarsToUpdate(threeStarImage, 0f);
 			AddBarsToUpdate(twoStarImage, 0f);
-			AddBarsToUpdate(oneStarImage, UnityEngine.Mathf.Clamp(oneStarProgress, 0f, 1f));
+			AddBarsToUpdate(oneStarImage, Mathf.Clamp(oneStarProgress, 0f, 1f));
 			threeStarIcon.SetActive(false);
 			twoStarIcon.SetActive(false);
 			oneStarIcon.SetActive(false);
@@ -212,7 +212,7 @@ public class HudStarBar : UnityEngine.MonoBehaviour, Norbevex.Foundation.Base.Ev
 			int minPoint = oneStarThreshold / 36;
 			int maxPoint = (int)(50f * chunkModifier);
 			int point = (int)(cardMatchScoreAppliedEvent.tableauCredit * chunkModifier);
-			point = UnityEngine.Mathf.Clamp(point, minPoint, maxPoint);
+			point = Mathf.Clamp(point, minPoint, maxPoint);
 			AddPoint(point);
 			return;
 		}
@@ -236,7 +236,7 @@ public class HudStarBar : UnityEngine.MonoBehaviour, Norbevex.Foundation.Base.Ev
 		}
 		if (evt is DeckCardRewardEvent deckCardRewardEvent)
 		{
-			int deckPoint = UnityEngine.Mathf.CeilToInt(rewardController.GetDrawPileRewardForIndex(deckCardRewardEvent.streakNumber) * chunkModifier);
+			int deckPoint = Mathf.CeilToInt(rewardController.GetDrawPileRewardForIndex(deckCardRewardEvent.streakNumber) * chunkModifier);
 			AddPoint(deckPoint);
 		}
 	}
@@ -250,12 +250,12 @@ public class HudStarBar : UnityEngine.MonoBehaviour, Norbevex.Foundation.Base.Ev
 	{
 		if (startToFill && barsToUpdate.Count != 0)
 		{
-			System.Collections.Generic.List<UnityEngine.UI.Image> completedBars = new System.Collections.Generic.List<UnityEngine.UI.Image>();
-			foreach (System.Collections.Generic.KeyValuePair<UnityEngine.UI.Image, float> item in barsToUpdate)
+			List<Image> completedBars = new List<Image>();
+			foreach (KeyValuePair<Image, float> item in barsToUpdate)
 			{
-				if (UnityEngine.Mathf.Abs(item.Key.fillAmount - item.Value) > 0.001f)
+				if (Mathf.Abs(item.Key.fillAmount - item.Value) > 0.001f)
 				{
-					item.Key.fillAmount = UnityEngine.Mathf.Lerp(item.Key.fillAmount, item.Value, fillSpeed * UnityEngine.Time.deltaTime);
+					item.Key.fillAmount = Mathf.Lerp(item.Key.fillAmount, item.Value, fillSpeed * Time.deltaTime);
 				}
 				else
 				{
