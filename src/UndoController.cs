@@ -18,9 +18,9 @@ public class UndoController
         sequence = new Stack<UndoObject>();
     }
 
-    public void Add(UndoObject obj)
+    public void Add(UndoObject undoObject)
     {
-        sequence.Push(obj);
+        sequence.Push(undoObject);
     }
 
     public void DisableExternally()
@@ -48,8 +48,8 @@ public class UndoController
                 while (sequence.Count != 0 &&
                        (sequence.Peek() is UndoFaceUp || sequence.Peek() is UndoPurpleCard))
                 {
-                    var o = sequence.Pop();
-                    switch (o)
+                    var entry = sequence.Pop();
+                    switch (entry)
                     {
                         case UndoFaceUp u:
                             gameController.UndoFaceUp(u.card);
