@@ -28,11 +28,11 @@ public class GameController : Service
     /// Counts animations in flight; deck clicks, bird-card undo and win checks are ignored while it
     /// is above zero, so every increment needs a matching decrement in a completion callback.
     /// </summary>
-    private int isMovingReference;
+    private int movingCount;
     /// <summary>
     /// Counts connected-pair animations only; tableau clicks are ignored while it is above zero.
     /// </summary>
-    private int isConnectedMovingReference;
+    private int connectedMovingCount;
 
     private Action<Card, Action> onDiscardFromTableau = (_, _) => { };
     private Action<Card> onUndoDiscardFromTableau = (_) => { };
@@ -96,7 +96,7 @@ public class GameController : Service
         // The discard pile is empty until Start, so TargetCard must not be read before Start runs.
         discardPile = new Stack<Card>();
 
-        isMovingReference = 0;
+        movingCount = 0;
     }
 
     /// <summary>
@@ -126,9 +126,9 @@ public class GameController : Service
             }
         }
 
-        isMovingReference++;
+        movingCount++;
 
-        gamePresenter.DiscardFromDeck(firstDeckCard, () => isMovingReference--);
+        gamePresenter.DiscardFromDeck(firstDeckCard, () => movingCount--);
     }
 
     /// <summary>
@@ -324,10 +324,10 @@ public class GameController : Service
 
     public void FaceUpCardAfterDiscarding(Card card)
     {
-        isMovingReference++;
+        movingCount++;
         tableauController.FaceUpCard(card, true, () =>
         {
-            isMovingReference--;
+            movingCount--;
 
             // Only the purple-card path checks for a win here, because it removes a tableau card
             // without going through the discard paths.
@@ -345,7 +345,7 @@ public class GameController : Service
     {
         // Clicks during any animation, and clicks on any deck card other than the front one, are
         // ignored.
-        if (isMovingReference > 0) return;
+        if (movingCount > 0) return;
         if (!card.Equals(deck.PeekFront())) return;
 
         // Face-up cards and the old target are captured before the discard, so a wrong-draw check
@@ -374,7 +374,7 @@ public class GameController : Service
         {
             onDiscardFromDeck(card, () =>
             {
-                isMovingReference--;
+                movingCount--;
                 deckCardsNumber.SetValue(deck.Count);
 
                 if (!IsMatchAvailable())
@@ -388,7 +388,7 @@ public class GameController : Service
 
         // This increment is released inside discardFromDeckAction's callback, so it holds only if
         // some path runs that action.
-        isMovingReference++;
+        movingCount++;
 
         // Drawing while a face-up tableau card matches the old target counts as a wrong draw. Only
         // the first match runs the discard animation after its hint; later matches get an empty
@@ -443,7 +443,7 @@ public class GameController : Service
     {
         // A discarded card may still get clicks during its animation; the check on the discard
         // pile makes that second click do nothing.
-        if (isConnectedMovingReference > 0) return;
+        if (connectedMovingCount > 0) return;
         if (discardPile.Contains(card)) return;
 
         if (!card.IsFacedUp)
@@ -503,9 +503,9 @@ public class GameController : Service
         undoController.Add(new UndoDiscard(card, UndoDiscard.Type.Tableau));
         onDiscardFromTableau(card, () => { });
 
-        isMovingReference++;
+        movingCount++;
 
-        isConnectedMovingReference++;
+        connectedMovingCount++;
 
         gamePresenter.DiscardFromTableauForConnectedCards(card, connectedCard, () =>
         {
@@ -516,8 +516,8 @@ public class GameController : Service
             onDiscardFromTableau(connectedCard, () => { });
         }, () =>
         {
-            isMovingReference--;
-            isConnectedMovingReference--;
+            movingCount--;
+            connectedMovingCount--;
 
             CheckWinning();
 
@@ -540,11 +540,11 @@ public class GameController : Service
         undoController.Add(new UndoDiscard(card, UndoDiscard.Type.Tableau));
         onDiscardFromTableau(card, () => { });
 
-        isMovingReference++;
+        movingCount++;
 
         gamePresenter.DiscardFromTableau(card, () =>
         {
-            isMovingReference--;
+            movingCount--;
             CheckWinning();
 
             if (!IsMatchAvailable())
@@ -628,7 +628,7 @@ public class GameController : Service
     /// </summary>
     private void CheckWinning()
     {
-        if (isMovingReference <= 0)
+        if (movingCount <= 0)
         {
             if (tableauController.IsTableauEmpty())
             {
@@ -648,8 +648,8 @@ public class GameController : Service
 
         ServiceLocator.Find<EventManager>().Propagate(new TargetCardSetToWildCard(), this);
 
-        isMovingReference++;
-        onCreateWildCard(card, () => isMovingReference--);
+        movingCount++;
+        onCreateWildCard(card, () => movingCount--);
     }
 
     /// <summary>
@@ -699,15 +699,15 @@ public class GameController : Service
 
     public void UndoFlyOutBirdCard(BirdCard birdCard)
     {
-        if (isMovingReference > 0) return;
+        if (movingCount > 0) return;
         tableauController.AddCardToTableau(birdCard);
 
         // The face-up set is rebuilt so the restored bird card can be played again.
         tableauController.UpdateFacedUpCards();
 
-        isMovingReference++;
+        movingCount++;
 
-        gamePresenter.UndoFlyOutBirdCard(birdCard, () => isMovingReference--);
+        gamePresenter.UndoFlyOutBirdCard(birdCard, () => movingCount--);
     }
 
     public IList<Card> TableauCards()
