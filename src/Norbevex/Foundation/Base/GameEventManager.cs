@@ -26,10 +26,10 @@ namespace Norbevex.Foundation.Base
             // Dispatch runs over a snapshot. Listeners may register or unregister during an event;
             // changes apply from the next Propagate. An exception from one listener stops delivery
             // to the rest.
-            List<EventListener> temp = new List<EventListener>(listeners);
-            for (int i = 0, count = temp.Count; i < count; i++)
+            List<EventListener> snapshot = new List<EventListener>(listeners);
+            for (int i = 0, count = snapshot.Count; i < count; i++)
             {
-                temp[i].OnEvent(evt, sender);
+                snapshot[i].OnEvent(evt, sender);
             }
         }
 

@@ -57,7 +57,7 @@ namespace Norbevex.Foundation.Base.SplitTesting
         /// </summary>
         public void Execute(JsonNode data)
         {
-            configurer.AddConfigAction((e) => action(e, data));
+            configurer.AddConfigAction((entity) => action(entity, data));
         }
     }
 }

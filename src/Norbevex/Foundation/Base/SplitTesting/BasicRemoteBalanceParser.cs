@@ -21,9 +21,9 @@ namespace Norbevex.Foundation.Base.SplitTesting
         /// Order matters. AddConfigurerFor calls must happen before InternalParse so ConfigFor
         /// finds them, and registration comes last so queued actions are already attached.
         /// </summary>
-        public void Parse(JsonNode data, RemoteBalanceParsingManager configManager)
+        public void Parse(JsonNode data, RemoteBalanceParsingManager manager)
         {
-            parsingManager = configManager;
+            parsingManager = manager;
             InitialDynamicConfigurers();
             InternalParse(data);
             RegisterDynamicConfigurers();
@@ -35,11 +35,11 @@ namespace Norbevex.Foundation.Base.SplitTesting
         /// </summary>
         private DynamicConfigurer<T> FindConfigurer<T>()
         {
-            foreach(var configurer in configurerHolders)
+            foreach(var configurerHolder in configurerHolders)
             {
-                if(configurer.Configurer() is DynamicConfigurer<T>)
+                if(configurerHolder.Configurer() is DynamicConfigurer<T>)
                 {
-                    return configurer.Configurer() as DynamicConfigurer<T>;
+                    return configurerHolder.Configurer() as DynamicConfigurer<T>;
                 }
             }
             return null;

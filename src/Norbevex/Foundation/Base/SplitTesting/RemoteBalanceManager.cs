@@ -77,8 +77,8 @@ namespace Norbevex.Foundation.Base.SplitTesting
         {
             // Stored before parsing, so data that fails to parse still becomes the fallback copy.
             lastBalanceConfigData = configData;
-            var remoteBalance = new RemoteBalanceParsingManager();
-            remoteBalance.Parse(configData, configurationManager, this);
+            var parsingManager = new RemoteBalanceParsingManager();
+            parsingManager.Parse(configData, configurationManager, this);
             // Logged after Parse, which has set the version; -1 means the payload had no
             // configVersion.
             Debug.Log("Config Version: " + balanceConfigVersion);

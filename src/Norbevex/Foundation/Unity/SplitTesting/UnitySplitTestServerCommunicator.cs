@@ -26,7 +26,7 @@ namespace Norbevex.Foundation.Unity.SplitTesting {
 												.SetURL (serverURL + "register");
 			var request = AddDefaultHeadersTo(requestBuilder).Build();
 			ServiceLocator.Find<ServerConnection> ().Request (request,
-				(r) => { TryExtractCohort(r, onSuccess, onFailure); },
+				(response) => { TryExtractCohort(response, onSuccess, onFailure); },
 				(err) => { onFailure.Invoke (); });
 		}
 
@@ -54,7 +54,7 @@ namespace Norbevex.Foundation.Unity.SplitTesting {
 														.AddParameters ("cohort", cohortIndex.ToString ());
 			HTTPRequest request = AddDefaultHeadersTo(requestBuilder).Build();
 			ServiceLocator.Find<ServerConnection> ().Request (request,
-				(r) => { TryExtractConfig (r, onSuccess, onFailure); },
+				(response) => { TryExtractConfig (response, onSuccess, onFailure); },
 				(err) => { onFailure.Invoke (); });
 		}
 
@@ -106,12 +106,12 @@ namespace Norbevex.Foundation.Unity.SplitTesting {
 		}
 
 		public JsonObject CreateDefaultData() {
-			AndroidDeviceInformation meta = ServiceLocator.Find<AndroidDeviceInformation> ();
+			AndroidDeviceInformation deviceInformation = ServiceLocator.Find<AndroidDeviceInformation> ();
 
 			JsonObject data = new JsonObject () {
-				{"androidId", meta.AndroidID()},
-				{"googleAdId", meta.GoogleAdID()},
-				{"identity", meta.DeviceID()}
+				{"androidId", deviceInformation.AndroidID()},
+				{"googleAdId", deviceInformation.GoogleAdID()},
+				{"identity", deviceInformation.DeviceID()}
 			};
 
 			return data;
