@@ -66,10 +66,10 @@ namespace Norbevex.Bazaar
 
 				// The currency is the last space-separated token. "A B C" gives "C", and text with
 				// no space leaves it at "".
-				string[] pList = priceString.Split(' ');
-				if (pList != null && pList.Length > 1)
+				string[] priceParts = priceString.Split(' ');
+				if (priceParts != null && priceParts.Length > 1)
 				{
-					currencySymbol = pList[pList.Length-1];
+					currencySymbol = priceParts[priceParts.Length-1];
 				}		
 			}
 			if (data.ContainsKey("type"))
@@ -104,17 +104,17 @@ namespace Norbevex.Bazaar
 			int numberEngStart = 48;
 			int numberPersianStart = 1776;
 			int numberArabicStart = 1632;
-			int number = (int)numberText;
+			int number = numberText;
 			
-			int res = number - numberPersianStart;
-			if (res > -1 && res<10)
+			int digitValue = number - numberPersianStart;
+			if (digitValue > -1 && digitValue<10)
 			{
-				return ((char)(numberEngStart + res));
+				return ((char)(numberEngStart + digitValue));
 			}
-			res = number - numberArabicStart;
-			if (res > -1 && res < 10)
+			digitValue = number - numberArabicStart;
+			if (digitValue > -1 && digitValue < 10)
 			{
-				return ((char)(numberEngStart + res));
+				return ((char)(numberEngStart + digitValue));
 			}
 
 			return ' ';
@@ -129,10 +129,10 @@ namespace Norbevex.Bazaar
 			string numberString = "";
 			for(int i=0; i< priceText.Length; i++)
 			{
-				char res = ConvertArabicPersianNumberToEnglish(priceText[i]);
-				if (res != ' ')
+				char digit = ConvertArabicPersianNumberToEnglish(priceText[i]);
+				if (digit != ' ')
 				{
-					numberString = numberString + res.ToString();
+					numberString = numberString + digit.ToString();
 				}
 			}
 			if (!string.IsNullOrEmpty(numberString))

@@ -17,8 +17,7 @@ namespace Norbevex.Foundation.Unity.PlatformFunctionality
             var packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
             var packageName = currentActivity.Call<string>("getPackageName");
             var packageInfo = packageManager.Call<AndroidJavaObject>("getPackageInfo", packageName, 0);
-            int versionCode = packageInfo.Get<int>("versionCode");
-            return versionCode;
+            return packageInfo.Get<int>("versionCode");
         }
 
         /// <summary>
