@@ -44,7 +44,7 @@ public partial class LevelTests
     /// Stage 1 of level 11: two ladder cards under three others; stage 2: seven cards.
     /// </summary>
     [Fact]
-    public void J12_ClearingTheLadderCardsDealsTheNextStageAndOnlyTheLastStageWins()
+    public void ClearingTheLadderCardsDealsTheNextStageAndOnlyTheLastStageWins()
     {
         PlayLevel(11);
         while (Card(1) != null || Card(2) != null)
@@ -219,7 +219,7 @@ public partial class LevelTests
     }
 
     [Fact]
-    public void J13_AfterThreeIdleSecondsThePointerShowsAPlayableCardOrTheDeckWhenNoneIsAndAnyCardOnAWildCard()
+    public void AfterThreeIdleSecondsThePointerShowsAPlayableCardOrTheDeckWhenNoneIsAndAnyCardOnAWildCard()
     {
         PlayLevel(4);
         var pointer = host.Find<InGameHinter>().pointer;
@@ -247,7 +247,7 @@ public partial class LevelTests
     /// Level 16 gives three deck cards for a streak of five.
     /// </summary>
     [Fact]
-    public void J14_FiveMatchesInARowAddThreeDeckCardsAndADrawStartsTheStreakOver()
+    public void FiveMatchesInARowAddThreeDeckCardsAndADrawStartsTheStreakOver()
     {
         PlayLevel(16);
         for (int i = 0; i < 4; i++)

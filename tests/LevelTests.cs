@@ -117,7 +117,7 @@ public partial class LevelTests
     /// 4♦ 7♣ 2♠ 8♦ K♣.
     /// </summary>
     [Fact]
-    public void J6_ThePlayerClearsTheFirstLevelOneRankAtATimeAndTheCardsLeftInTheDeckPayOut()
+    public void ThePlayerClearsTheFirstLevelOneRankAtATimeAndTheCardsLeftInTheDeckPayOut()
     {
         Boot();
         inventory.Add(new ConsumableCoin(), 100);
@@ -186,7 +186,7 @@ public partial class LevelTests
     }
 
     [Fact]
-    public void J7_UndoTakesBackADrawForAFreeUndoThenForCoinsAtARisingPriceAndWithNothingToUndoDoesNothing()
+    public void UndoTakesBackADrawForAFreeUndoThenForCoinsAtARisingPriceAndWithNothingToUndoDoesNothing()
     {
         Boot();
         Play(4, 100);
@@ -207,7 +207,7 @@ public partial class LevelTests
     }
 
     [Fact]
-    public void J8_AWildCardBoughtWithCoinsBecomesTheTargetAndLeavesNothingToUndo()
+    public void AWildCardBoughtWithCoinsBecomesTheTargetAndLeavesNothingToUndo()
     {
         Boot();
         Play(4, 100);
@@ -224,7 +224,7 @@ public partial class LevelTests
     }
 
     [Fact]
-    public void J9_MoreCardsDealsFiveCardsForAFreeTokenFirstThenForCoinsAtARisingPrice()
+    public void MoreCardsDealsFiveCardsForAFreeTokenFirstThenForCoinsAtARisingPrice()
     {
         Boot();
         Play(4, 100);
@@ -288,7 +288,7 @@ public partial class LevelTests
     }
 
     [Fact]
-    public void J10_EndGamePaysTheMatchCreditsDoubledByATokenAndRetryOpensTheLevelAgain()
+    public void EndGamePaysTheMatchCreditsDoubledByATokenAndRetryOpensTheLevelAgain()
     {
         Boot();
         Play(4);
@@ -325,7 +325,7 @@ public partial class LevelTests
     }
 
     [Fact]
-    public void J11_AWinSavesItsStarsPaysTheWinDoubledByATokenAndNextLevelOpensTheUnlockedNextLevel()
+    public void AWinSavesItsStarsPaysTheWinDoubledByATokenAndNextLevelOpensTheUnlockedNextLevel()
     {
         Boot();
         Play(2);
