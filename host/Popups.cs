@@ -349,8 +349,8 @@ namespace Host
             popup.okPremiumButton = Button(popup.premiumRightSide.transform, popup, "GetPremiumWheelReward");
             foreach (var hidden in new Component[] { popup.normalItemsIcon, popup.premiumItemsIcon, popup.okNormalButton, popup.premiumRightSide, popup.okPremiumButton })
                 hidden.gameObject.SetActive(false);
-            foreach (var names in new[] { "normalRotationItems", "premiumRotationItems", "normalItemsSelection", "premiumItemsSelection" })
-                Set(popup, names, Enumerable.Range(1, 8).Select(item => names + item).ToArray());
+            foreach (var field in new[] { "normalRotationItems", "premiumRotationItems", "normalItemsSelection", "premiumItemsSelection" })
+                Set(popup, field, Enumerable.Range(1, 8).Select(item => field + item).ToArray());
             Fill(popup.gameObject);
             popup.onNormalSpinFinish.AddPersistentListener(popup.okNormalButton.gameObject, "SetActive", true);
             popup.onPremiumSpinFinish.AddPersistentListener(popup.okPremiumButton.gameObject, "SetActive", true);
