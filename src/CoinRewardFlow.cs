@@ -34,37 +34,35 @@ public class CoinRewardFlow : MonoBehaviour
             Vector3 randomCoinSource = UnityEngine.Random.insideUnitCircle * 0.4f;
             randomCoinSource += source;
             var coin = Instantiate(coinPrefabUI, randomCoinSource, default(Quaternion), transform);
-            Vector3 coin1 = randomCoinSource;
             float x = destination.x + distanceRight;
             float y = source.y + distanceUp;
-            Vector3 coin2 = RandomPosition(new Vector3(x, y, source.z), -0.5f, 0.5f);
+            Vector3 randomPosition = RandomPosition(new Vector3(x, y, source.z), -0.5f, 0.5f);
 
 
-            Vector3 coin3;
-            Vector3 coin4;
+            Vector3 firstControl;
+            Vector3 secondControl;
             if (source.x < destination.x)
             {
-                coin3 = new Vector3(coin2.x - distanceRight, coin2.y - distanceUp, coin2.z);
-                coin4 = new Vector3(coin2.x + distanceRight, coin2.y + 2 * distanceUp, coin2.z);
+                firstControl = new Vector3(randomPosition.x - distanceRight, randomPosition.y - distanceUp, randomPosition.z);
+                secondControl = new Vector3(randomPosition.x + distanceRight, randomPosition.y + 2 * distanceUp, randomPosition.z);
             }
             else
             {
-                coin3 = new Vector3(coin2.x + distanceRight, coin2.y - distanceUp, coin2.z);
-                coin4 = new Vector3(coin2.x - distanceRight, coin2.y + distanceUp, coin2.z);
+                firstControl = new Vector3(randomPosition.x + distanceRight, randomPosition.y - distanceUp, randomPosition.z);
+                secondControl = new Vector3(randomPosition.x - distanceRight, randomPosition.y + distanceUp, randomPosition.z);
             }
 
-            Vector3 coin5 = destination;
-            Vector3 coin6 = coin5;
             // For DOTween CubicBezier each segment is end point then two controls, so the coins go
-            // to coin1 then destination, with coin2..coin4 and destination as controls.
-            Vector3[] path = {coin2, coin1, coin3, coin5, coin4, coin6};
-            int counter = i;
+            // to randomPosition then destination, with randomCoinSource and firstControl, then
+            // secondControl and destination as controls.
+            Vector3[] path = {randomPosition, randomCoinSource, firstControl, destination, secondControl, destination};
+            int coinIndex = i;
             coin.DOPath(path, UnityEngine.Random.Range(1.5f, 2f), PathType.CubicBezier).SetEase(Ease.InSine)
                 .SetDelay(UnityEngine.Random.Range(0f, 0.1f)).OnComplete(() =>
                 {
                     // Only coin 0 fires onComplete, once, even though random durations and delays
                     // mean it may not land first.
-                    if (counter == 0)
+                    if (coinIndex == 0)
                     {
                         onComplete();
                     }
